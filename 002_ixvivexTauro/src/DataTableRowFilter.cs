@@ -1,0 +1,179 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System;
+using System.Data;
+
+namespace _ixvivex.Tauro
+{
+    /// <summary>
+    /// Filters a table's DefaultView without regard to accents. It adds shadow columns, suffixed
+    /// "AI", holding accent-free lowercase copies of the nm_ and ds_ columns.
+    /// </summary>
+    public class DataTableRowFilter
+    {
+        /// <summary>
+        /// Realiza uma busca na(s) coluna(s) de um DataTable, com base em um ou mais critério(s) de busca. Essa busca é AccentInsensitive e o único caracter coringa válido é '%'
+        /// </summary>
+        /// <param name="filtros">Os campos que deverão ser pesquisados e seus respectivos valores de busca
+        /// Exemplo: nm_PaisNascimento = '%' and nm_GrauInstrucaoINE = '%' and nm_GrauInstrucaoINEC = '%'
+        /// </param>
+        /// <param name="dt">O nome do DataTable, cuja(s) coluna(s) vai(am) ser(em) pesquisada(s)</param>
+        public static void Filter(string filtros, DataTable dt)
+        {
+            // The search values are stripped of accents the same way as the shadow columns, so
+            // both sides compare alike.
+            filtros = removerAcentos(filtros);
+
+            string filtrosWithAI = string.Copy(filtros);
+
+            string[] prefixoBuscaAI = new string[2] { "nm_", "ds_" };
+
+            ArrayList colunasBusca = new ArrayList();
+            System.Text.StringBuilder nomeColuna = new System.Text.StringBuilder();
+
+            int indicePrefixo = 0;
+
+            // Each pass takes the first column name carrying the current prefix, up to a comma or
+            // space. It then deletes that prefix, so the same spot is not found again. A name that
+            // runs to the end of the string throws IndexOutOfRange.
+            while (indicePrefixo != prefixoBuscaAI.Length)
+            {
+                int searchHref = filtros.IndexOf(prefixoBuscaAI[indicePrefixo]);
+                nomeColuna.Clear();
+
+                if (searchHref != -1)
+                {
+                    while (filtros[searchHref] != ',' && filtros[searchHref] != ' ')
+                    {
+                        nomeColuna.Append(filtros[searchHref]);
+                        searchHref++;
+                    }
+
+                    colunasBusca.Add(nomeColuna.ToString());
+                    searchHref = filtros.IndexOf(prefixoBuscaAI[indicePrefixo]);
+                    filtros = filtros.Remove(searchHref, 3);
+                }
+                else
+                {
+                    indicePrefixo = indicePrefixo + 1;
+                }
+            }
+
+            string[] palavrasChave = (string[])colunasBusca.ToArray(typeof(string));
+
+            int totalRows = dt.Rows.Count;
+
+            if (palavrasChave.Length != 0)
+            {   
+                for (int i = 0; i < palavrasChave.Length; i++)
+                {
+                    // Shadow columns are filled only when first created. After that, the
+                    // RowChanged handler keeps added and edited rows up to date.
+                    if (!dt.Columns.Contains(palavrasChave[i] + "AI"))
+                    {
+                        DataColumn dc = new DataColumn(palavrasChave[i] + "AI", typeof(System.String));
+                        dt.Columns.Add(dc);
+
+                        for (int j = 0; j < totalRows; j++)
+                        {
+                            string valorDescodificado = dt.Rows[j][palavrasChave[i]].ToString().ToLower();
+                            valorDescodificado = removerAcentos(valorDescodificado);
+                            dt.Rows[j][palavrasChave[i] + "AI"] = valorDescodificado;
+                        }
+                    }
+                }
+
+                bool achou = false;
+
+                // The handler is attached only if no column ends in AI. Since columns were just
+                // added above, this holds only when none were added.
+                for (int i = 0; i < dt.Columns.Count; i++)
+                {
+                    if (dt.Columns[i].ColumnName.Substring(dt.Columns[i].ColumnName.Length - 2, 2) == "AI")
+                    {
+                        achou = true;
+                        break;
+                    }
+                }
+
+                if (!achou)
+                {
+                    dt.RowChanged += new System.Data.DataRowChangeEventHandler(dt_RowChanged);
+                }
+            }
+
+            for (int i = 0; i < palavrasChave.Length; i++)
+            {
+                // Every named column in the filter is pointed at its shadow column. For example,
+                // "nm_Pais = '%x%'" becomes "nm_PaisAI = '%x%'".
+                int position = filtrosWithAI.IndexOf(palavrasChave[i]) + palavrasChave[i].Length;
+                filtrosWithAI = filtrosWithAI.Insert(position, "AI");
+            }
+
+            dt.DefaultView.RowFilter = filtrosWithAI;
+        }
+
+        /// <summary>
+        /// Fills only empty AI values, so a row edited after the fill keeps its old accent-free
+        /// text.
+        /// </summary>
+        private static void dt_RowChanged(object sender, System.Data.DataRowChangeEventArgs e)
+        {
+            if (e.Action == DataRowAction.Add || e.Action == DataRowAction.Change)
+            {
+                for (int i = 0; i < e.Row.Table.Columns.Count; i++)
+                {
+                    if (e.Row.Table.Columns[i].ColumnName.Substring(e.Row.Table.Columns[i].ColumnName.Length - 2, 2) == "AI")
+                    {
+                        // Replace removes every "AI" in the name, not just the suffix.
+                        string nomeCampoOrigem = e.Row.Table.Columns[i].ColumnName.Replace("AI", "");
+
+                        if (e.Row[e.Row.Table.Columns[i].ColumnName] == DBNull.Value || string.IsNullOrEmpty(e.Row[e.Row.Table.Columns[i].ColumnName].ToString()))
+                        {
+                            e.Row[e.Row.Table.Columns[i].ColumnName] = removerAcentos(e.Row[nomeCampoOrigem].ToString());
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Encoding to a single-byte code page maps accented letters to plain ones or to '?'.
+        /// Decoding those bytes as UTF-8 then gives back ASCII text. Null or empty input returns
+        /// "".
+        /// </summary>
+        private static string removerAcentos(string input)
+        {
+            if (string.IsNullOrEmpty(input))
+            {
+                return "";
+            }
+
+            byte[] tempBytes = System.Text.Encoding.GetEncoding("iso-8859-8").GetBytes(input);
+
+            return System.Text.Encoding.UTF8.GetString(tempBytes);
+        }
+
+        /// <summary>
+        /// Brackets any value holding a special filter character. Backslash and ']' are escaped
+        /// inside the brackets.
+        /// </summary>
+        private static string replaceEscapingValue(string value)
+        {
+            System.Text.StringBuilder strBuilder = new System.Text.StringBuilder(value);
+            System.Text.RegularExpressions.Regex re = new System.Text.RegularExpressions.Regex(@"([-\]\[<>\?\*\\\""/\|\~\(\)\#/=><+\%&\^\'])");
+
+            if (re.IsMatch(value))
+            {
+                strBuilder.Replace(@"\", @"\\");
+                strBuilder.Replace(@"]", @"\]");
+                strBuilder.Insert(0, "[");
+                strBuilder.Append("]");
+            }
+
+            strBuilder.Capacity = strBuilder.Length;
+            return strBuilder.ToString();
+        }
+    }
+}
