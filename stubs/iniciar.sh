@@ -1,0 +1,156 @@
+#!/usr/bin/env bash
+# Inicia os substitutos dos serviços de que o GED depende, todos nesta máquina: o PostgreSQL com o
+# banco "ged" recriado de database/*.sql, o substituto do SQL Server (stubs/SqlServer) e o do
+# serviço web da cadeia de conexão (stubs/WebApi), que ficam rodando em segundo plano. Volta quando
+# todos aceitam conexões. Rodar de novo recria o banco e reinicia os substitutos. Uma função por
+# serviço; os logs ficam em /tmp/ged-*.log.
+set -euo pipefail
+
+RAIZ="$(cd "$(dirname "$0")/.." && pwd)"
+export GED_SQLSERVER_PORT="${GED_SQLSERVER_PORT:-1433}"
+export GED_PG_DATABASE="${GED_PG_DATABASE:-ged}"
+export GED_WEBAPI_PORT="${GED_WEBAPI_PORT:-5080}"
+
+#region Utilitários
+
+# Roda um comando como o usuário postgres (administrador do PostgreSQL).
+como_postgres()
+{
+    (cd /tmp && runuser -u postgres -- "$@")
+}
+
+# Espera até 60 s que host:porta aceite conexões.
+esperar_porta()
+{
+    local host="$1" porta="$2" nome="$3"
+    for _ in $(seq 1 120); do
+        if (exec 3<>"/dev/tcp/$host/$porta") 2>/dev/null; then
+            return 0
+        fi
+        sleep 0.5
+    done
+    echo "$nome não aceitou conexões em $host:$porta" >&2
+    return 1
+}
+
+# Encerra o processo cujo id está no arquivo dado (um substituto iniciado antes por este script),
+# se ele ainda for o mesmo programa (a linha de comando contém o texto dado).
+parar_processo()
+{
+    local arquivo="$1" programa="$2"
+    if [ -f "$arquivo" ]; then
+        local pid
+        pid="$(cat "$arquivo")"
+        if grep -qa -- "$programa" "/proc/$pid/cmdline" 2>/dev/null; then
+            kill "$pid"
+            for _ in $(seq 1 50); do
+                kill -0 "$pid" 2>/dev/null || break
+                sleep 0.2
+            done
+        fi
+        rm -f "$arquivo"
+    fi
+}
+
+# Compila um projeto de stubs/ e copia a saída para /tmp (o substituto não roda da pasta bin/,
+# que outras compilações podem sobrescrever).
+compilar_substituto()
+{
+    local projeto="$1" destino="$2"
+    local saida
+    if ! saida="$(dotnet build "$RAIZ/$projeto" -c Release -nologo -v q 2>&1)"; then
+        echo "$saida" >&2
+        return 1
+    fi
+    rm -rf "$destino"
+    cp -r "$RAIZ/$(dirname "$projeto")/bin/Release" "$destino"
+}
+
+#endregion
+
+#region PostgreSQL
+
+postgresql()
+{
+    if [ -z "$(pg_lsclusters -h)" ]; then
+        pg_createcluster "$(ls /usr/lib/postgresql | sort -V | tail -1)" main >/dev/null
+    fi
+    local versao cluster porta estado
+    read -r versao cluster porta estado _ < <(pg_lsclusters -h | head -1)
+    if [ "$estado" != online ]; then
+        pg_ctlcluster "$versao" "$cluster" start
+    fi
+    export GED_PG_PORT="$porta"
+    for _ in $(seq 1 120); do
+        pg_isready -q -h 127.0.0.1 -p "$porta" && return 0
+        sleep 0.5
+    done
+    echo "O PostgreSQL não respondeu em 127.0.0.1:$porta" >&2
+    return 1
+}
+
+# Recria o usuário ged e o banco a partir de database/*.sql (em ordem de nome).
+banco_ged()
+{
+    como_postgres env PGOPTIONS='-c client_min_messages=warning' psql -q -v ON_ERROR_STOP=1 -p "$GED_PG_PORT" -v banco="$GED_PG_DATABASE" <<'SQL'
+DO $$
+BEGIN
+    IF NOT EXISTS (SELECT FROM pg_roles WHERE rolname = 'ged') THEN
+        CREATE ROLE ged LOGIN PASSWORD 'ged';
+    END IF;
+END
+$$;
+ALTER ROLE ged LOGIN PASSWORD 'ged';
+DROP DATABASE IF EXISTS :"banco" WITH (FORCE);
+CREATE DATABASE :"banco" OWNER ged;
+SQL
+    local arquivo
+    for arquivo in "$RAIZ"/database/*.sql; do
+        PGPASSWORD=ged PGOPTIONS='-c client_min_messages=warning' \
+            psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -p "$GED_PG_PORT" -U ged -d "$GED_PG_DATABASE" -f "$arquivo" >/dev/null
+    done
+}
+
+#endregion
+
+#region Substituto do SQL Server
+
+parar_sqlserver()
+{
+    parar_processo /tmp/ged-sqlserver.pid /tmp/ged-sqlserver/SqlServer.dll
+}
+
+sqlserver()
+{
+    compilar_substituto stubs/SqlServer/SqlServer.csproj /tmp/ged-sqlserver
+    nohup dotnet /tmp/ged-sqlserver/SqlServer.dll </dev/null >/tmp/ged-sqlserver.log 2>&1 &
+    echo $! >/tmp/ged-sqlserver.pid
+    esperar_porta 127.0.0.1 "$GED_SQLSERVER_PORT" "O substituto do SQL Server"
+}
+
+#endregion
+
+#region Substituto do serviço web (cadeia de conexão)
+
+parar_webapi()
+{
+    parar_processo /tmp/ged-webapi.pid /tmp/ged-webapi/WebApi.exe
+}
+
+webapi()
+{
+    compilar_substituto stubs/WebApi/WebApi.csproj /tmp/ged-webapi
+    nohup mono /tmp/ged-webapi/WebApi.exe </dev/null >/tmp/ged-webapi.log 2>&1 &
+    echo $! >/tmp/ged-webapi.pid
+    esperar_porta 127.0.0.1 "$GED_WEBAPI_PORT" "O substituto do serviço web"
+}
+
+#endregion
+
+parar_sqlserver
+parar_webapi
+postgresql
+banco_ged
+sqlserver
+webapi
+echo "Substitutos prontos: PostgreSQL (banco $GED_PG_DATABASE, porta $GED_PG_PORT), SQL Server em 127.0.0.1:$GED_SQLSERVER_PORT, serviço web em 127.0.0.1:$GED_WEBAPI_PORT."
