@@ -1,13 +1,9 @@
-using System;
-using System.IO;
-using System.Security.Cryptography;
-using System.Text;
+using _ixvivex.Dados.Security;
 
 namespace _ixvivex.Funcoes
 {
     /// <summary>
-    /// Cifra de dados gravados (senhas, tokens): AES-256 em modo CBC com chave fixa, vetor de
-    /// inicialização aleatório gravado à frente do texto cifrado, tudo em base64.
+    /// Cifra de dados gravados (senhas, tokens): a mesma cifra SC, com chave fixa.
     /// </summary>
     public class clsCriptografia
     {
@@ -18,8 +14,6 @@ namespace _ixvivex.Funcoes
         /// </summary>
         private const string FraseChave = "_ixvivex.Funcoes.clsCriptografia/GED";
 
-        private static readonly byte[] chave = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(FraseChave));
-
         #endregion
 
         #region Métodos
@@ -29,33 +23,7 @@ namespace _ixvivex.Funcoes
         /// </summary>
         public string _ixvivexCriptografa(string texto)
         {
-            if (string.IsNullOrEmpty(texto))
-            {
-                return texto;
-            }
-
-            using (Aes aes = Aes.Create())
-            {
-                aes.Key = chave;
-                aes.Mode = CipherMode.CBC;
-                aes.Padding = PaddingMode.PKCS7;
-                aes.GenerateIV();
-
-                using (MemoryStream saida = new MemoryStream())
-                {
-                    saida.Write(aes.IV, 0, aes.IV.Length);
-
-                    using (ICryptoTransform cifrador = aes.CreateEncryptor())
-                    using (CryptoStream cripto = new CryptoStream(saida, cifrador, CryptoStreamMode.Write))
-                    {
-                        byte[] dados = Encoding.UTF8.GetBytes(texto);
-                        cripto.Write(dados, 0, dados.Length);
-                        cripto.FlushFinalBlock();
-                    }
-
-                    return Convert.ToBase64String(saida.ToArray());
-                }
-            }
+            return string.IsNullOrEmpty(texto) ? texto : new SC().E(texto, FraseChave);
         }
 
         /// <summary>
@@ -64,36 +32,7 @@ namespace _ixvivex.Funcoes
         /// </summary>
         public string _ixvivexDescriptografa(string textoCifrado)
         {
-            if (string.IsNullOrEmpty(textoCifrado))
-            {
-                return textoCifrado;
-            }
-
-            byte[] dados = Convert.FromBase64String(textoCifrado);
-
-            using (Aes aes = Aes.Create())
-            {
-                int tamanhoIV = aes.BlockSize / 8;
-
-                if (dados.Length <= tamanhoIV)
-                {
-                    throw new CryptographicException("Texto cifrado inválido.");
-                }
-
-                byte[] iv = new byte[tamanhoIV];
-                Buffer.BlockCopy(dados, 0, iv, 0, tamanhoIV);
-
-                aes.Key = chave;
-                aes.IV = iv;
-                aes.Mode = CipherMode.CBC;
-                aes.Padding = PaddingMode.PKCS7;
-
-                using (ICryptoTransform decifrador = aes.CreateDecryptor())
-                {
-                    byte[] texto = decifrador.TransformFinalBlock(dados, tamanhoIV, dados.Length - tamanhoIV);
-                    return Encoding.UTF8.GetString(texto);
-                }
-            }
+            return string.IsNullOrEmpty(textoCifrado) ? textoCifrado : new SC().D(textoCifrado, FraseChave);
         }
 
         #endregion
