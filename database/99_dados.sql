@@ -22,3 +22,10 @@ VALUES ('11222333000181', 'Prefeitura Municipal de Exemplo', 'BA', 1)
 ON CONFLICT (nu_cnpj) DO UPDATE SET sg_uf = EXCLUDED.sg_uf, sq_grupoempresa = EXCLUDED.sq_grupoempresa;
 
 INSERT INTO unid_gestora_exercicio (nu_cnpj, sq_sistema, dt_ano) VALUES ('11222333000181', 12, 2026);
+
+-- Atualização automática (70_up3.sql): os servidores de download, nos substitutos desta máquina
+-- (stubs/Atualizacao por HTTP, o FTP de atualizações com o usuário ged, stubs/GoogleDrive).
+INSERT INTO up3async_servidor (id_servidor, ds_url, ds_usuario, ds_senha, nu_prioridade, tp_protocolo) VALUES
+    (1, 'http://127.0.0.1:5091/update/', NULL, NULL, 1, 'http'),
+    (2, '127.0.0.1', 'ged', 'NPEyCCAeycLFR7nigpB7nOzC1BMviA3xhyhFlkLuBjY=', 2, 'ftp'),
+    (3, NULL, NULL, NULL, 3, 'google');

@@ -10,6 +10,11 @@ RAIZ="$(cd "$(dirname "$0")/.." && pwd)"
 export GED_SQLSERVER_PORT="${GED_SQLSERVER_PORT:-1433}"
 export GED_PG_DATABASE="${GED_PG_DATABASE:-ged}"
 export GED_WEBAPI_PORT="${GED_WEBAPI_PORT:-5080}"
+export GED_ATUALIZACAO_PORT="${GED_ATUALIZACAO_PORT:-5091}"
+export GED_ATUALIZACAO_PASTA="${GED_ATUALIZACAO_PASTA:-/tmp/ged-atualizacao}"
+export GED_GOOGLEDRIVE_PORT="${GED_GOOGLEDRIVE_PORT:-5092}"
+export GED_XMPP_PORT="${GED_XMPP_PORT:-5222}"
+export GED_ETCM_PORT="${GED_ETCM_PORT:-5087}"
 
 #region Utilitários
 
@@ -147,10 +152,105 @@ webapi()
 
 #endregion
 
+#region Substitutos das atualizações (HTTP com ip-api.com, FTP, Google Drive)
+
+parar_atualizacao()
+{
+    parar_processo /tmp/ged-atualizacao.pid /tmp/ged-atualizacao-http/Atualizacao.exe
+}
+
+# Servidor HTTP das atualizações e do ip-api.com; a pasta que ele serve recebe também o
+# substituto do programa de suporte remoto (stubs/TeamViewer).
+atualizacao()
+{
+    compilar_substituto stubs/Atualizacao/Atualizacao.csproj /tmp/ged-atualizacao-http
+    compilar_substituto stubs/TeamViewer/TeamViewer.csproj /tmp/ged-teamviewer
+    mkdir -p "$GED_ATUALIZACAO_PASTA/httpdocs/update"
+    cp /tmp/ged-teamviewer/Suporte_alriRia_pt-idc3xkd39z.exe "$GED_ATUALIZACAO_PASTA/httpdocs/update/"
+    nohup mono /tmp/ged-atualizacao-http/Atualizacao.exe </dev/null >/tmp/ged-atualizacao.log 2>&1 &
+    echo $! >/tmp/ged-atualizacao.pid
+    esperar_porta 127.0.0.1 "$GED_ATUALIZACAO_PORT" "O substituto das atualizações"
+}
+
+parar_ftp_atualizacao()
+{
+    parar_processo /tmp/ged-ftp.pid pyftpdlib
+}
+
+# Servidor FTP das atualizações (pyftpdlib do Debian), na porta 21, usuário ged, só leitura.
+ftp_atualizacao()
+{
+    mkdir -p "$GED_ATUALIZACAO_PASTA/httpdocs/update"
+    nohup /usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p 21 -d "$GED_ATUALIZACAO_PASTA" -u ged -P ged </dev/null >/tmp/ged-ftp.log 2>&1 &
+    echo $! >/tmp/ged-ftp.pid
+    esperar_porta 127.0.0.1 21 "O servidor FTP"
+}
+
+parar_googledrive()
+{
+    parar_processo /tmp/ged-googledrive.pid /tmp/ged-googledrive-http/GoogleDrive.exe
+}
+
+googledrive()
+{
+    compilar_substituto stubs/GoogleDrive/GoogleDrive.csproj /tmp/ged-googledrive-http
+    nohup mono /tmp/ged-googledrive-http/GoogleDrive.exe </dev/null >/tmp/ged-googledrive.log 2>&1 &
+    echo $! >/tmp/ged-googledrive.pid
+    esperar_porta 127.0.0.1 "$GED_GOOGLEDRIVE_PORT" "O substituto do Google Drive"
+}
+
+#endregion
+
+#region Substituto do Openfire (XMPP)
+
+parar_openfire()
+{
+    parar_processo /tmp/ged-openfire.pid /tmp/ged-openfire/Openfire.dll
+}
+
+# Servidor XMPP das mensagens entre usuários; mantém a tabela usuario_online do banco.
+openfire()
+{
+    compilar_substituto stubs/Openfire/Openfire.csproj /tmp/ged-openfire
+    nohup dotnet /tmp/ged-openfire/Openfire.dll </dev/null >/tmp/ged-openfire.log 2>&1 &
+    echo $! >/tmp/ged-openfire.pid
+    esperar_porta 127.0.0.1 "$GED_XMPP_PORT" "O substituto do Openfire"
+}
+
+#endregion
+
+#region Substituto do portal e-TCM (Tribunal de Contas dos Municípios da Bahia)
+
+parar_etcm()
+{
+    parar_processo /tmp/ged-etcm.pid /tmp/ged-etcm-http/ETCM.exe
+}
+
+# Os testes e o programa o alcançam por GED_ETCM_URL=http://127.0.0.1:$GED_ETCM_PORT/epp.
+etcm()
+{
+    compilar_substituto stubs/ETCM/ETCM.csproj /tmp/ged-etcm-http
+    nohup mono /tmp/ged-etcm-http/ETCM.exe </dev/null >/tmp/ged-etcm.log 2>&1 &
+    echo $! >/tmp/ged-etcm.pid
+    esperar_porta 127.0.0.1 "$GED_ETCM_PORT" "O substituto do e-TCM"
+}
+
+#endregion
+
 parar_sqlserver
 parar_webapi
+parar_openfire
+parar_atualizacao
+parar_ftp_atualizacao
+parar_googledrive
+parar_etcm
 postgresql
 banco_ged
 sqlserver
 webapi
-echo "Substitutos prontos: PostgreSQL (banco $GED_PG_DATABASE, porta $GED_PG_PORT), SQL Server em 127.0.0.1:$GED_SQLSERVER_PORT, serviço web em 127.0.0.1:$GED_WEBAPI_PORT."
+atualizacao
+ftp_atualizacao
+googledrive
+openfire
+etcm
+echo "Substitutos prontos: PostgreSQL (banco $GED_PG_DATABASE, porta $GED_PG_PORT), SQL Server em 127.0.0.1:$GED_SQLSERVER_PORT, serviço web em 127.0.0.1:$GED_WEBAPI_PORT, atualizações em 127.0.0.1:$GED_ATUALIZACAO_PORT (HTTP) e :21 (FTP), Google Drive em 127.0.0.1:$GED_GOOGLEDRIVE_PORT, Openfire (XMPP) em 127.0.0.1:$GED_XMPP_PORT, e-TCM em 127.0.0.1:$GED_ETCM_PORT."

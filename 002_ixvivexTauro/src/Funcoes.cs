@@ -5,6 +5,7 @@ using System.IO;
 using System.Net.NetworkInformation;
 using System.Windows.Forms;
 using _ixvivex.Dados;
+using DevComponents.AdvTree;
 
 namespace _ixvivex.Tauro
 {
@@ -144,6 +145,46 @@ namespace _ixvivex.Tauro
         {
             int place = source.LastIndexOf(find);
             return place < 0 ? source : source.Remove(place, find.Length).Insert(place, replace);
+        }
+
+        #endregion
+
+        #region Configurações
+
+        /// <summary>
+        /// Configuração lida da variável de ambiente de mesmo nome; sem ela, o valor padrão (por
+        /// exemplo, o endereço de um serviço externo).
+        /// </summary>
+        public static string Configuracao(string nome, string padrao)
+        {
+            string valor = Environment.GetEnvironmentVariable(nome);
+            return string.IsNullOrEmpty(valor) ? padrao : valor;
+        }
+
+        #endregion
+
+        #region Árvores
+
+        /// <summary>
+        /// Cópia da árvore (nós com texto, nome, tag, imagem e estado expandido), sem ligação com
+        /// a original.
+        /// </summary>
+        public static AdvTree Clone(AdvTree tree)
+        {
+            AdvTree clone = new AdvTree { ImageList = tree.ImageList, PathSeparator = tree.PathSeparator };
+            CopiarNos(tree.Nodes, clone.Nodes);
+            return clone;
+        }
+
+        private static void CopiarNos(NodeCollection origem, NodeCollection destino)
+        {
+            foreach (Node node in origem)
+            {
+                Node copia = new Node(node.Text) { Name = node.Name, Tag = node.Tag, DataKey = node.DataKey, ImageIndex = node.ImageIndex };
+                destino.Add(copia);
+                CopiarNos(node.Nodes, copia.Nodes);
+                copia.Expanded = node.Expanded;
+            }
         }
 
         #endregion

@@ -38,11 +38,11 @@ namespace _ixvivex.Tauro
                 // With no IP given, the service reports the caller's own public address.
                 if (string.IsNullOrEmpty(nuIP))
                 {
-                    strXML = objWebClient.DownloadString("http://ip-api.com/xml/");
+                    strXML = objWebClient.DownloadString(Funcoes.Configuracao("GED_IPAPI_URL", "http://ip-api.com/xml/"));
                 }
                 else
                 {
-                    strXML = objWebClient.DownloadString("http://ip-api.com/xml/" + nuIP);
+                    strXML = objWebClient.DownloadString(Funcoes.Configuracao("GED_IPAPI_URL", "http://ip-api.com/xml/") + nuIP);
                 }
 
                 // The root element is renamed so the DataSet reads the response as one table. The

@@ -10,6 +10,7 @@ using Microsoft.Win32;
 using System.Windows.Forms;
 using System.Collections;
 using Matrix.Xmpp;
+using static _ixvivex.Tauro.Funcoes;
  
 namespace _ixvivex.Tauro
 {
@@ -378,4 +379,22 @@ namespace _ixvivex.Tauro
         
         }
     }
+
+    #region Tipos dos eventos
+
+    public delegate void XmppMessageEventHandler(XmppMessageEventArgs e);
+    public delegate void XmppUserPresenceChangedEventHandler(string nuCpfUsuario, bool online);
+
+    /// <summary>
+    /// Pedido enviado que espera resposta: a ação (Subject), o destinatário e a função que recebe
+    /// a resposta ou o aviso de tempo esgotado.
+    /// </summary>
+    public class ActionMethod
+    {
+        public string Key { get; set; }
+        public string NuCpfUsuario { get; set; }
+        public Action<XmppMessageEventArgs> ResultAction { get; set; }
+    }
+
+    #endregion
 }

@@ -459,6 +459,7 @@ namespace GED
                 // again while the previous load is still running makes RunWorkerAsync throw
                 // InvalidOperationException.
                 bgwCertificate.RunWorkerAsync();
+                bgwUsuarioPermissao.RunWorkerAsync();
             }
         }              
 

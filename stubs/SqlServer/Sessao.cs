@@ -404,6 +404,23 @@ namespace GED.Substitutos.SqlServer
                         comando.CommandText = "SELECT " + chamada;
                         comando.ExecuteNonQuery();
                     }
+                    else if (info.TipoRetorno == "refcursor")
+                    {
+                        // Conjunto de colunas dinâmicas: a função abre um cursor e devolve o seu nome.
+                        using (NpgsqlTransaction propria = transacao == null ? pg.BeginTransaction() : null)
+                        {
+                            comando.Transaction = transacao ?? propria;
+                            comando.CommandText = "SELECT " + chamada;
+                            string cursor = (string)comando.ExecuteScalar();
+                            comando.Parameters.Clear();
+                            comando.CommandText = "FETCH ALL FROM \"" + cursor.Replace("\"", "\"\"") + "\"";
+                            using (NpgsqlDataReader leitor = comando.ExecuteReader())
+                            {
+                                EnviarConjunto(leitor, resposta, 0xFF, true, ref afetadas);
+                            }
+                            propria?.Commit();
+                        }
+                    }
                     else if (info.RetornaStatus)
                     {
                         comando.CommandText = "SELECT " + chamada;

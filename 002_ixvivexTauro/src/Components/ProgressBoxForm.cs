@@ -153,6 +153,9 @@ namespace _ixvivex.Tauro.Components
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             timer.Enabled = false;
+            // Libera a janela que o ProgressBox bloqueou (BlockSourceForm).
+            if (Owner != null)
+                NativeMethods.EnableWindow(Owner.Handle, true);
             base.OnFormClosed(e);
         }
 

@@ -131,6 +131,41 @@ namespace _ixvivex.Tauro.Properties {
             }
         }
 
+        internal static System.Drawing.Bitmap icoSqlServer {
+            get {
+                object obj = ResourceManager.GetObject("icoSqlServer", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        internal static System.Drawing.Bitmap icoSqlServerModulo {
+            get {
+                object obj = ResourceManager.GetObject("icoSqlServerModulo", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        internal static System.Drawing.Bitmap icoSqlServerTable {
+            get {
+                object obj = ResourceManager.GetObject("icoSqlServerTable", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        internal static System.Drawing.Bitmap icoFolderSqlServer {
+            get {
+                object obj = ResourceManager.GetObject("icoFolderSqlServer", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        internal static System.Drawing.Bitmap icoPrimaryKey {
+            get {
+                object obj = ResourceManager.GetObject("icoPrimaryKey", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
         internal static System.Drawing.Bitmap icoFilter {
             get {
                 object obj = ResourceManager.GetObject("icoFilter", resourceCulture);
@@ -148,6 +183,13 @@ namespace _ixvivex.Tauro.Properties {
         internal static System.Drawing.Bitmap icoSaveFile {
             get {
                 object obj = ResourceManager.GetObject("icoSaveFile", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        internal static System.Drawing.Bitmap DocGrid_imageList {
+            get {
+                object obj = ResourceManager.GetObject("DocGrid_imageList", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }

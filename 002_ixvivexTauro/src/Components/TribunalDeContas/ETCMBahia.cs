@@ -18,6 +18,11 @@ namespace _ixvivex.Tauro.Components.TribunalDeContas
 
         #region Propriedades
 
+        /// <summary>
+        /// Endereço do e-TCM: a variável de ambiente GED_ETCM_URL ou, sem ela, o do tribunal.
+        /// </summary>
+        public static string Endereco { get; set; } = Funcoes.Configuracao("GED_ETCM_URL", "https://e.tcm.ba.gov.br/epp");
+
         public string User { get; set; }
 
         public string Password { get; set; }
@@ -56,7 +61,7 @@ namespace _ixvivex.Tauro.Components.TribunalDeContas
         private string contentType = string.Empty;
         private string html = string.Empty;
         private string inputViewState = string.Empty;
-        private Uri uri = new Uri("https://e.tcm.ba.gov.br/epp/login.seam?loginComAssinatura=false");
+        private Uri uri = new Uri(Endereco + "/login.seam?loginComAssinatura=false");
         private HtmlDocument htmlDocument = new HtmlDocument();
 
         #endregion
@@ -91,9 +96,7 @@ namespace _ixvivex.Tauro.Components.TribunalDeContas
                 // and the catch then reports it as a login or connection failure.
                 HtmlNode node = htmlDocument.DocumentNode.SelectNodes("//input").Where(i => i.GetAttributeValue("name", "") == "javax.faces.ViewState").First();
                 this.inputViewState = node.GetAttributeValue("value", "");
-                // The parameters collection is never cleared here, so a second call to Autenticate
-                // adds the fields again and NameValueCollection joins the duplicate values with
-                // commas.
+                parameters.Clear();
                 parameters.Add("javax.faces.ViewState", this.inputViewState);
                 parameters.Add("login", "login");
                 parameters.Add("login:username", this.User);
@@ -181,7 +184,7 @@ namespace _ixvivex.Tauro.Components.TribunalDeContas
                 // example "login.seam?scid=7" gives "7". The call throws if the action has no '='.
                 string scid = form.GetAttributeValue("action", "").Split('=')[1];
 
-                uri = new Uri("https://e.tcm.ba.gov.br/epp/PrestacaoContas/listView.seam?scid=" + scid);
+                uri = new Uri(Endereco + "/PrestacaoContas/listView.seam?scid=" + scid);
 
                 html = webRequest.Get(ref uri, ref contentType);
 
@@ -278,7 +281,7 @@ namespace _ixvivex.Tauro.Components.TribunalDeContas
                 parameters.Add("defaultTabPanel:prestacaoContasList:" + indexPrestacaoContas.ToString() + ":" + this.jIdtPrestacao, "defaultTabPanel:prestacaoContasList:" + indexPrestacaoContas.ToString() + ":" + this.jIdtPrestacao);
                 parameters.Add("javax.faces.ViewState", this.inputViewState);
 
-                uri = new Uri("https://e.tcm.ba.gov.br/epp/PrestacaoContas/listView.seam");
+                uri = new Uri(Endereco + "/PrestacaoContas/listView.seam");
 
                 html = webRequest.Post(ref uri, ref contentType, parameters);
 
@@ -384,7 +387,7 @@ namespace _ixvivex.Tauro.Components.TribunalDeContas
                 string rf_fu_uid = "0.23244821187108755";
 
                 //chamado antes de fazer o upload do arquivo
-                uri = new Uri("https://e.tcm.ba.gov.br/epp/PrestacaoContas/listView.seam?rf_fu_uid=" + rf_fu_uid +
+                uri = new Uri(Endereco + "/PrestacaoContas/listView.seam?rf_fu_uid=" + rf_fu_uid +
                     "&javax.faces.partial.ajax=true&javax.faces.source=defaultTabPanel:uploadForm:uploadArquivoModelo" +
                     "&javax.faces.partial.execute=defaultTabPanel:uploadForm:uploadArquivoModelo&org.richfaces.ajax.component=defaultTabPanel:uploadForm:uploadArquivoModelo&javax.faces.ViewState=" + this.inputViewState);
 
@@ -444,7 +447,7 @@ namespace _ixvivex.Tauro.Components.TribunalDeContas
                 parameters.Add("AJAX:EVENTS_COUNT", "1");
                 parameters.Add("javax.faces.partial.ajax", "true");
 
-                uri = new Uri("https://e.tcm.ba.gov.br/epp/PrestacaoContas/listView.seam");
+                uri = new Uri(Endereco + "/PrestacaoContas/listView.seam");
 
                 html = webRequest.Post(ref uri, ref contentType, parameters);
             }

@@ -76,7 +76,7 @@ namespace _ixvivex.Tauro.Components.DataBaseImport.Tables
             // 
             // imageList
             // 
-            this.imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
+            this.imageList.Images.AddRange(new System.Drawing.Image[] { global::_ixvivex.Tauro.Properties.Resources.icoSqlServerTable, global::_ixvivex.Tauro.Properties.Resources.icoPrimaryKey });
             this.imageList.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList.Images.SetKeyName(0, "icoSqlServerTable.png");
             this.imageList.Images.SetKeyName(1, "icoPrimaryKey.png");

@@ -1,0 +1,222 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using _ixvivex.Dominus;
+using _ixvivex.Tauro;
+using _ixvivex.Tauro.Components;
+using Xunit;
+
+namespace GED.Tests.Atualizacao
+{
+    /// <summary>
+    /// O download da nova versão pelos servidores de pd_Up3Async_ObterServidores (70_up3.sql):
+    /// HTTP (stubs/Atualizacao), FTP (pyftpdlib, mesma pasta) e Google Drive (stubs/GoogleDrive),
+    /// todos iniciados por stubs/iniciar.sh. Cada teste publica o zip nos substitutos e o apaga no fim.
+    /// </summary>
+    public class DownloadTests : IDisposable
+    {
+        #region Preparação
+
+        private readonly string sistema = "teste" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly byte[] zip = Enumerable.Range(0, 300000).Select(i => (byte)(i * 7)).ToArray();
+        private readonly string destino = Path.GetTempFileName();
+
+        public DownloadTests()
+        {
+            Substitutos.Apontar();
+        }
+
+        public void Dispose()
+        {
+            Substitutos.Despublicar(sistema.ToLower() + ".zip");
+            File.Delete(destino);
+        }
+
+        private Up3AsyncServidor Servidor(string protocolo)
+        {
+            return new Up3AsyncData().GetServerCollection().First(s => s.TpProtocolo == protocolo);
+        }
+
+        private static MethodInfo Metodo(string nome)
+        {
+            return typeof(Up3Async).GetMethod(nome, BindingFlags.NonPublic | BindingFlags.Instance);
+        }
+
+        #endregion
+
+        #region Testes
+
+        [Fact]
+        public void Up3AsyncBaixaAVersaoNovaDoPrimeiroServidor()
+        {
+            // Up3Async monta o caminho com '\' (Windows), que sob o Mono fica no nome do arquivo.
+            string baixado = Funcoes.getPathByAssembly() + @"Up3Async\" + sistema + "-1.zip";
+            Substitutos.Publicar(sistema.ToLower() + ".zip", zip);
+            typeof(AppConfiguracao).GetMethod("setSqSistema", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { 12 });
+
+            try
+            {
+                // O trabalho do BackgroundWorker que Start liga ao temporizador, com o nome do
+                // sistema que Start lê do executável (o host dos testes não tem um).
+                Up3Async up3 = new Up3Async();
+                typeof(Up3Async).GetField("softwareName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(up3, sistema);
+                DoWorkEventArgs trabalho = new DoWorkEventArgs(null);
+                Metodo("BgwVersao_DoWork").Invoke(up3, new object[] { null, trabalho });
+                Metodo("BgwVersao_RunWorkerCompleted").Invoke(up3, new object[] { null, new RunWorkerCompletedEventArgs(trabalho.Result, null, false) });
+
+                Assert.Equal(zip, File.ReadAllBytes(baixado));
+                Assert.False(File.Exists(baixado.Replace(".zip", ".tmp")));
+
+                // Já baixada: a próxima consulta não baixa de novo.
+                trabalho = new DoWorkEventArgs(null);
+                Metodo("BgwVersao_DoWork").Invoke(up3, new object[] { null, trabalho });
+                Assert.Null(trabalho.Result);
+            }
+            finally
+            {
+                File.Delete(baixado);
+            }
+        }
+
+        [Fact]
+        public void HttpBaixaOZipOuAvisaAFalha()
+        {
+            Substitutos.Publicar(sistema.ToLower() + ".zip", zip);
+            DownloadByHttp http = new DownloadByHttp();
+            bool iniciado = false;
+            AsyncCompletedEventArgs fim = null;
+            http.StartedBytesTransferred += (s, e) => iniciado = true;
+            http.DownloadFileCompleted += (s, e) => fim = e;
+
+            http.Download(Servidor("http"), sistema, destino);
+
+            Assert.True(iniciado);
+            Assert.Null(fim.Error);
+            Assert.Equal(zip, File.ReadAllBytes(destino));
+
+            http.Download(Servidor("http"), "inexistente", destino);
+            Assert.IsType<System.Net.WebException>(fim.Error);
+        }
+
+        [Fact]
+        public void FtpBaixaOZipComProgressoOuAvisaAFalha()
+        {
+            Substitutos.Publicar(sistema.ToLower() + ".zip", zip);
+            DownloadByFtp ftp = new DownloadByFtp();
+            int iniciado = 0;
+            AsyncCompletedEventArgs fim = null;
+            ftp.StartedBytesTransferred += (s, e) => iniciado++;
+            ftp.DownloadFileCompleted += (s, e) => fim = e;
+
+            ftp.Download(Servidor("ftp"), sistema, destino);
+
+            Assert.Equal(1, iniciado);
+            Assert.Null(fim.Error);
+            Assert.Equal(zip, File.ReadAllBytes(destino));
+
+            // Senha gravada errada (a cifrada de "ged" é a do servidor 2).
+            Up3AsyncServidor errado = Servidor("ftp");
+            errado.DsSenha = new _ixvivex.Funcoes.clsCriptografia()._ixvivexCriptografa("errada");
+            ftp.Download(errado, sistema, destino);
+            Assert.NotNull(fim.Error);
+        }
+
+        [Fact]
+        public void GoogleBaixaOZipComProgressoESemArquivoNaoAvisa()
+        {
+            Substitutos.Publicar(sistema.ToLower() + ".zip", zip);
+            DonwloadByGoogle google = new DonwloadByGoogle();
+            bool iniciado = false;
+            AsyncCompletedEventArgs fim = null;
+            google.StartedBytesTransferred += (s, e) => iniciado = true;
+            google.DownloadFileCompleted += (s, e) => fim = e;
+
+            google.Download(sistema.ToUpper(), destino);
+
+            Assert.True(iniciado);
+            Assert.Null(fim.Error);
+            Assert.Equal(zip, File.ReadAllBytes(destino));
+
+            // Sem o zip na pasta: nenhum aviso, e o Up3Async passa ao próximo servidor.
+            fim = null;
+            google.Download("inexistente", destino);
+            Assert.Null(fim);
+        }
+
+        [Fact]
+        public void FtpClientConectaConsultaEBaixa()
+        {
+            Substitutos.Publicar(sistema + ".zip", zip);
+            FtpClient cliente = new FtpClient();
+
+            Exception erro = Assert.Throws<Exception>(() => cliente.Connect("127.0.0.1", "ged", "errada"));
+            Assert.Equal("Não foi possível a conexão com o servidor! Observe sua conexão com a Internet e tente novamente.", erro.Message);
+
+            cliente.Connect("127.0.0.1", "ged", "ged");
+            FtpFile arquivo = cliente.FileInfo(sistema + ".zip");
+            Assert.True(arquivo.Exists);
+            Assert.Equal(zip.Length, arquivo.Size);
+
+            FtpFile ausente = cliente.FileInfo("inexistente.zip");
+            Assert.False(ausente.Exists);
+            Assert.Equal(0, ausente.Size);
+
+            cliente.DownloadFile(sistema + ".zip", destino);
+            Assert.Equal(zip, File.ReadAllBytes(destino));
+        }
+
+        [Fact]
+        public void UpdateUp3TrocaOAtualizadorEMarcaAVersao()
+        {
+            // up3Path é C:\alriRia\Up3\: sob o Mono, um prefixo de nome na pasta atual.
+            string up3 = @"C:\alriRia\Up3\";
+            File.WriteAllText(up3 + "Up3.exe", "antigo");
+            Substitutos.Publicar("NewUp3.zip", zip);
+
+            try
+            {
+                using (UpdateUp3 update = new UpdateUp3())
+                {
+                    update.StartDownload();
+                    Substitutos.Esperar(() => File.Exists(up3 + "Up3.ver"));
+                }
+
+                Assert.Equal(zip, File.ReadAllBytes(up3 + "Up3.exe"));
+                Assert.False(File.Exists(up3 + "NewUp3.zip"));
+            }
+            finally
+            {
+                Substitutos.Despublicar("NewUp3.zip");
+                foreach (string arquivo in new[] { "Up3.exe", "Up3.ver", "NewUp3.zip" })
+                {
+                    File.Delete(up3 + arquivo);
+                }
+            }
+        }
+
+        [Fact]
+        public void IpLocalizationLeALocalizacaoOuFicaVazio()
+        {
+            IpDetails ip = IpLocalization.getIpDetails("200.128.1.1");
+
+            Assert.Equal("200.128.1.1", ip.IP);
+            Assert.Equal("Brasil", ip.Country);
+            Assert.Equal("Bahia", ip.State);
+            Assert.Equal("Salvador", ip.City);
+            Assert.Equal("-12.9711", ip.Latitude);
+            Assert.Equal("-38.5108", ip.Longitude);
+            Assert.Equal("Universidade Federal da Bahia", ip.Organization);
+            Assert.Equal("AS1916 Rede Nacional de Ensino e Pesquisa", ip.HostName);
+
+            // Consulta recusada pelo serviço (status "fail"): nenhum campo preenchido.
+            ip = IpLocalization.getIpDetails("8.8.8.8");
+            Assert.Null(ip.IP);
+            Assert.Null(ip.City);
+        }
+
+        #endregion
+    }
+}

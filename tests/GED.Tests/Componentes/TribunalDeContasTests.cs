@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using _ixvivex.Tauro.Components.TribunalDeContas;
+using GED.Tests.RegrasDeNegocio;
+using Xunit;
+
+namespace GED.Tests.Componentes
+{
+    /// <summary>
+    /// O envio de arquivos ao e-TCM (Tribunal de Contas dos Municípios da Bahia), contra o substituto
+    /// stubs/ETCM iniciado por stubs/iniciar.sh (usuário 11111111111, senha 123456, em usuarios.conf).
+    /// </summary>
+    public class TribunalDeContasTests
+    {
+        #region Auxiliares
+
+        private static string Porta
+        {
+            get { return Environment.GetEnvironmentVariable("GED_ETCM_PORT") ?? "5087"; }
+        }
+
+        private static ETCMBahia Portal(string senha, List<ETCMBahia.WebRequestStatus> situacoes)
+        {
+            ETCMBahia.Endereco = "http://127.0.0.1:" + Porta + "/epp";
+            ETCMBahia portal = new ETCMBahia("11111111111", senha);
+            portal.WebRequestChanged += (s, situacao) => situacoes.Add(situacao);
+            return portal;
+        }
+
+        #endregion
+
+        [Fact]
+        public void UsuarioTribunalGuardaASenhaCifradaELeDeVolta()
+        {
+            string cnpj = BancoDeTeste.NovoCnpj();
+            new UsuarioTribunal { NuCnpj = cnpj, NuCpfUsuario = "11111111111", NuCpfTribunal = "22222222222", DsSenha = "primeira" }.Salvar();
+            new UsuarioTribunal { NuCnpj = cnpj, NuCpfUsuario = "11111111111", NuCpfTribunal = "33333333333", DsSenha = "segredo" }.Salvar();
+
+            object gravada = BancoDeTeste.Escalar("SELECT ds_senha FROM usuario_tribunal WHERE nu_cnpj = @nu_cnpj", "@nu_cnpj", cnpj);
+            Assert.NotEqual("segredo", gravada);
+
+            UsuarioTribunal usuario = new UsuarioTribunal(cnpj, "11111111111");
+            Assert.Equal("segredo", usuario.DsSenha);
+            Assert.Equal("33333333333", usuario.NuCpfTribunal);
+
+            // Sem cadastro: senha vazia e nenhum CPF do tribunal.
+            UsuarioTribunal outro = new UsuarioTribunal(cnpj, "44444444444");
+            Assert.Equal("", outro.DsSenha);
+            Assert.Null(outro.NuCpfTribunal);
+        }
+
+        [Fact]
+        public void TransmiteUmPdfAUmaPrestacaoPendente()
+        {
+            var situacoes = new List<ETCMBahia.WebRequestStatus>();
+            ETCMBahia portal = Portal("123456", situacoes);
+
+            Assert.True(portal.Autenticate());
+            Assert.Equal(new[] { ETCMBahia.WebRequestStatus.Autenticating, ETCMBahia.WebRequestStatus.Autenticated }, situacoes.ToArray());
+
+            List<PrestacaoContas> pendentes = portal.PrestacaoContasCollection;
+            Assert.NotEmpty(pendentes);
+            Assert.All(pendentes, p => Assert.Equal("Pendente", p.Status));
+            PrestacaoContas mensal = pendentes.First(p => p.Periodicidade == "Mensal");
+
+            // As acentuações chegam corrigidas e o "(Obrigatório)" sai do nome.
+            List<ClassificacaoDocumento> classificacoes = portal.getClassificacaoDocumentos(mensal.Indice);
+            Assert.Equal(new[] { "Balancete Mensal", "Folha de Pagamento", "(Facultativo) Relação de Contratos", "(Facultativo) Extratos Bancários" }, classificacoes.Select(c => c.Classificacao));
+            Assert.Equal(new[] { 0, 1, 2, 3 }, classificacoes.Select(c => c.Indice));
+
+            string nome = "balancete-" + Guid.NewGuid().ToString("N") + ".pdf";
+            byte[] pdf = Encoding.ASCII.GetBytes("%PDF-1.4\n%teste\n%%EOF\n");
+            Assert.True(portal.Upload(pdf, nome, classificacoes[2].Indice));
+
+            string pasta = Environment.GetEnvironmentVariable("GED_ETCM_PASTA") ?? "/tmp/ged-etcm";
+            string gravado = Path.Combine(pasta, "11111111111", mensal.Competencia.Replace('/', '-'), "Relação de Contratos", nome);
+            Assert.Equal(pdf, File.ReadAllBytes(gravado));
+
+            // Um arquivo que não é PDF é recusado pelo portal.
+            Assert.False(portal.Upload(Encoding.ASCII.GetBytes("texto"), "nota.txt", 0));
+        }
+
+        [Fact]
+        public void LoginRecusadoEPortalForaDoArSoAvisam()
+        {
+            var situacoes = new List<ETCMBahia.WebRequestStatus>();
+            ETCMBahia portal = Portal("errada", situacoes);
+
+            Assert.False(portal.Autenticate());
+            Assert.Equal(ETCMBahia.WebRequestStatus.LoginFailed, situacoes.Last());
+            Assert.Throws<Exception>(() => portal.PrestacaoContasCollection);
+
+            // A segunda tentativa, com a senha corrigida, manda os campos uma vez só.
+            portal.Password = "123456";
+            Assert.True(portal.Autenticate());
+
+            ETCMBahia.Endereco = "http://127.0.0.1:1/epp";
+            ETCMBahia foraDoAr = new ETCMBahia("11111111111", "123456");
+            foraDoAr.WebRequestChanged += (s, situacao) => situacoes.Add(situacao);
+            Assert.False(foraDoAr.Autenticate());
+            Assert.Equal(ETCMBahia.WebRequestStatus.LoginFailed, situacoes.Last());
+            ETCMBahia.Endereco = "http://127.0.0.1:" + Porta + "/epp";
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace GED.Tests.Principal
+{
+    /// <summary>
+    /// Auxiliares para conduzir as janelas do GED: responder a um diálogo modal quando ele abre,
+    /// esperar uma condição com a fila de mensagens rodando, clicar botões e ler campos privados.
+    /// </summary>
+    internal static class Tela
+    {
+        public static void Quando<T>(Action<T> acao) where T : Form
+        {
+            Timer timer = new Timer { Interval = 100 };
+            DateTime limite = DateTime.Now.AddSeconds(30);
+            timer.Tick += (s, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form != null || DateTime.Now > limite)
+                {
+                    timer.Dispose();
+                    if (form != null)
+                    {
+                        acao(form);
+                    }
+                }
+            };
+            timer.Start();
+        }
+
+        public static bool Esperar(Func<bool> condicao, int segundos = 30)
+        {
+            DateTime limite = DateTime.Now.AddSeconds(segundos);
+            while (!condicao() && DateTime.Now < limite)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return condicao();
+        }
+
+        public static void Clicar(Control raiz, string nome)
+        {
+            ((Button)raiz.Controls.Find(nome, true)[0]).PerformClick();
+        }
+
+        public static T Controle<T>(Control raiz, string nome) where T : Control
+        {
+            return (T)raiz.Controls.Find(nome, true)[0];
+        }
+
+        public static T Campo<T>(object objeto, string nome)
+        {
+            return (T)objeto.GetType().GetField(nome, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(objeto);
+        }
+    }
+}
