@@ -11,13 +11,18 @@ namespace GED.Tests.Principal
     /// </summary>
     internal static class Tela
     {
-        public static void Quando<T>(Action<T> acao) where T : Form
+        /// <summary>
+        /// Roda a ação no formulário T assim que ele estiver visível; achar o localiza (por padrão,
+        /// entre os abertos).
+        /// </summary>
+        public static void Quando<T>(Action<T> acao, Func<T> achar = null) where T : Form
         {
             Timer timer = new Timer { Interval = 100 };
             DateTime limite = DateTime.Now.AddSeconds(30);
             timer.Tick += (s, e) =>
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T form = achar != null ? achar() : Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                form = form != null && form.Visible ? form : null;
                 if (form != null || DateTime.Now > limite)
                 {
                     timer.Dispose();

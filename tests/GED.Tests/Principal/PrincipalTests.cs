@@ -1,0 +1,269 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using _ixvivex.Dominus;
+using _ixvivex.GEDBusinessRules;
+using _ixvivex.Report;
+using _ixvivex.Tauro;
+using _ixvivex.Tauro.Components;
+using _ixvivex.Tauro.Components.ApplicationSettings;
+using DevComponents.DotNetBar;
+using GED.Tests.RegrasDeNegocio;
+using Xunit;
+
+namespace GED.Tests.Principal
+{
+    /// <summary>
+    /// A janela principal do GED com o usuário e a unidade gestora dos dados da primeira execução
+    /// (CPF 11111111111, unidade 11222333000181): a escolha da unidade, o painel, as permissões, o
+    /// certificado e os relatórios. Roda sob xvfb-run; os diálogos modais são respondidos por Tela.
+    /// </summary>
+    public class PrincipalTests : IDisposable
+    {
+        #region Preparação
+
+        private const string Cnpj = "11222333000181";
+        private const string Cpf = "11111111111";
+
+        private readonly frmPrincipal principal;
+
+        /// <summary>
+        /// Abre a janela como Program.Main depois do login e escolhe a unidade no UGBox do início.
+        /// </summary>
+        public PrincipalTests()
+        {
+            RuntimeInfo.Instance.NuCpf = Cpf;
+            Usuario usuario = new Login("GED", "Gestão Eletrônica de Documentos", 12).Autenticar(Cpf, "123456");
+
+            Tela.Quando(ug => Tela.Clicar(ug, "btnSelecionar"), () => principal == null ? null : Campo<UGBox>("ugBox"));
+            principal = new frmPrincipal(usuario);
+            principal.Show();
+            Assert.True(Tela.Esperar(() => Campo<ToolStripMenuItem>("lblUnidadeGestora").Visible && !Ocupado()));
+        }
+
+        public void Dispose()
+        {
+            principal.Dispose();
+            BancoDeTeste.Executar("delete from usuario_permissao where nu_cnpj = @c", "@c", Cnpj);
+            BancoDeTeste.Executar("delete from certificado_digital where nu_cnpj = @c", "@c", Cnpj);
+        }
+
+        private T Campo<T>(string nome)
+        {
+            return Tela.Campo<T>(principal, nome);
+        }
+
+        private bool Ocupado()
+        {
+            return Campo<System.ComponentModel.BackgroundWorker>("bgwCertificate").IsBusy || Campo<System.ComponentModel.BackgroundWorker>("bgwUsuarioPermissao").IsBusy;
+        }
+
+        #endregion
+
+        #region Testes
+
+        [Fact]
+        public void UnidadeEscolhidaPeloMenuPreencheOPainel()
+        {
+            Assert.Equal("BA | Prefeitura Municipal de Exemplo", Campo<ToolStripMenuItem>("lblUnidadeGestora").Text);
+            Assert.Equal(Cnpj, RuntimeInfo.Instance.NuCnpj);
+
+            object id = BancoDeTeste.Escalar("insert into docgrid (nu_cnpj, nm_arquivo, nu_paginas, nu_bytes) values (@c, 'painel.pdf', 7, 2048) returning id_docgrid", "@c", Cnpj);
+            try
+            {
+                StartPage esperado = new StartPage { NuCnpj = Cnpj };
+                esperado.getStatistics();
+                Assert.True(esperado.TotalPaginasHoje >= 7);
+
+                Campo<DataGridView>("gvTopPagina").DataSource = null;
+                EscolherUnidadePeloMenu();
+                Assert.True(Tela.Esperar(() => Campo<DataGridView>("gvTopPagina").DataSource != null
+                    && Campo<System.Windows.Forms.Label>("lblTotalPaginaHoje").Text == esperado.TotalPaginasHoje.ToString()
+                    && Campo<System.Windows.Forms.DataVisualization.Charting.Chart>("chartArquivoAno").Series[0].Points.Count == 12));
+                Assert.Equal(esperado.TotalArquivos.ToString(), Campo<LabelX>("lblTotalArquivo").Text);
+                Assert.Equal(esperado.TotalDiretorios.ToString(), Campo<LabelX>("lblTotalDiretorio").Text);
+                Assert.Contains("painel.pdf", ((DataTable)Campo<DataGridView>("gvTopPagina").DataSource).Rows.Cast<DataRow>().Select(r => r["nm_arquivo"]));
+            }
+            finally
+            {
+                BancoDeTeste.Executar("delete from docgrid where id_docgrid = @id", "@id", id);
+            }
+        }
+
+        [Fact]
+        public void IndexacaoGravadaCarregadaNaSelecaoEFiltrada()
+        {
+            string chave = Guid.NewGuid().ToString();
+            object sqDiretorio = BancoDeTeste.Escalar("insert into diretorio (nu_cnpj, nm_diretorio, nu_key) values (@c, 'Indexação', @k) returning sq_diretorio", "@c", Cnpj, "@k", chave);
+            object idDocGrid = BancoDeTeste.Escalar("insert into docgrid (nu_cnpj, sq_diretorio, nm_arquivo, nu_key, sq_sistema, sg_formulario) values (@c, @d, 'contrato.pdf', @k, 12, 'frmPrincipal') returning id_docgrid", "@c", Cnpj, "@d", sqDiretorio, "@k", chave);
+            object idGrupo = BancoDeTeste.Escalar("insert into grupo (nu_cnpj, nm_grupo) values (@c, 'Contratos') returning id_grupo", "@c", Cnpj);
+            object sqModalidade = BancoDeTeste.Escalar("insert into grupo_atributo (nu_cnpj, id_grupo, nm_atributo) values (@c, @g, 'Modalidade') returning sq_atributo", "@c", Cnpj, "@g", idGrupo);
+            object sqPregao = BancoDeTeste.Escalar("insert into grupo_atributo (nu_cnpj, id_grupo, sq_atributopai, nm_atributo) values (@c, @g, @p, 'Pregão') returning sq_atributo", "@c", Cnpj, "@g", idGrupo, "@p", sqModalidade);
+            BancoDeTeste.Executar("insert into grupo_atributo (nu_cnpj, id_grupo, nm_atributo) values (@c, @g, 'Número')", "@c", Cnpj, "@g", idGrupo);
+            try
+            {
+                Campo<SuperTabControl>("superTabControl1").SelectedTabIndex = 1;
+                DocGrid docGrid = Campo<DocGrid>("docGrid");
+                var gv = Campo<DevComponents.DotNetBar.SuperGrid.SuperGridControl>("gvIndexacao").PrimaryGrid;
+                EscolherUnidadePeloMenu();
+                AdvTreeSelecionar(sqDiretorio.ToString());
+                Action<bool> abrirDocumento = recarregar =>
+                {
+                    if (recarregar)
+                    {
+                        docGrid.RefreshDocGrid();
+                    }
+                    Assert.True(Tela.Esperar(() => docGrid.ItemsCollection.Count == 1));
+                    docGrid.ItemsCollection[0].Selected = true;
+                    Assert.True(Tela.Esperar(() => Campo<ToolStripLabel>("lblDocumento").Text == "contrato.pdf"));
+                };
+
+                abrirDocumento(false);
+                Campo<DevComponents.DotNetBar.Controls.ComboBoxEx>("cbbGrupo").SelectedValue = idGrupo;
+                Assert.Equal(new[] { "Modalidade", "Número" }, gv.Rows.Select(r => r.GridPanel.GetCell(r.Index, gv.Columns["nm_atributo"].ColumnIndex).Value.ToString()));
+                var lista = (DevComponents.DotNetBar.SuperGrid.GridComboBoxExEditControl)gv.GetCell(0, gv.Columns["ds_valor"].ColumnIndex).EditControl;
+                Assert.Equal(0, lista.SelectedIndex);
+                gv.GetCell(0, gv.Columns["ds_valor"].ColumnIndex).Value = "Pregão";
+                gv.GetCell(1, gv.Columns["ds_valor"].ColumnIndex).Value = "12/2026";
+                Campo<ToolStripButton>("btnSalvarIndexacao").PerformClick();
+
+                DataTable gravada = new Indexacao { NuCnpj = Cnpj, IdDocgrid = Convert.ToInt32(idDocGrid) }.getIndexacao();
+                Assert.Equal(sqPregao, gravada.Select("sq_atributo = " + sqModalidade).Single()["sq_atributofilho"]);
+                Assert.Equal("12/2026", gravada.Select("nm_atributo = 'Número'").Single()["ds_valor"]);
+
+                // Reaberto, o documento mostra a indexação gravada.
+                abrirDocumento(true);
+                Assert.True(Tela.Esperar(() => gv.Rows.Count == 2 && gv.GetCell(1, gv.Columns["ds_valor"].ColumnIndex).Value.ToString() == "12/2026"));
+                Assert.Equal("Pregão", gv.GetCell(0, gv.Columns["ds_valor"].ColumnIndex).Value);
+
+                // O filtro da pasta pelo valor indexado mostra o documento.
+                Tela.Quando<frmFiltro>(f =>
+                {
+                    DataGridView filtro = Tela.Controle<DataGridView>(f, "gvFiltro");
+                    Tela.Controle<ComboBox>(f, "cbbGrupo").SelectedValue = idGrupo;
+                    filtro.Rows[1].Cells[1].Value = "12/";
+                    Tela.Clicar(f, "btnFiltrar");
+                });
+                docGrid.ItemsCollection.Clear();
+                typeof(frmPrincipal).GetMethod("GedFolders_FiltrarClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(principal, new object[] { null, EventArgs.Empty });
+                Assert.True(Tela.Esperar(() => docGrid.ItemsCollection.Count == 1));
+            }
+            finally
+            {
+                BancoDeTeste.Executar("delete from indexacao where nu_cnpj = @c and id_docgrid = @d", "@c", Cnpj, "@d", idDocGrid);
+                BancoDeTeste.Executar("delete from grupo_atributo where nu_cnpj = @c and id_grupo = @g", "@c", Cnpj, "@g", idGrupo);
+                BancoDeTeste.Executar("delete from grupo where nu_cnpj = @c and id_grupo = @g", "@c", Cnpj, "@g", idGrupo);
+                BancoDeTeste.Executar("delete from docgrid where id_docgrid = @d", "@d", idDocGrid);
+                BancoDeTeste.Executar("delete from diretorio where nu_cnpj = @c and sq_diretorio = @d", "@c", Cnpj, "@d", sqDiretorio);
+            }
+        }
+
+        [Fact]
+        public void PermissoesGravadasValemParaOPainelEODocGrid()
+        {
+            // O root sem permissões gravadas pode tudo.
+            Assert.True(Campo<ToolStripButton>("btnSalvarIndexacao").Available);
+
+            using (frmPermissaoUsuario frm = new frmPermissaoUsuario(Funcoes.Clone(Campo<GedFolders>("gedFolders").TreeView)))
+            {
+                frm.Show();
+                DataTable dt = (DataTable)Tela.Controle<DataGridView>(frm, "gvPermissao").DataSource;
+                DataRow row = dt.Select("nu_cpf = '" + Cpf + "'").Single();
+                row["fl_indexar"] = false;
+                row["fl_excluir"] = false;
+                Tela.Clicar(frm, "btnSalvar");
+                Assert.Equal(DialogResult.OK, frm.DialogResult);
+            }
+
+            EscolherUnidadePeloMenu();
+            Assert.True(Tela.Esperar(() => !Ocupado() && !Campo<ToolStripButton>("btnSalvarIndexacao").Available));
+
+            DocGridPermissions permissoes = Campo<DocGrid>("docGrid").Permissions;
+            Assert.False(permissoes.DocumentDelete);
+            Assert.True(permissoes.DocumentCopy && permissoes.DocumentDownload && permissoes.DocumentImport && permissoes.DocumentRename);
+            Assert.False(Campo<DevComponents.DotNetBar.Controls.ComboBoxEx>("cbbGrupo").Enabled);
+        }
+
+        [Fact]
+        public void CertificadoGravadoECarregadoParaAUnidade()
+        {
+            string pasta = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pasta);
+            string pfx = Path.Combine(pasta, "a1.pfx");
+            Processo("openssl", $"req -x509 -newkey rsa:2048 -nodes -days 30 -subj /CN=GED -keyout {pasta}/k.pem -out {pasta}/c.pem");
+            Processo("openssl", $"pkcs12 -export -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1 -inkey {pasta}/k.pem -in {pasta}/c.pem -out {pfx} -passout pass:segredo");
+
+            using (frmCertificadoDigital frm = new frmCertificadoDigital())
+            {
+                frm.Show();
+                Tela.Controle<TextBox>(frm, "txtArquivo").Text = pfx;
+                Tela.Controle<TextBox>(frm, "txtSenha").Text = "segredo";
+                Tela.Clicar(frm, "btnSalvar");
+                Assert.Equal(DialogResult.OK, frm.DialogResult);
+                Assert.NotNull(frm.Certificate);
+            }
+
+            CertificadoDigital cd = new CertificadoDigital(Cnpj);
+            Assert.Equal(File.ReadAllBytes(pfx), cd.ImCertificado);
+            Assert.Equal("segredo", cd.DsSenha);
+            Assert.Equal(DateTime.Today.AddDays(30), cd.DtValidade.Value.ToLocalTime().Date, TimeSpan.FromDays(1));
+
+            // A troca de unidade carrega o certificado gravado em segundo plano.
+            Campo<DocGrid>("docGrid").Certificate = null;
+            EscolherUnidadePeloMenu();
+            Assert.True(Tela.Esperar(() => !Ocupado() && Campo<DocGrid>("docGrid").Certificate != null));
+        }
+
+        [Fact]
+        public void RelatoriosMostramOsDadosDoPeriodo()
+        {
+            CustomMenu cmRelatorio = Campo<CustomMenu>("cmRelatorio");
+            var abrir = typeof(frmPrincipal).GetMethod("cmRelatorio_MenuItemClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+
+            abrir.Invoke(principal, new object[] { cmRelatorio, new MenuItemClickEventArgs(cmRelatorio.CustomMenuItemCollection.Single(i => (string)i.Tag == "relArquivoAnual.frx")) });
+            Tela.Quando<frmPeriodo>(p => Tela.Clicar(p, "btnOk"));
+            abrir.Invoke(principal, new object[] { cmRelatorio, new MenuItemClickEventArgs(cmRelatorio.CustomMenuItemCollection.Single(i => (string)i.Tag == "relArquivoAnaliticoAnual.frx")) });
+
+            TabControl abas = Viewer.Instance.Controls.OfType<TabControl>().Single();
+            DataTable anual = (DataTable)abas.TabPages[abas.TabCount - 2].Controls.OfType<DataGridView>().Single().DataSource;
+            DataTable analitico = (DataTable)abas.TabPages[abas.TabCount - 1].Controls.OfType<DataGridView>().Single().DataSource;
+            Assert.Equal(12, anual.Rows.Count);
+            Assert.Equal(new StartPage { NuCnpj = Cnpj }.getRelacaoArquivoAnoAnalitico("01/01/" + DateTime.Today.Year + "|" + DateTime.Today.ToString("dd/MM/yyyy")).Rows.Count, analitico.Rows.Count);
+            Assert.Contains("Estado da Bahia", abas.SelectedTab.Controls.OfType<Label>().Select(l => l.Text).Aggregate((a, b) => a + b));
+            Viewer.Instance.Dispose();
+        }
+
+        #endregion
+
+        #region Auxiliares
+
+        private void AdvTreeSelecionar(string nome)
+        {
+            DevComponents.AdvTree.AdvTree tree = Campo<GedFolders>("gedFolders").TreeView;
+            Assert.True(Tela.Esperar(() => tree.Nodes.Find(nome, true).Length == 1));
+            tree.SelectedNode = tree.Nodes.Find(nome, true)[0];
+        }
+
+        private void EscolherUnidadePeloMenu()
+        {
+            Tela.Quando(ug => Tela.Clicar(ug, "btnSelecionar"), () => Campo<UGBox>("ugBox"));
+            Campo<ToolStripMenuItem>("selecionarUnidadeGestoraToolStripMenuItem").PerformClick();
+        }
+
+        private static void Processo(string programa, string argumentos)
+        {
+            using (Process p = Process.Start(new ProcessStartInfo(programa, argumentos) { UseShellExecute = false, RedirectStandardError = true }))
+            {
+                p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                Assert.Equal(0, p.ExitCode);
+            }
+        }
+
+        #endregion
+    }
+}
