@@ -35,8 +35,13 @@ namespace GED.Tests.Atualizacao
 
                 Assert.True(File.Exists(programa));
                 Assert.False(File.Exists(programa.Replace(".exe", ".temp")));
-                int processo = Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(p => p.All(char.IsDigit))
-                    .FirstOrDefault(p => { try { return File.ReadAllText("/proc/" + p + "/cmdline").Contains(programa); } catch (IOException) { return false; } }) is string id ? int.Parse(id) : 0;
+                // O processo iniciado leva um instante para aparecer com a sua linha de comando.
+                int processo = 0;
+                for (int i = 0; i < 100 && processo == 0; i++, System.Threading.Thread.Sleep(100))
+                {
+                    processo = Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(p => p.All(char.IsDigit))
+                        .FirstOrDefault(p => { try { return File.ReadAllText("/proc/" + p + "/cmdline").Contains(programa); } catch (IOException) { return false; } }) is string id ? int.Parse(id) : 0;
+                }
                 Assert.NotEqual(0, processo);
                 System.Diagnostics.Process.GetProcessById(processo).Kill();
             }
