@@ -8,6 +8,9 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using _ixvivex.Tauro.Components;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
+using PdfSharp.Pdf.Signatures;
 
 namespace _ixvivex.Store
 {
@@ -36,7 +39,7 @@ namespace _ixvivex.Store
         public bool ShowProgress { get; set; }
 
         /// <summary>
-        /// Certificado da unidade para assinar os PDFs enviados (a assinatura ainda não é feita).
+        /// Certificado da unidade com que os PDFs enviados são assinados; sem ele, vão sem assinatura.
         /// </summary>
         public Certificate Certificate { get; set; }
 
@@ -235,10 +238,15 @@ namespace _ixvivex.Store
         }
 
         /// <summary>
-        /// Reduz as imagens maiores que o tamanho máximo.
+        /// Reduz as imagens maiores que o tamanho máximo e assina os PDFs com o certificado.
         /// </summary>
         private byte[] Preparar(byte[] conteudo, string extensao)
         {
+            if (Certificate != null && extensao.Equals(".pdf", StringComparison.OrdinalIgnoreCase))
+            {
+                return Assinar(conteudo);
+            }
+
             ImageFormat formato = FormatoDaImagem(extensao);
 
             if (formato != null && larguraMaxima > 0)
@@ -251,6 +259,20 @@ namespace _ixvivex.Store
             }
 
             return conteudo;
+        }
+
+        /// <summary>
+        /// Assina o PDF (SHA-256, CMS) pelo PDFsharp.
+        /// </summary>
+        private byte[] Assinar(byte[] conteudo)
+        {
+            using (PdfDocument documento = PdfReader.Open(new MemoryStream(conteudo), PdfDocumentOpenMode.Modify))
+            {
+                DigitalSignatureHandler.ForDocument(documento, new PdfSharpDefaultSigner(Certificate.Certificado, PdfMessageDigestType.SHA256, null), new DigitalSignatureOptions());
+                var assinado = new MemoryStream();
+                documento.Save(assinado);
+                return assinado.ToArray();
+            }
         }
 
         private static ImageFormat FormatoDaImagem(string extensao)

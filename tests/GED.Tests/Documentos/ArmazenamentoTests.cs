@@ -4,8 +4,13 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using _ixvivex.Store;
+using GED.Tests.Principal;
 using Xunit;
 
 namespace GED.Tests.Documentos
@@ -80,6 +85,36 @@ namespace GED.Tests.Documentos
             {
                 Assert.Equal(new Size(790, 395), baixada.Size);
             }
+            attachFile.Excluir(enviado.FullFileId);
+        }
+
+        [Fact]
+        public void PdfEnviadoComOCertificadoDaUnidadeVoltaAssinado()
+        {
+            string pfx = Path.Combine(pasta, "a1.pfx");
+            PrincipalTests.Processo("openssl", $"req -x509 -newkey rsa:2048 -nodes -days 30 -subj /CN=GED -keyout {pasta}/k.pem -out {pasta}/c.pem");
+            PrincipalTests.Processo("openssl", $"pkcs12 -export -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1 -inkey {pasta}/k.pem -in {pasta}/c.pem -out {pfx} -passout pass:segredo");
+            string caminho = Path.Combine(pasta, "balancete.pdf");
+            using (var documento = new PdfSharp.Pdf.PdfDocument())
+            {
+                documento.AddPage();
+                documento.Save(caminho);
+            }
+            AttachFile attachFile = new AttachFile(unidade) { Certificate = new Certificate(File.ReadAllBytes(pfx), "segredo") };
+
+            StorageFile enviado = attachFile.Upload(new[] { caminho }).Single();
+            byte[] baixado = attachFile.Download(enviado.FullFileId, null).ByteArray;
+
+            // A assinatura (CMS em /Contents) cobre o arquivo todo menos ela mesma, pelo /ByteRange.
+            string texto = Encoding.GetEncoding(28591).GetString(baixado);
+            int[] faixa = Regex.Match(texto, @"/ByteRange\s*\[\s*(\d+) (\d+) (\d+) (\d+)").Groups.Cast<Group>().Skip(1).Select(g => int.Parse(g.Value)).ToArray();
+            Assert.Equal(4, faixa.Length);
+            string hex = texto.Substring(faixa[1] + 1, faixa[2] - faixa[1] - 2);
+            byte[] cms = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
+            var assinatura = new SignedCms(new ContentInfo(baixado.Take(faixa[1]).Concat(baixado.Skip(faixa[2]).Take(faixa[3])).ToArray()), true);
+            assinatura.Decode(cms);
+            assinatura.CheckSignature(true);
+            Assert.Equal(new X509Certificate2(pfx, "segredo").Thumbprint, assinatura.SignerInfos[0].Certificate.Thumbprint);
             attachFile.Excluir(enviado.FullFileId);
         }
 

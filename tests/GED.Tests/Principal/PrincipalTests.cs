@@ -254,7 +254,7 @@ namespace GED.Tests.Principal
             Campo<ToolStripMenuItem>("selecionarUnidadeGestoraToolStripMenuItem").PerformClick();
         }
 
-        private static void Processo(string programa, string argumentos)
+        internal static void Processo(string programa, string argumentos)
         {
             using (Process p = Process.Start(new ProcessStartInfo(programa, argumentos) { UseShellExecute = false, RedirectStandardError = true }))
             {
