@@ -35,7 +35,7 @@ namespace GED.Tests.Principal
         /// </summary>
         private static bool Janela(string titulo, string tecla = null)
         {
-            string comando = "search --sync --name '^" + titulo + "$'" + (tecla == null ? "" : " windowfocus --sync key " + tecla);
+            string comando = "search --sync --onlyvisible --name '^" + titulo + "$'" + (tecla == null ? "" : " windowfocus --sync key " + tecla);
             using (Process p = Process.Start(new ProcessStartInfo("timeout", "60 xdotool " + comando) { UseShellExecute = false, RedirectStandardOutput = true }))
             {
                 p.StandardOutput.ReadToEnd();
@@ -72,7 +72,8 @@ namespace GED.Tests.Principal
                 try
                 {
                     Assert.True(Janela("GED - Login"));
-                    Assert.Equal(1, Funcoes.getVersaoAtual("GED"));
+                    // A janela achada pode ser de outro processo: a versão gravada por este chega logo.
+                    Assert.True(Tela.Esperar(() => { try { return Funcoes.getVersaoAtual("GED") == 1; } catch (Exception) { return false; } }));
                 }
                 finally
                 {
