@@ -65,6 +65,26 @@ namespace GED.Tests.Principal
         }
 
         [Fact]
+        public void VersaoIgualSegueParaOLogin()
+        {
+            Funcoes.setVersaoAtual("GED", 1);
+
+            using (Process ged = Iniciar(""))
+            {
+                try
+                {
+                    Assert.True(Janela("GED - Login"));
+                    Assert.False(ged.HasExited);
+                }
+                finally
+                {
+                    ged.Kill();
+                    ged.WaitForExit();
+                }
+            }
+        }
+
+        [Fact]
         public void ArgumentoGravaAVersaoESegueParaOLogin()
         {
             using (Process ged = Iniciar("1"))
