@@ -38,6 +38,16 @@ esperar_porta()
     return 1
 }
 
+# Roda o comando em segundo plano (log e id nos arquivos dados) e espera a porta aceitar conexões.
+iniciar_servico()
+{
+    local nome="$1" porta="$2" log="$3" pid="$4"
+    shift 4
+    nohup "$@" </dev/null >"$log" 2>&1 &
+    echo $! >"$pid"
+    esperar_porta 127.0.0.1 "$porta" "$nome"
+}
+
 # Encerra o processo cujo id está no arquivo dado (um substituto iniciado antes por este script),
 # se ele ainda for o mesmo programa (a linha de comando contém o texto dado).
 parar_processo()
@@ -128,9 +138,7 @@ parar_sqlserver()
 sqlserver()
 {
     compilar_substituto stubs/SqlServer/SqlServer.csproj /tmp/ged-sqlserver
-    nohup dotnet /tmp/ged-sqlserver/SqlServer.dll </dev/null >/tmp/ged-sqlserver.log 2>&1 &
-    echo $! >/tmp/ged-sqlserver.pid
-    esperar_porta 127.0.0.1 "$GED_SQLSERVER_PORT" "O substituto do SQL Server"
+    iniciar_servico "O substituto do SQL Server" "$GED_SQLSERVER_PORT" /tmp/ged-sqlserver.log /tmp/ged-sqlserver.pid dotnet /tmp/ged-sqlserver/SqlServer.dll
 }
 
 #endregion
@@ -145,9 +153,7 @@ parar_webapi()
 webapi()
 {
     compilar_substituto stubs/WebApi/WebApi.csproj /tmp/ged-webapi
-    nohup mono /tmp/ged-webapi/WebApi.exe </dev/null >/tmp/ged-webapi.log 2>&1 &
-    echo $! >/tmp/ged-webapi.pid
-    esperar_porta 127.0.0.1 "$GED_WEBAPI_PORT" "O substituto do serviço web"
+    iniciar_servico "O substituto do serviço web" "$GED_WEBAPI_PORT" /tmp/ged-webapi.log /tmp/ged-webapi.pid mono /tmp/ged-webapi/WebApi.exe
 }
 
 #endregion
@@ -167,9 +173,7 @@ atualizacao()
     compilar_substituto stubs/TeamViewer/TeamViewer.csproj /tmp/ged-teamviewer
     mkdir -p "$GED_ATUALIZACAO_PASTA/httpdocs/update"
     cp /tmp/ged-teamviewer/Suporte_alriRia_pt-idc3xkd39z.exe "$GED_ATUALIZACAO_PASTA/httpdocs/update/"
-    nohup mono /tmp/ged-atualizacao-http/Atualizacao.exe </dev/null >/tmp/ged-atualizacao.log 2>&1 &
-    echo $! >/tmp/ged-atualizacao.pid
-    esperar_porta 127.0.0.1 "$GED_ATUALIZACAO_PORT" "O substituto das atualizações"
+    iniciar_servico "O substituto das atualizações" "$GED_ATUALIZACAO_PORT" /tmp/ged-atualizacao.log /tmp/ged-atualizacao.pid mono /tmp/ged-atualizacao-http/Atualizacao.exe
 }
 
 parar_ftp_atualizacao()
@@ -181,9 +185,7 @@ parar_ftp_atualizacao()
 ftp_atualizacao()
 {
     mkdir -p "$GED_ATUALIZACAO_PASTA/httpdocs/update"
-    nohup /usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p 21 -d "$GED_ATUALIZACAO_PASTA" -u ged -P ged </dev/null >/tmp/ged-ftp.log 2>&1 &
-    echo $! >/tmp/ged-ftp.pid
-    esperar_porta 127.0.0.1 21 "O servidor FTP"
+    iniciar_servico "O servidor FTP" 21 /tmp/ged-ftp.log /tmp/ged-ftp.pid /usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p 21 -d "$GED_ATUALIZACAO_PASTA" -u ged -P ged
 }
 
 parar_googledrive()
@@ -194,9 +196,7 @@ parar_googledrive()
 googledrive()
 {
     compilar_substituto stubs/GoogleDrive/GoogleDrive.csproj /tmp/ged-googledrive-http
-    nohup mono /tmp/ged-googledrive-http/GoogleDrive.exe </dev/null >/tmp/ged-googledrive.log 2>&1 &
-    echo $! >/tmp/ged-googledrive.pid
-    esperar_porta 127.0.0.1 "$GED_GOOGLEDRIVE_PORT" "O substituto do Google Drive"
+    iniciar_servico "O substituto do Google Drive" "$GED_GOOGLEDRIVE_PORT" /tmp/ged-googledrive.log /tmp/ged-googledrive.pid mono /tmp/ged-googledrive-http/GoogleDrive.exe
 }
 
 #endregion
@@ -212,9 +212,7 @@ parar_openfire()
 openfire()
 {
     compilar_substituto stubs/Openfire/Openfire.csproj /tmp/ged-openfire
-    nohup dotnet /tmp/ged-openfire/Openfire.dll </dev/null >/tmp/ged-openfire.log 2>&1 &
-    echo $! >/tmp/ged-openfire.pid
-    esperar_porta 127.0.0.1 "$GED_XMPP_PORT" "O substituto do Openfire"
+    iniciar_servico "O substituto do Openfire" "$GED_XMPP_PORT" /tmp/ged-openfire.log /tmp/ged-openfire.pid dotnet /tmp/ged-openfire/Openfire.dll
 }
 
 #endregion
@@ -230,9 +228,7 @@ parar_etcm()
 etcm()
 {
     compilar_substituto stubs/ETCM/ETCM.csproj /tmp/ged-etcm-http
-    nohup mono /tmp/ged-etcm-http/ETCM.exe </dev/null >/tmp/ged-etcm.log 2>&1 &
-    echo $! >/tmp/ged-etcm.pid
-    esperar_porta 127.0.0.1 "$GED_ETCM_PORT" "O substituto do e-TCM"
+    iniciar_servico "O substituto do e-TCM" "$GED_ETCM_PORT" /tmp/ged-etcm.log /tmp/ged-etcm.pid mono /tmp/ged-etcm-http/ETCM.exe
 }
 
 #endregion
