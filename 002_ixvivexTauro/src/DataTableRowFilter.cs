@@ -66,6 +66,19 @@ namespace _ixvivex.Tauro
 
             if (palavrasChave.Length != 0)
             {   
+                bool achou = false;
+
+                // The handler is attached only if no column ends in AI yet, that is, on the first
+                // call, before the shadow columns are added below.
+                for (int i = 0; i < dt.Columns.Count; i++)
+                {
+                    if (dt.Columns[i].ColumnName.Substring(dt.Columns[i].ColumnName.Length - 2, 2) == "AI")
+                    {
+                        achou = true;
+                        break;
+                    }
+                }
+
                 for (int i = 0; i < palavrasChave.Length; i++)
                 {
                     // Shadow columns are filled only when first created. After that, the
@@ -81,19 +94,6 @@ namespace _ixvivex.Tauro
                             valorDescodificado = removerAcentos(valorDescodificado);
                             dt.Rows[j][palavrasChave[i] + "AI"] = valorDescodificado;
                         }
-                    }
-                }
-
-                bool achou = false;
-
-                // The handler is attached only if no column ends in AI. Since columns were just
-                // added above, this holds only when none were added.
-                for (int i = 0; i < dt.Columns.Count; i++)
-                {
-                    if (dt.Columns[i].ColumnName.Substring(dt.Columns[i].ColumnName.Length - 2, 2) == "AI")
-                    {
-                        achou = true;
-                        break;
                     }
                 }
 
@@ -139,9 +139,8 @@ namespace _ixvivex.Tauro
         }
 
         /// <summary>
-        /// Encoding to a single-byte code page maps accented letters to plain ones or to '?'.
-        /// Decoding those bytes as UTF-8 then gives back ASCII text. Null or empty input returns
-        /// "".
+        /// Decomposing the text (FormD) splits each accented letter into the plain letter and its
+        /// accent marks, which are then dropped. Null or empty input returns "".
         /// </summary>
         private static string removerAcentos(string input)
         {
@@ -150,9 +149,7 @@ namespace _ixvivex.Tauro
                 return "";
             }
 
-            byte[] tempBytes = System.Text.Encoding.GetEncoding("iso-8859-8").GetBytes(input);
-
-            return System.Text.Encoding.UTF8.GetString(tempBytes);
+            return new string(input.Normalize(System.Text.NormalizationForm.FormD).Where(c => System.Globalization.CharUnicodeInfo.GetUnicodeCategory(c) != System.Globalization.UnicodeCategory.NonSpacingMark).ToArray());
         }
 
         /// <summary>

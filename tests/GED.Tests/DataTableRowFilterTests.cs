@@ -1,4 +1,5 @@
 using System.Data;
+using System.Linq;
 using _ixvivex.Tauro;
 using Xunit;
 
@@ -19,6 +20,39 @@ namespace GED.Tests
             Assert.Equal(1, dt.DefaultView.Count);
             Assert.Equal("Contratos", dt.DefaultView[0]["nm_pasta"]);
             Assert.Equal("nm_pastaAI like '%CONTRATO%'", dt.DefaultView.RowFilter);
+        }
+
+        private static DataTable Cidades()
+        {
+            DataTable dt = new DataTable();
+            dt.Columns.Add("nm_cidade");
+            dt.Rows.Add("São Paulo");
+            dt.Rows.Add("Conceição");
+            dt.Rows.Add("Sertão");
+            return dt;
+        }
+
+        [Fact]
+        public void BuscaSemAcentosAchaONomeAcentuado()
+        {
+            DataTable dt = Cidades();
+
+            DataTableRowFilter.Filter("nm_cidade like '%sao paulo%'", dt);
+
+            Assert.Single(dt.DefaultView.Cast<DataRowView>());
+            Assert.Equal("São Paulo", dt.DefaultView[0]["nm_cidade"]);
+        }
+
+        [Fact]
+        public void LinhaIncluidaDepoisDoPrimeiroFiltroEAchada()
+        {
+            DataTable dt = Cidades();
+            DataTableRowFilter.Filter("nm_cidade like '%conceicao%'", dt);
+
+            dt.Rows.Add("Nova Conceição");
+            DataTableRowFilter.Filter("nm_cidade like '%conceicao%'", dt);
+
+            Assert.Equal(new[] { "Conceição", "Nova Conceição" }, dt.DefaultView.Cast<DataRowView>().Select(r => (string)r["nm_cidade"]));
         }
     }
 }
