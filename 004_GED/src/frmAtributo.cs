@@ -81,6 +81,8 @@ namespace GED
                 object id = row["sq_atributopai"] == DBNull.Value ? row["sq_atributo"] : row["sq_atributopai"];
                 destino.Rows.Add(idGrupo, row["sq_atributo"], id, row["nm_atributo"], false);
             }
+            dtAtributo.AcceptChanges();
+            dtSubAtributo.AcceptChanges();
 
             gvSubAtributo.DataSource = new DataView(dtSubAtributo, "id_atributoPai = 0", "", DataViewRowState.CurrentRows);
             gvAtributo.DataSource = new DataView(dtAtributo, "fl_excluir = false", "", DataViewRowState.CurrentRows);
@@ -90,16 +92,39 @@ namespace GED
         /// <summary>
         /// Linha já gravada: marcada para exclusão (e some da grade); linha nova: removida.
         /// </summary>
-        private static bool Excluir(DataRow row)
+        private static void Excluir(DataRow row)
         {
             if (row["sq_atributo"] == DBNull.Value)
             {
                 row.Delete();
-                return false;
+            }
+            else
+            {
+                row["fl_excluir"] = true;
+            }
+        }
+
+        /// <summary>
+        /// As linhas gravadas que a grade apagou (tecla Delete) voltam marcadas para exclusão; as do
+        /// atributo levam consigo os seus subatributos.
+        /// </summary>
+        private void ExcluirApagadas()
+        {
+            foreach (DataRow row in dtAtributo.Select("", "", DataViewRowState.Deleted))
+            {
+                row.RejectChanges();
+                foreach (DataRow sub in dtSubAtributo.Select("id_atributoPai = " + row["id_atributo"]))
+                {
+                    Excluir(sub);
+                }
+                Excluir(row);
             }
 
-            row["fl_excluir"] = true;
-            return true;
+            foreach (DataRow row in dtSubAtributo.Select("", "", DataViewRowState.Deleted))
+            {
+                row.RejectChanges();
+                Excluir(row);
+            }
         }
 
         private static void Incluir(DataGridView grade)
@@ -152,23 +177,6 @@ namespace GED
             ((DataView)gvSubAtributo.DataSource).RowFilter = "fl_excluir = false and id_atributoPai = " + (id ?? 0);
         }
 
-        private void gvAtributo_UserDeletingRow(object sender, DataGridViewRowCancelEventArgs e)
-        {
-            DataRow row = ((DataRowView)e.Row.DataBoundItem).Row;
-
-            foreach (DataRow sub in dtSubAtributo.Select("id_atributoPai = " + row["id_atributo"]))
-            {
-                Excluir(sub);
-            }
-
-            e.Cancel = Excluir(row);
-        }
-
-        private void gvSubAtributo_UserDeletingRow(object sender, DataGridViewRowCancelEventArgs e)
-        {
-            e.Cancel = Excluir(((DataRowView)e.Row.DataBoundItem).Row);
-        }
-
         private void btnIncluir_Click(object sender, EventArgs e)
         {
             if (dtAtributo != null)
@@ -186,8 +194,9 @@ namespace GED
 
             gvAtributo.EndEdit();
             gvSubAtributo.EndEdit();
+            ExcluirApagadas();
 
-            if (dtAtributo.Select("nm_atributo is null").Length + dtSubAtributo.Select("nm_atributo is null").Length > 0)
+            if (dtAtributo.Select("trim(isnull(nm_atributo, '')) = ''").Length + dtSubAtributo.Select("trim(isnull(nm_atributo, '')) = ''").Length > 0)
             {
                 MessageBox.Show("Informe o nome de todos os atributos.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
@@ -261,7 +270,6 @@ namespace GED
             this.gvAtributo.RowHeadersWidth = 24;
             this.gvAtributo.Size = new Size(270, 270);
             this.gvAtributo.CurrentCellChanged += new EventHandler(this.gvAtributo_CurrentCellChanged);
-            this.gvAtributo.UserDeletingRow += new DataGridViewRowCancelEventHandler(this.gvAtributo_UserDeletingRow);
             //
             // colNmSubAtributo
             //
@@ -280,7 +288,6 @@ namespace GED
             this.gvSubAtributo.Name = "gvSubAtributo";
             this.gvSubAtributo.RowHeadersWidth = 24;
             this.gvSubAtributo.Size = new Size(270, 270);
-            this.gvSubAtributo.UserDeletingRow += new DataGridViewRowCancelEventHandler(this.gvSubAtributo_UserDeletingRow);
             //
             // btnIncluirAtributo e btnIncluirSubAtributo
             //

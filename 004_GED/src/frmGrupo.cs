@@ -70,7 +70,7 @@ namespace GED
             if (gvGrupo.CurrentRow != null &&
                 MessageBox.Show("Excluir o grupo também exclui os seus atributos e indexações. Continuar?", this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
-                gvGrupo.Rows.Remove(gvGrupo.CurrentRow);
+                ((DataRowView)gvGrupo.CurrentRow.DataBoundItem).Row.Delete();
             }
         }
 
@@ -159,6 +159,7 @@ namespace GED
             // btnExcluir
             //
             this.btnExcluir.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            this.btnExcluir.Name = "btnExcluir";
             this.btnExcluir.Location = new Point(93, 284);
             this.btnExcluir.Size = new Size(75, 25);
             this.btnExcluir.Text = "Excluir";

@@ -1,7 +1,10 @@
+using System;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using _ixvivex.GEDBusinessRules;
+using _ixvivex.Tauro.Components;
 using _ixvivex.Tauro.Components.ApplicationSettings;
 using GED.Tests.RegrasDeNegocio;
 using Xunit;
@@ -51,6 +54,88 @@ namespace GED.Tests.Principal
             DataRow filho = dt.Select("nm_atributo = 'Pregão'").Single();
             Assert.Equal(pai["sq_atributo"], filho["sq_atributopai"]);
             Assert.Equal(pai["id_grupo"], Grupo.Consultar("Contratos", new System.Collections.Hashtable { { "nu_cnpj", RuntimeInfo.Instance.NuCnpj } }).Rows[0]["id_grupo"]);
+        }
+
+        /// <summary>
+        /// Responde com resposta a caixa de mensagem quando ela abre; o retorno diz se ela abriu.
+        /// </summary>
+        private static Func<bool> Responder(DialogResult resposta)
+        {
+            bool abriu = false;
+            Tela.Quando<Form>(f => { abriu = true; f.DialogResult = resposta; }, () => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
+            return () => abriu;
+        }
+
+        private static DataGridViewRow Linha(Form form, string grade, string nome)
+        {
+            return Tela.Controle<DataGridView>(form, grade).Rows.Cast<DataGridViewRow>().Single(r => nome.Equals(r.Cells[0].Value));
+        }
+
+        private static string[] Nomes(string sql)
+        {
+            return BancoDeTeste.Tabela(sql + " where nu_cnpj = @c order by 1", "@c", RuntimeInfo.Instance.NuCnpj).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
+        }
+
+        [Fact]
+        public void GrupoExcluidoSaiDoBanco()
+        {
+            RuntimeInfo.Instance.NuCnpj = BancoDeTeste.NovoCnpj();
+            BancoDeTeste.Executar("insert into grupo (nu_cnpj, nm_grupo) values (@c, 'Contratos'), (@c, 'Licitações'), (@c, 'Obras')", "@c", RuntimeInfo.Instance.NuCnpj);
+
+            Tela.Quando<frmGrupo>(frm =>
+            {
+                DataGridView gv = Tela.Controle<DataGridView>(frm, "gvGrupo");
+                gv.CurrentCell = Linha(frm, "gvGrupo", "Licitações").Cells[0];
+                Responder(DialogResult.Yes);
+                Tela.Clicar(frm, "btnExcluir");
+                Assert.Equal(new[] { "Contratos", "Obras" }, gv.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
+                Tela.Clicar(frm, "btnSalvar");
+            });
+
+            Assert.Equal(DialogResult.OK, new Formulario(null, null).ShowDialog(new frmGrupo()));
+            Assert.Equal(new[] { "Contratos", "Obras" }, Nomes("select nm_grupo from grupo"));
+        }
+
+        [Fact]
+        public void AtributoApagadoPelaTeclaDeleteSaiDoBancoComOsSubatributos()
+        {
+            RuntimeInfo.Instance.NuCnpj = BancoDeTeste.NovoCnpj();
+            object idGrupo = BancoDeTeste.Escalar("insert into grupo (nu_cnpj, nm_grupo) values (@c, 'Contratos') returning id_grupo", "@c", RuntimeInfo.Instance.NuCnpj);
+            object sqModalidade = BancoDeTeste.Escalar("insert into grupo_atributo (nu_cnpj, id_grupo, nm_atributo) values (@c, @g, 'Modalidade') returning sq_atributo", "@c", RuntimeInfo.Instance.NuCnpj, "@g", idGrupo);
+            BancoDeTeste.Executar("insert into grupo_atributo (nu_cnpj, id_grupo, sq_atributopai, nm_atributo) values (@c, @g, @p, 'Pregão'), (@c, @g, null, 'Número')", "@c", RuntimeInfo.Instance.NuCnpj, "@g", idGrupo, "@p", sqModalidade);
+
+            Tela.Quando<frmAtributo>(frm =>
+            {
+                DataGridView gv = Tela.Controle<DataGridView>(frm, "gvAtributo");
+                DataGridViewRow linha = Linha(frm, "gvAtributo", "Modalidade");
+                gv.CurrentCell = linha.Cells[0];
+                linha.Selected = true;
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gv, new object[] { new KeyEventArgs(Keys.Delete) });
+                Tela.Clicar(frm, "btnSalvar");
+            });
+
+            Assert.Equal(DialogResult.OK, new Formulario(null, null).ShowDialog(new frmAtributo()));
+            Assert.Equal(new[] { "Número" }, Nomes("select nm_atributo from grupo_atributo"));
+        }
+
+        [Fact]
+        public void AtributoSemNomeNaoEGravado()
+        {
+            RuntimeInfo.Instance.NuCnpj = BancoDeTeste.NovoCnpj();
+            BancoDeTeste.Executar("insert into grupo (nu_cnpj, nm_grupo) values (@c, 'Contratos')", "@c", RuntimeInfo.Instance.NuCnpj);
+            Func<bool> avisou = null;
+
+            Tela.Quando<frmAtributo>(frm =>
+            {
+                Incluir(frm, "btnIncluirAtributo", "gvAtributo", "");
+                avisou = Responder(DialogResult.OK);
+                Tela.Clicar(frm, "btnSalvar");
+                frm.Close();
+            });
+
+            Assert.Equal(DialogResult.Cancel, new Formulario(null, null).ShowDialog(new frmAtributo()));
+            Assert.True(avisou());
+            Assert.Empty(Nomes("select nm_atributo from grupo_atributo"));
         }
 
         [Fact]
