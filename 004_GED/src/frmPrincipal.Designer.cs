@@ -508,6 +508,7 @@ namespace GED
             // splitContainer1: pastas | documentos | indexação
             //
             this.docGrid.SqSistema = 12;
+            this.docGrid.Mode = _ixvivex.Tauro.Components.DocGridMode.Automatic;
             this.docGrid.WorkTrash = true;
             this.docGrid.WorkRecentFiles = true;
             this.docGrid.ParentFormName = "frmPrincipal";

@@ -799,12 +799,15 @@ namespace _ixvivex.Tauro.Components
 
         /// <summary>
         /// Clears the list and all pending changes and disables the toolbar until Keys is set
-        /// again. The tribunal button is shown only when the unit's UF is "BA".
+        /// again; the storage client is made again then, for the unit now chosen. The tribunal
+        /// button is shown only when the unit's UF is "BA".
         /// </summary>
         public void Reset()
         {
             if (loaded)
             {
+                appConfig = null;
+                attachFile = null;
                 tsDocGrid.Enabled = false;
                 lblNoFiles.Visible = true;
                 listView.Items.Clear();

@@ -214,9 +214,10 @@ namespace _ixvivex.Tauro.Components
 
         private Bitmap getIconFile(DocGridFileExtensions fileExtensions)
         {
-            Bitmap icon = null;
+            Bitmap icon = new Bitmap(1, 1);
 
-            // Only pdf has an icon. Other extensions leave the image cell null.
+            // Only pdf has an icon. Other extensions get an empty image: a null cell breaks the
+            // painting of the grid under Mono.
             if (fileExtensions == DocGridFileExtensions.pdf)
                 icon = Resources.icoSmallPdf;
 

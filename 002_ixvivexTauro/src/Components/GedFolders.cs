@@ -85,6 +85,10 @@ namespace _ixvivex.Tauro.Components
         public void Start()
         {
             nodeCopiado = null;
+            if (docGrid != null)
+            {
+                docGrid.Reset();
+            }
             Carregar(null);
         }
 

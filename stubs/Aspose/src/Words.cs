@@ -1,5 +1,5 @@
 // Substituto do Aspose.Words.Document: abre um .doc/.docx de um fluxo e o salva em PDF pelo
-// LibreOffice (libreoffice --headless --convert-to pdf).
+// LibreOffice (libreoffice --headless --convert-to pdf); um PDF é salvo como veio.
 using System;
 using System.IO;
 
@@ -23,6 +23,13 @@ namespace Aspose.Words
 
         public void Save(Stream stream, SaveFormat saveFormat)
         {
+            // Um PDF, que a biblioteca também lê, sai como entrou.
+            if (conteudo.Length > 3 && System.Text.Encoding.ASCII.GetString(conteudo, 0, 4) == "%PDF")
+            {
+                stream.Write(conteudo, 0, conteudo.Length);
+                return;
+            }
+
             string pasta = Path.Combine(Path.GetTempPath(), "aspose-words-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(pasta);
 

@@ -55,7 +55,7 @@ namespace GED.Tests.Documentos
             return saida.ToArray();
         }
 
-        private static MemoryStream Docx(string texto)
+        internal static MemoryStream Docx(string texto)
         {
             var docx = new MemoryStream();
             using (var zip = new ZipArchive(docx, ZipArchiveMode.Create, true))

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
@@ -8,6 +9,7 @@ using System.Windows.Forms;
 using _ixvivex.Dominus;
 using _ixvivex.GEDBusinessRules;
 using _ixvivex.Report;
+using _ixvivex.Store;
 using _ixvivex.Tauro;
 using _ixvivex.Tauro.Components;
 using _ixvivex.Tauro.Components.ApplicationSettings;
@@ -30,6 +32,7 @@ namespace GED.Tests.Principal
         private const string Cpf = "11111111111";
 
         private readonly frmPrincipal principal;
+        private readonly List<string> unidades = new List<string> { Cnpj };
 
         /// <summary>
         /// Abre a janela como Program.Main depois do login e escolhe a unidade no UGBox do início.
@@ -48,6 +51,16 @@ namespace GED.Tests.Principal
         public void Dispose()
         {
             principal.Dispose();
+            foreach (string cnpj in unidades)
+            {
+                BancoDeTeste.Executar("delete from docgrid where nu_cnpj = @c and nm_arquivo like 'teste %'", "@c", cnpj);
+                BancoDeTeste.Executar("delete from diretorio where nu_cnpj = @c and nm_diretorio = 'Pasta de teste'", "@c", cnpj);
+            }
+            foreach (string cnpj in unidades.Skip(1))
+            {
+                BancoDeTeste.Executar("delete from unid_gestora_exercicio where nu_cnpj = @c", "@c", cnpj);
+                BancoDeTeste.Executar("delete from unid_gestora where nu_cnpj = @c", "@c", cnpj);
+            }
             BancoDeTeste.Executar("delete from usuario_permissao where nu_cnpj = @c", "@c", Cnpj);
             BancoDeTeste.Executar("delete from certificado_digital where nu_cnpj = @c", "@c", Cnpj);
         }
@@ -237,9 +250,161 @@ namespace GED.Tests.Principal
             Viewer.Instance.Dispose();
         }
 
+        [Fact]
+        public void DocumentoAdicionadoEGravadoSemAtualizarAPasta()
+        {
+            string[] pasta = NovaPasta(Cnpj);
+            AbrirPasta(Cnpj, pasta[0]);
+
+            Adicionar(Pdf("teste edital.pdf"));
+
+            Assert.True(Tela.Esperar(() => Convert.ToInt32(BancoDeTeste.Escalar("select count(*) from docgrid where nu_key = @k", "@k", pasta[1])) == 1));
+        }
+
+        [Fact]
+        public void TrocaDeUnidadeLimpaOsDocumentosEMostraOTribunalSoNaBA()
+        {
+            string[] pasta = NovaPasta(Cnpj);
+            BancoDeTeste.Executar("insert into docgrid (nu_cnpj, sq_diretorio, nm_arquivo, nu_key, sq_sistema, sg_formulario) values (@c, @d, 'teste ata.pdf', @k, 12, 'frmPrincipal')", "@c", Cnpj, "@d", Convert.ToInt32(pasta[0]), "@k", pasta[1]);
+            string outra = NovaUnidade();
+            DocGrid docGrid = Campo<DocGrid>("docGrid");
+            ToolStripItem tribunal = Tela.Campo<ToolStripDropDownButton>(docGrid, "btnTribunal");
+
+            AbrirPasta(Cnpj, pasta[0]);
+            Assert.True(Tela.Esperar(() => docGrid.ItemsCollection.Count == 1 && tribunal.Available));
+
+            EscolherUnidadePeloMenu(outra);
+            Assert.True(Tela.Esperar(() => !tribunal.Available));
+            Assert.Empty(docGrid.ItemsCollection);
+        }
+
+        [Fact]
+        public void DocumentoAdicionadoDepoisDaTrocaDeUnidadeFicaNaPastaDela()
+        {
+            string outra = NovaUnidade();
+            string[] pasta = NovaPasta(outra);
+            AbrirPasta(Cnpj, NovaPasta(Cnpj)[0]);
+            AbrirPasta(outra, pasta[0]);
+
+            Adicionar(Pdf("teste balancete.pdf"));
+
+            Assert.True(Tela.Esperar(() => Convert.ToInt32(BancoDeTeste.Escalar("select count(*) from docgrid where nu_cnpj = @c and nu_key = @k", "@c", outra, "@k", pasta[1])) == 1));
+            Assert.Contains(new AttachFile(outra).GetAllFiles(outra).Rows.Cast<DataRow>(), r => (string)r["title"] == "teste balancete.pdf");
+        }
+
+        [Fact]
+        public void DocxAbertoDuasVezesNoVisualizador()
+        {
+            StorageFile docx = new AttachFile(Cnpj).Upload(Documentos.LeituraEConversaoTests.Docx("Ata da reunião").ToArray(), "ata.docx", ".docx");
+            DocGrid docGrid = Campo<DocGrid>("docGrid");
+
+            docGrid.OpenFile(docx.FullFileId + ".docx", "ata.docx");
+            Assert.True(Tela.Esperar(() => Tela.Campo<System.Collections.IList>(docGrid, "listDocGridCache").Count == 1, 60));
+            docGrid.OpenFile(docx.FullFileId + ".docx", "ata.docx");
+
+            using (var visualizador = Tela.Campo<_ixvivex.Tauro.Forms.DocGridFileView>(docGrid, "docGridFileView"))
+            {
+                Assert.Equal(2, visualizador.Controls.OfType<TabControl>().Single().TabCount);
+            }
+        }
+
+        [Fact]
+        public void DownloadDeImagemMostraOProgressoSemErro()
+        {
+            string[] pasta = NovaPasta(Cnpj);
+            var png = new MemoryStream();
+            new System.Drawing.Bitmap(20, 20).Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            StorageFile enviado = new AttachFile(Cnpj).Upload(png.ToArray(), "teste foto.png", ".png");
+            BancoDeTeste.Executar("insert into docgrid (nu_cnpj, sq_diretorio, nm_arquivo, gd_arquivo, nu_bytes, nu_key, sq_sistema, sg_formulario) values (@c, @d, 'teste foto.png', @g, @b, @k, 12, 'frmPrincipal')",
+                "@c", Cnpj, "@d", Convert.ToInt32(pasta[0]), "@g", enviado.FullFileId + ".png", "@b", png.Length, "@k", pasta[1]);
+            string destino = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(destino);
+            var erros = new List<Exception>();
+            System.Threading.ThreadExceptionEventHandler anotar = (s, e) => erros.Add(e.Exception);
+            Application.ThreadException += anotar;
+            try
+            {
+                DocGrid docGrid = Campo<DocGrid>("docGrid");
+                AbrirPasta(Cnpj, pasta[0]);
+                Assert.True(Tela.Esperar(() => docGrid.ItemsCollection.Count == 1));
+                docGrid.ItemsCollection[0].Selected = true;
+                Tela.Campo<FolderBrowserDialog>(docGrid, "folderBrowserDialog").SelectedPath = destino;
+                AceitarDialogo();
+                Tela.Campo<ToolStripButton>(docGrid, "btnDownload").PerformClick();
+
+                Assert.True(Tela.Esperar(() => File.Exists(Path.Combine(destino, "teste foto.png"))));
+                Tela.Esperar(() => false, 1);
+                Assert.Empty(erros);
+            }
+            finally
+            {
+                Application.ThreadException -= anotar;
+                Directory.Delete(destino, true);
+            }
+        }
+
         #endregion
 
         #region Auxiliares
+
+        /// <summary>
+        /// Outra unidade gestora do grupo do usuário, fora da BA, apagada no fim do teste.
+        /// </summary>
+        private string NovaUnidade()
+        {
+            string cnpj = BancoDeTeste.NovoCnpj();
+            BancoDeTeste.Executar("insert into unid_gestora (nu_cnpj, nm_unidgestora, sg_uf, sq_grupoempresa) values (@c, 'Câmara Municipal de Teste', 'SE', 1)", "@c", cnpj);
+            BancoDeTeste.Executar("insert into unid_gestora_exercicio (nu_cnpj, sq_sistema, dt_ano) values (@c, 12, 2026)", "@c", cnpj);
+            unidades.Add(cnpj);
+            return cnpj;
+        }
+
+        /// <summary>
+        /// Pasta nova da unidade: { sq_diretorio, nu_key }.
+        /// </summary>
+        private static string[] NovaPasta(string cnpj)
+        {
+            string chave = Guid.NewGuid().ToString();
+            return new[] { BancoDeTeste.Escalar("insert into diretorio (nu_cnpj, nm_diretorio, nu_key) values (@c, 'Pasta de teste', @k) returning sq_diretorio", "@c", cnpj, "@k", chave).ToString(), chave };
+        }
+
+        /// <summary>
+        /// Na aba Documentos, escolhe a unidade pelo menu (a árvore é recarregada) e seleciona a pasta.
+        /// </summary>
+        private void AbrirPasta(string cnpj, string sqDiretorio)
+        {
+            Campo<SuperTabControl>("superTabControl1").SelectedTabIndex = 1;
+            EscolherUnidadePeloMenu(cnpj);
+            AdvTreeSelecionar(sqDiretorio);
+        }
+
+        private static string Pdf(string nome)
+        {
+            string caminho = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), nome);
+            Directory.CreateDirectory(Path.GetDirectoryName(caminho));
+            using (var documento = new PdfSharp.Pdf.PdfDocument())
+            {
+                documento.AddPage();
+                documento.Save(caminho);
+            }
+            return caminho;
+        }
+
+        /// <summary>
+        /// Responde OK ao diálogo de arquivo ou de pasta quando ele abre, com o que já foi preenchido.
+        /// </summary>
+        private static void AceitarDialogo()
+        {
+            Tela.Quando<Form>(f => ((IButtonControl)f.AcceptButton).PerformClick(), () => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm"));
+        }
+
+        private void Adicionar(string caminho)
+        {
+            DocGrid docGrid = Campo<DocGrid>("docGrid");
+            Tela.Campo<OpenFileDialog>(docGrid, "openFileDialog").FileName = caminho;
+            AceitarDialogo();
+            docGrid.AddFiles();
+        }
 
         private void AdvTreeSelecionar(string nome)
         {
@@ -248,10 +413,16 @@ namespace GED.Tests.Principal
             tree.SelectedNode = tree.Nodes.Find(nome, true)[0];
         }
 
-        private void EscolherUnidadePeloMenu()
+        private void EscolherUnidadePeloMenu(string cnpj = Cnpj)
         {
-            Tela.Quando(ug => Tela.Clicar(ug, "btnSelecionar"), () => Campo<UGBox>("ugBox"));
+            Tela.Quando(ug =>
+            {
+                DataGridView gv = Tela.Controle<DataGridView>(ug, "gvUnidade");
+                gv.CurrentCell = gv.Rows.Cast<DataGridViewRow>().Single(r => cnpj.Equals(((DataRowView)r.DataBoundItem)["nu_cnpj"])).Cells[0];
+                Tela.Clicar(ug, "btnSelecionar");
+            }, () => Campo<UGBox>("ugBox"));
             Campo<ToolStripMenuItem>("selecionarUnidadeGestoraToolStripMenuItem").PerformClick();
+            Assert.True(Tela.Esperar(() => !Ocupado()));
         }
 
         internal static void Processo(string programa, string argumentos)
