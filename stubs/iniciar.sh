@@ -15,6 +15,7 @@ export GED_ATUALIZACAO_PASTA="${GED_ATUALIZACAO_PASTA:-/tmp/ged-atualizacao}"
 export GED_GOOGLEDRIVE_PORT="${GED_GOOGLEDRIVE_PORT:-5092}"
 export GED_XMPP_PORT="${GED_XMPP_PORT:-5222}"
 export GED_ETCM_PORT="${GED_ETCM_PORT:-5087}"
+export GED_UP3_PASTA="${GED_UP3_PASTA:-/tmp/ged-up3/}"
 
 #region Utilitários
 
@@ -158,7 +159,7 @@ webapi()
 
 #endregion
 
-#region Substitutos das atualizações (HTTP com ip-api.com, FTP, Google Drive)
+#region Substitutos das atualizações (HTTP com ip-api.com, FTP, Google Drive, atualizador Up3)
 
 parar_atualizacao()
 {
@@ -197,6 +198,15 @@ googledrive()
 {
     compilar_substituto stubs/GoogleDrive/GoogleDrive.csproj /tmp/ged-googledrive-http
     iniciar_servico "O substituto do Google Drive" "$GED_GOOGLEDRIVE_PORT" /tmp/ged-googledrive.log /tmp/ged-googledrive.pid mono /tmp/ged-googledrive-http/GoogleDrive.exe
+}
+
+# Substituto do atualizador (stubs/Up3), na pasta GED_UP3_PASTA onde o GED o inicia e o UpdateUp3 o
+# troca pela versão nova.
+up3()
+{
+    compilar_substituto stubs/Up3/Up3.csproj /tmp/ged-up3-substituto
+    mkdir -p "$GED_UP3_PASTA"
+    cp /tmp/ged-up3-substituto/Up3.exe "$GED_UP3_PASTA"
 }
 
 #endregion
@@ -247,6 +257,7 @@ webapi
 atualizacao
 ftp_atualizacao
 googledrive
+up3
 openfire
 etcm
-echo "Substitutos prontos: PostgreSQL (banco $GED_PG_DATABASE, porta $GED_PG_PORT), SQL Server em 127.0.0.1:$GED_SQLSERVER_PORT, serviço web em 127.0.0.1:$GED_WEBAPI_PORT, atualizações em 127.0.0.1:$GED_ATUALIZACAO_PORT (HTTP) e :21 (FTP), Google Drive em 127.0.0.1:$GED_GOOGLEDRIVE_PORT, Openfire (XMPP) em 127.0.0.1:$GED_XMPP_PORT, e-TCM em 127.0.0.1:$GED_ETCM_PORT."
+echo "Substitutos prontos: PostgreSQL (banco $GED_PG_DATABASE, porta $GED_PG_PORT), SQL Server em 127.0.0.1:$GED_SQLSERVER_PORT, serviço web em 127.0.0.1:$GED_WEBAPI_PORT, atualizações em 127.0.0.1:$GED_ATUALIZACAO_PORT (HTTP) e :21 (FTP), Google Drive em 127.0.0.1:$GED_GOOGLEDRIVE_PORT, atualizador em $GED_UP3_PASTA, Openfire (XMPP) em 127.0.0.1:$GED_XMPP_PORT, e-TCM em 127.0.0.1:$GED_ETCM_PORT."

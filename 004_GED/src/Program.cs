@@ -53,7 +53,7 @@ namespace GED
 
                     if (sc.NrVersao > versaoAtual)
                     {
-                        string Up3 = @"C:\alriria\Up3\Up3.exe";
+                        string Up3 = _ixvivex.Tauro.Funcoes.Configuracao("GED_UP3_PASTA", @"C:\alriria\Up3\") + "Up3.exe";
                         if (System.IO.File.Exists(Up3))
                         {
                             string StrArguments = sc.FtpServidor + " " + sc.FtpUsuario + " " + sc.FtpSenha;

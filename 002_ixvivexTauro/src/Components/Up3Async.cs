@@ -147,6 +147,9 @@ namespace _ixvivex.Tauro.Components
         /// <returns></returns>
         private static string GetOSFriendlyName()
         {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                return Environment.OSVersion.VersionString;
+
             string result = string.Empty;
             ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
             foreach (ManagementObject os in searcher.Get())
@@ -223,8 +226,8 @@ namespace _ixvivex.Tauro.Components
             SistemaConfiguracao builder = Sistema.getVersaoInternet(new AppConfiguracao().SqSistema, true);
             int localVersion = Funcoes.Funcoes.getVersaoAtual(softwareName);
             onlineVersion = builder.NrVersao;
-            string targetTempPath = pathDownload + @"\" + softwareName + "-" + onlineVersion + ".tmp";
-            string targetPath = pathDownload + @"\" + softwareName + "-" + onlineVersion + ".zip";
+            string targetTempPath = Path.Combine(pathDownload, softwareName + "-" + onlineVersion + ".tmp");
+            string targetPath = Path.Combine(pathDownload, softwareName + "-" + onlineVersion + ".zip");
 
             if (onlineVersion > localVersion)
             {

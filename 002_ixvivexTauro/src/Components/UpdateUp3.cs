@@ -12,7 +12,7 @@ namespace _ixvivex.Tauro.Components
         private System.ComponentModel.IContainer components;
 
         private string urlDownload = Funcoes.Funcoes.Configuracao("GED_UP3_URL", @"http://updates.example/update/NewUp3.zip");
-        private string up3Path = @"C:\alriRia\Up3\";
+        private string up3Path = Funcoes.Funcoes.Configuracao("GED_UP3_PASTA", @"C:\alriRia\Up3\");
 
         private System.Net.WebClient webClient = new System.Net.WebClient();
 

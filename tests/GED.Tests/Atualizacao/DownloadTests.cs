@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -7,6 +8,8 @@ using System.Windows.Forms;
 using _ixvivex.Dominus;
 using _ixvivex.Tauro;
 using _ixvivex.Tauro.Components;
+using GED.Tests.Principal;
+using GED.Tests.RegrasDeNegocio;
 using Xunit;
 
 namespace GED.Tests.Atualizacao
@@ -45,6 +48,21 @@ namespace GED.Tests.Atualizacao
             return typeof(Up3Async).GetMethod(nome, BindingFlags.NonPublic | BindingFlags.Instance);
         }
 
+        /// <summary>
+        /// O trabalho do BackgroundWorker que Start liga ao temporizador (consulta a versão e baixa a
+        /// nova) e o seu fim, com o nome do sistema que Start lê do executável (o host dos testes não tem um).
+        /// </summary>
+        private Up3Async Consultar(out DoWorkEventArgs trabalho)
+        {
+            typeof(AppConfiguracao).GetMethod("setSqSistema", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { 12 });
+            Up3Async up3 = new Up3Async();
+            typeof(Up3Async).GetField("softwareName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(up3, sistema);
+            trabalho = new DoWorkEventArgs(null);
+            Metodo("BgwVersao_DoWork").Invoke(up3, new object[] { null, trabalho });
+            Metodo("BgwVersao_RunWorkerCompleted").Invoke(up3, new object[] { null, new RunWorkerCompletedEventArgs(trabalho.Result, null, false) });
+            return up3;
+        }
+
         #endregion
 
         #region Testes
@@ -52,20 +70,12 @@ namespace GED.Tests.Atualizacao
         [Fact]
         public void Up3AsyncBaixaAVersaoNovaDoPrimeiroServidor()
         {
-            // Up3Async monta o caminho com '\' (Windows), que sob o Mono fica no nome do arquivo.
-            string baixado = Funcoes.getPathByAssembly() + @"Up3Async\" + sistema + "-1.zip";
+            string baixado = Path.Combine(Funcoes.getPathByAssembly(), "Up3Async", sistema + "-1.zip");
             Substitutos.Publicar(sistema.ToLower() + ".zip", zip);
-            typeof(AppConfiguracao).GetMethod("setSqSistema", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { 12 });
 
             try
             {
-                // O trabalho do BackgroundWorker que Start liga ao temporizador, com o nome do
-                // sistema que Start lê do executável (o host dos testes não tem um).
-                Up3Async up3 = new Up3Async();
-                typeof(Up3Async).GetField("softwareName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(up3, sistema);
-                DoWorkEventArgs trabalho = new DoWorkEventArgs(null);
-                Metodo("BgwVersao_DoWork").Invoke(up3, new object[] { null, trabalho });
-                Metodo("BgwVersao_RunWorkerCompleted").Invoke(up3, new object[] { null, new RunWorkerCompletedEventArgs(trabalho.Result, null, false) });
+                Up3Async up3 = Consultar(out DoWorkEventArgs trabalho);
 
                 Assert.Equal(zip, File.ReadAllBytes(baixado));
                 Assert.False(File.Exists(baixado.Replace(".zip", ".tmp")));
@@ -79,6 +89,20 @@ namespace GED.Tests.Atualizacao
             {
                 File.Delete(baixado);
             }
+        }
+
+        [Fact]
+        public void Up3AsyncRegistraOInicioEOFimDoDownloadComOSistema()
+        {
+            // Sem o zip publicado: o HTTP começa e falha, o FTP falha antes de começar, o Google não acha.
+            Up3Async up3 = Consultar(out _);
+
+            int download = Tela.Campo<int>(up3, "idDonwload");
+            DataRow registro = BancoDeTeste.Tabela("SELECT id_servidor, ds_versaoos, dt_fim, fl_falha FROM up3async_download WHERE id_download = @id", "@id", download).Rows[0];
+            Assert.Equal(1, registro["id_servidor"]);
+            Assert.Equal(Environment.OSVersion.VersionString, registro["ds_versaoos"]);
+            Assert.NotEqual(DBNull.Value, registro["dt_fim"]);
+            Assert.Equal(true, registro["fl_falha"]);
         }
 
         [Fact]
@@ -171,8 +195,10 @@ namespace GED.Tests.Atualizacao
         [Fact]
         public void UpdateUp3TrocaOAtualizadorEMarcaAVersao()
         {
-            // up3Path é C:\alriRia\Up3\: sob o Mono, um prefixo de nome na pasta atual.
-            string up3 = @"C:\alriRia\Up3\";
+            // Uma pasta só do teste no lugar da de GED_UP3_PASTA, cujo substituto o GED inicia.
+            string pasta = Environment.GetEnvironmentVariable("GED_UP3_PASTA");
+            string up3 = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), sistema)).FullName + Path.DirectorySeparatorChar;
+            Environment.SetEnvironmentVariable("GED_UP3_PASTA", up3);
             File.WriteAllText(up3 + "Up3.exe", "antigo");
             Substitutos.Publicar("NewUp3.zip", zip);
 
@@ -190,10 +216,8 @@ namespace GED.Tests.Atualizacao
             finally
             {
                 Substitutos.Despublicar("NewUp3.zip");
-                foreach (string arquivo in new[] { "Up3.exe", "Up3.ver", "NewUp3.zip" })
-                {
-                    File.Delete(up3 + arquivo);
-                }
+                Environment.SetEnvironmentVariable("GED_UP3_PASTA", pasta);
+                Directory.Delete(up3, true);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using _ixvivex.Tauro;
 using Xunit;
 
@@ -25,9 +26,33 @@ namespace GED.Tests.Principal
             File.Delete(arquivoVersao);
         }
 
-        private static Process Iniciar(string argumentos)
+        /// <summary>
+        /// Inicia o GED; com pastaUp3, ele procura o atualizador nela (GED_UP3_PASTA) e não na do
+        /// substituto posto por stubs/iniciar.sh.
+        /// </summary>
+        private static Process Iniciar(string argumentos, string pastaUp3 = null)
         {
-            return Process.Start(new ProcessStartInfo("mono", "GED.exe " + argumentos) { UseShellExecute = false, WorkingDirectory = Funcoes.getPathByAssembly() });
+            ProcessStartInfo inicio = new ProcessStartInfo("mono", "GED.exe " + argumentos) { UseShellExecute = false, WorkingDirectory = Funcoes.getPathByAssembly() };
+            if (pastaUp3 != null)
+            {
+                inicio.EnvironmentVariables["GED_UP3_PASTA"] = pastaUp3;
+            }
+            return Process.Start(inicio);
+        }
+
+        /// <summary>
+        /// Os argumentos do processo com o id dado (nenhum se ele já terminou).
+        /// </summary>
+        private static string[] LinhaDeComando(string id)
+        {
+            try
+            {
+                return File.ReadAllText("/proc/" + id + "/cmdline").Split('\0');
+            }
+            catch (Exception)
+            {
+                return new string[0];
+            }
         }
 
         /// <summary>
@@ -47,7 +72,7 @@ namespace GED.Tests.Principal
         [Fact]
         public void VersaoInstaladaMenorTerminaNaFaltaDoAtualizador()
         {
-            using (Process ged = Iniciar(""))
+            using (Process ged = Iniciar("", Path.Combine(Path.GetTempPath(), "sem-up3") + Path.DirectorySeparatorChar))
             {
                 try
                 {
@@ -62,6 +87,29 @@ namespace GED.Tests.Principal
                     }
                 }
             }
+        }
+
+        [Fact]
+        public void VersaoInstaladaMenorIniciaOAtualizadorETermina()
+        {
+            // O substituto de stubs/Up3 na pasta GED_UP3_PASTA, com os argumentos de Sistema.getVersaoInternet.
+            string up3 = Funcoes.Configuracao("GED_UP3_PASTA", "") + "Up3.exe";
+            string processo = null;
+
+            using (Process ged = Iniciar(""))
+            {
+                bool terminou = ged.WaitForExit(60000);
+                if (!terminou)
+                {
+                    ged.Kill();
+                }
+                Assert.True(terminou);
+            }
+            Assert.True(Tela.Esperar(() => (processo = Directory.GetDirectories("/proc").Select(Path.GetFileName).FirstOrDefault(id => id.All(char.IsDigit) && LinhaDeComando(id).Contains(up3))) != null));
+            string[] argumentos = LinhaDeComando(processo).SkipWhile(a => a != up3).Skip(1).Take(5).ToArray();
+            Process.GetProcessById(int.Parse(processo)).Kill();
+
+            Assert.Equal(new[] { "GED", "1", "127.0.0.1", "ged", "ged" }, argumentos);
         }
 
         [Fact]
