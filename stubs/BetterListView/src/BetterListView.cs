@@ -1,7 +1,7 @@
 // Substituto do ComponentOwl.BetterListView (BetterListView, BetterListViewItem, as coleções de
 // itens e de selecionados, e o evento de troca de seleção): uma ListView do Windows Forms com
 // itens tipados, contagem de atualização (IsUpdating) e o evento SelectedItemsChanged com os
-// selecionados novos e antigos.
+// selecionados novos.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +15,6 @@ namespace ComponentOwl.BetterListView
     public class BetterListView : ListView
     {
         private int atualizando;
-        private BetterListViewItemCollection selecionadosAntes = new BetterListViewItemCollection();
 
         /// <summary>
         /// Disparado quando os itens selecionados mudam.
@@ -72,9 +71,7 @@ namespace ComponentOwl.BetterListView
             {
                 novos.Add(item);
             }
-            var antigos = selecionadosAntes;
-            selecionadosAntes = novos;
-            SelectedItemsChanged?.Invoke(this, new BetterListViewSelectedItemsChangedEventArgs(BetterListViewSelectionChangeMode.UserInterface, novos, antigos));
+            SelectedItemsChanged?.Invoke(this, new BetterListViewSelectedItemsChangedEventArgs(BetterListViewSelectionChangeMode.Selection, novos, null));
         }
     }
 
@@ -146,27 +143,9 @@ namespace ComponentOwl.BetterListView
             return item;
         }
 
-        public BetterListViewItem Add(string text)
-        {
-            return Add(new BetterListViewItem(text));
-        }
-
         public BetterListViewItem Add(string text, int imageIndex)
         {
             return Add(new BetterListViewItem(text, imageIndex));
-        }
-
-        public void AddRange(IEnumerable<BetterListViewItem> items)
-        {
-            foreach (var item in items.ToList())
-            {
-                Add(item);
-            }
-        }
-
-        public void Remove(BetterListViewItem item)
-        {
-            Lista.Remove(item);
         }
 
         public void RemoveAt(int index)
@@ -177,11 +156,6 @@ namespace ComponentOwl.BetterListView
         public void Clear()
         {
             Lista.Clear();
-        }
-
-        public bool Contains(BetterListViewItem item)
-        {
-            return Lista.Contains(item);
         }
 
         public int IndexOf(BetterListViewItem item)
@@ -239,7 +213,7 @@ namespace ComponentOwl.BetterListView
 
     public enum BetterListViewSelectionChangeMode
     {
-        Undefined, UserInterface, Selection, Keyboard, Mouse
+        Selection
     }
 
     public class BetterListViewSelectedItemsChangedEventArgs : EventArgs
@@ -247,14 +221,10 @@ namespace ComponentOwl.BetterListView
         public BetterListViewSelectedItemsChangedEventArgs(BetterListViewSelectionChangeMode changeMode,
             BetterListViewItemCollection selectedItemsNew, BetterListViewItemCollection selectedItemsOld)
         {
-            ChangeMode = changeMode;
             SelectedItemsNew = selectedItemsNew;
-            SelectedItemsOld = selectedItemsOld;
         }
 
-        public BetterListViewSelectionChangeMode ChangeMode { get; }
         public BetterListViewItemCollection SelectedItemsNew { get; }
-        public BetterListViewItemCollection SelectedItemsOld { get; }
     }
 
     public delegate void BetterListViewSelectedItemsChangedEventHandler(object sender, BetterListViewSelectedItemsChangedEventArgs eventArgs);

@@ -1,6 +1,6 @@
 // Substituto do DevComponents.AdvTree (AdvTree): árvore que desenha os seus nós (sinal de
 // expandir, imagem da ImageList, texto, linhas de ligação), rola, seleciona com mouse e teclado,
-// edita o texto com F2 e dispara os eventos de seleção, expansão, clique e edição.
+// edita o texto com F2 e dispara os eventos de seleção, clique e edição.
 // A licença (LicenseKey) fica sem chave: o valor é guardado e a árvore segue sem licença.
 using System;
 using System.Collections.Generic;
@@ -23,17 +23,10 @@ namespace DevComponents.AdvTree
 
         #region Eventos
 
-        public event AdvTreeNodeCancelEventHandler BeforeNodeSelect;
         public event AdvTreeNodeEventHandler AfterNodeSelect;
-        public event AdvTreeNodeCancelEventHandler BeforeExpand;
-        public event AdvTreeNodeEventHandler AfterExpand;
-        public event AdvTreeNodeCancelEventHandler BeforeCollapse;
-        public event AdvTreeNodeEventHandler AfterCollapse;
         public event TreeNodeMouseEventHandler NodeClick;
         public event TreeNodeMouseEventHandler NodeDoubleClick;
-        public event CellEditEventHandler BeforeCellEdit;
         public event CellEditEventHandler AfterCellEdit;
-        public event CellEditEventHandler AfterCellEditComplete;
 
         #endregion
 
@@ -79,7 +72,7 @@ namespace DevComponents.AdvTree
         public Node SelectedNode
         {
             get { return selectedNode; }
-            set { Selecionar(value, eTreeAction.Code); }
+            set { Selecionar(value); }
         }
 
         private int AlturaLinha
@@ -107,14 +100,6 @@ namespace DevComponents.AdvTree
             foreach (var n in Nodes)
             {
                 n.ExpandAll();
-            }
-        }
-
-        public void CollapseAll()
-        {
-            foreach (var n in Todos(Nodes))
-            {
-                n.Expanded = false;
             }
         }
 
@@ -153,18 +138,6 @@ namespace DevComponents.AdvTree
             Alterada();
         }
 
-        internal void AlternarNo(Node no, bool expandir)
-        {
-            var args = new AdvTreeNodeCancelEventArgs(expandir ? eTreeAction.Expand : eTreeAction.Collapse, no);
-            (expandir ? BeforeExpand : BeforeCollapse)?.Invoke(this, args);
-            if (args.Cancel)
-            {
-                return;
-            }
-            no.DefinirExpandido(expandir);
-            (expandir ? AfterExpand : AfterCollapse)?.Invoke(this, new AdvTreeNodeEventArgs(args.Action, no));
-        }
-
         private static bool EhAncestral(Node ancestral, Node no)
         {
             for (var p = no.Parent; p != null; p = p.Parent)
@@ -177,27 +150,9 @@ namespace DevComponents.AdvTree
             return false;
         }
 
-        private static IEnumerable<Node> Todos(NodeCollection colecao)
-        {
-            foreach (var n in colecao)
-            {
-                yield return n;
-                foreach (var f in Todos(n.Nodes))
-                {
-                    yield return f;
-                }
-            }
-        }
-
-        private void Selecionar(Node no, eTreeAction acao)
+        private void Selecionar(Node no)
         {
             if (no == selectedNode)
-            {
-                return;
-            }
-            var antes = new AdvTreeNodeCancelEventArgs(acao, no);
-            BeforeNodeSelect?.Invoke(this, antes);
-            if (antes.Cancel)
             {
                 return;
             }
@@ -214,7 +169,7 @@ namespace DevComponents.AdvTree
                 MostrarNo(no);
             }
             Invalidate();
-            AfterNodeSelect?.Invoke(this, new AdvTreeNodeEventArgs(acao, no));
+            AfterNodeSelect?.Invoke(this, new AdvTreeNodeEventArgs(no));
         }
 
         #endregion
@@ -390,7 +345,7 @@ namespace DevComponents.AdvTree
                 n.Toggle();
                 return;
             }
-            Selecionar(n, eTreeAction.Mouse);
+            Selecionar(n);
         }
 
         protected override void OnMouseClick(MouseEventArgs e)
@@ -442,17 +397,17 @@ namespace DevComponents.AdvTree
             switch (e.KeyCode)
             {
                 case Keys.Down:
-                    if (i + 1 < linhas.Count) Selecionar(linhas[i + 1], eTreeAction.Keyboard);
+                    if (i + 1 < linhas.Count) Selecionar(linhas[i + 1]);
                     break;
                 case Keys.Up:
-                    if (i > 0) Selecionar(linhas[i - 1], eTreeAction.Keyboard);
+                    if (i > 0) Selecionar(linhas[i - 1]);
                     break;
                 case Keys.Right:
                     if (selectedNode != null && selectedNode.HasChildNodes) selectedNode.Expanded = true;
                     break;
                 case Keys.Left:
                     if (selectedNode != null && selectedNode.Expanded) selectedNode.Expanded = false;
-                    else if (selectedNode?.Parent != null) Selecionar(selectedNode.Parent, eTreeAction.Keyboard);
+                    else if (selectedNode?.Parent != null) Selecionar(selectedNode.Parent);
                     break;
                 case Keys.F2:
                     if (selectedNode != null) EditarNo(selectedNode);
@@ -478,17 +433,11 @@ namespace DevComponents.AdvTree
 
         /// <summary>
         /// Abre uma caixa de texto sobre o nó editável. Enter confirma (AfterCellEdit pode cancelar
-        /// ou trocar o texto, e AfterCellEditComplete avisa o fim); Esc desiste.
+        /// ou trocar o texto); Esc desiste.
         /// </summary>
         internal void EditarNo(Node no)
         {
             if (!no.Editable || editor != null)
-            {
-                return;
-            }
-            var antes = new CellEditEventArgs(no.Cell, eTreeAction.Code, no.Text);
-            BeforeCellEdit?.Invoke(this, antes);
-            if (antes.Cancel)
             {
                 return;
             }
@@ -529,12 +478,11 @@ namespace DevComponents.AdvTree
             Focus();
             if (confirmar && texto != no.Text)
             {
-                var args = new CellEditEventArgs(no.Cell, eTreeAction.Keyboard, texto);
+                var args = new CellEditEventArgs(no.Cell, texto);
                 AfterCellEdit?.Invoke(this, args);
                 if (!args.Cancel)
                 {
                     no.Text = args.NewText;
-                    AfterCellEditComplete?.Invoke(this, new CellEditEventArgs(no.Cell, eTreeAction.Keyboard, no.Text));
                 }
             }
         }

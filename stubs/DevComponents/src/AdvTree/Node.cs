@@ -69,22 +69,10 @@ namespace DevComponents.AdvTree
             {
                 if (expanded != value)
                 {
-                    if (TreeControl != null)
-                    {
-                        TreeControl.AlternarNo(this, value);
-                    }
-                    else
-                    {
-                        expanded = value;
-                    }
+                    expanded = value;
+                    Avisar();
                 }
             }
-        }
-
-        internal void DefinirExpandido(bool valor)
-        {
-            expanded = valor;
-            Avisar();
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
@@ -129,11 +117,6 @@ namespace DevComponents.AdvTree
             get { return Nodes.Count > 0; }
         }
 
-        public bool IsSelected
-        {
-            get { return TreeControl != null && TreeControl.SelectedNode == this; }
-        }
-
         /// <summary>
         /// O caminho do nó: os textos desde a raiz, separados por PathSeparator da árvore.
         /// </summary>
@@ -149,16 +132,6 @@ namespace DevComponents.AdvTree
         #endregion
 
         #region Métodos
-
-        public void Expand()
-        {
-            Expanded = true;
-        }
-
-        public void Collapse()
-        {
-            Expanded = false;
-        }
 
         public void Toggle()
         {
@@ -388,30 +361,14 @@ namespace DevComponents.AdvTree
         }
     }
 
-    public enum eTreeAction
-    {
-        Code, Mouse, Keyboard, Expand, Collapse
-    }
-
     public class AdvTreeNodeEventArgs : EventArgs
     {
-        public AdvTreeNodeEventArgs(eTreeAction action, Node node)
+        public AdvTreeNodeEventArgs(Node node)
         {
-            Action = action;
             Node = node;
         }
 
-        public eTreeAction Action { get; }
         public Node Node { get; }
-    }
-
-    public class AdvTreeNodeCancelEventArgs : AdvTreeNodeEventArgs
-    {
-        public AdvTreeNodeCancelEventArgs(eTreeAction action, Node node) : base(action, node)
-        {
-        }
-
-        public bool Cancel { get; set; }
     }
 
     public class TreeNodeMouseEventArgs : MouseEventArgs
@@ -426,21 +383,18 @@ namespace DevComponents.AdvTree
 
     public class CellEditEventArgs : EventArgs
     {
-        public CellEditEventArgs(Cell cell, eTreeAction action, string newText)
+        public CellEditEventArgs(Cell cell, string newText)
         {
             Cell = cell;
-            Action = action;
             NewText = newText;
         }
 
         public Cell Cell { get; }
-        public eTreeAction Action { get; }
         public string NewText { get; set; }
         public bool Cancel { get; set; }
     }
 
     public delegate void AdvTreeNodeEventHandler(object sender, AdvTreeNodeEventArgs e);
-    public delegate void AdvTreeNodeCancelEventHandler(object sender, AdvTreeNodeCancelEventArgs e);
     public delegate void TreeNodeMouseEventHandler(object sender, TreeNodeMouseEventArgs e);
     public delegate void CellEditEventHandler(object sender, CellEditEventArgs e);
 

@@ -180,11 +180,9 @@ namespace DevComponents.DotNetBar.Controls
             set { verticalLine = value; Invalidate(); }
         }
 
-        public int Thickness { get; set; } = 1;
-
         protected override void OnPaint(PaintEventArgs e)
         {
-            using (var caneta = new Pen(ForeColor, Thickness))
+            using (var caneta = new Pen(ForeColor))
             {
                 if (verticalLine)
                 {
@@ -204,17 +202,16 @@ namespace DevComponents.DotNetBar.Controls
 
     public enum eWarningBoxColorScheme
     {
-        Default, Green, Yellow, Red
+        Red
     }
 
     /// <summary>
     /// Faixa de aviso: imagem, texto (com marcação simples), link de opções e botão de fechar.
-    /// Clicar no link dispara OptionsClick; no X, esconde a faixa e dispara CloseClick.
+    /// Clicar no link dispara OptionsClick; no X, esconde a faixa.
     /// </summary>
     public class WarningBox : Control
     {
         public event EventHandler OptionsClick;
-        public event EventHandler CloseClick;
 
         public WarningBox()
         {
@@ -247,7 +244,7 @@ namespace DevComponents.DotNetBar.Controls
             set { optionsText = value; Invalidate(); }
         }
 
-        public eWarningBoxColorScheme ColorScheme { get; set; } = eWarningBoxColorScheme.Default;
+        public eWarningBoxColorScheme ColorScheme { get; set; }
 
         [Browsable(true)]
         public override string Text
@@ -317,7 +314,6 @@ namespace DevComponents.DotNetBar.Controls
             else if (RetanguloFechar.Contains(e.Location))
             {
                 Visible = false;
-                CloseClick?.Invoke(this, EventArgs.Empty);
             }
         }
 
@@ -394,7 +390,7 @@ namespace DevComponents.DotNetBar.Controls
     /// <summary>
     /// Célula da coluna de progresso: desenha a barra com o percentual.
     /// </summary>
-    public class DataGridViewProgressBarXCell : DataGridViewTextBoxCell
+    internal class DataGridViewProgressBarXCell : DataGridViewTextBoxCell
     {
         public override Type ValueType
         {

@@ -12,52 +12,52 @@ namespace DevComponents.DotNetBar
 
     public enum eDotNetBarStyle
     {
-        OfficeXP, Office2000, VS2005, Office2003, Office2007, StyleManagerControlled, Windows7, Office2010, Metro
+        OfficeXP, Office2000, Office2007, StyleManagerControlled, Metro
     }
 
     public enum eColorSchemePart
     {
-        None, PanelBackground, PanelBackground2, PanelBorder, PanelText, BarDockedBorder, BarBackground, BarBackground2
+        None, PanelBackground, PanelBackground2, PanelBorder, PanelText, BarDockedBorder
     }
 
     public enum eBorderType
     {
-        None, SingleLine, DoubleLine, RaisedInner, Raised, Sunken, Etched, Bump
+        None, SingleLine, RaisedInner
     }
 
     public enum eBorderSide
     {
-        None = 0, Left = 1, Right = 2, Top = 4, Bottom = 8, All = 15
+        Left = 1, Right = 2, Top = 4, Bottom = 8, All = 15
     }
 
     public enum eCornerType
     {
-        Inherit, Square, Rounded, Diagonal, Rectangular
+        Square, Rounded, Rectangular
     }
 
     public enum eStyleBorderType
     {
-        None, Solid, Dash, Dot, DashDot, DashDotDot, Double, Etched, Inset, Outset
+        Solid
     }
 
     public enum eButtonStyle
     {
-        Default, TextOnlyAlways, ImageAndText
+        ImageAndText
     }
 
     public enum ePopupAnimation
     {
-        ManagerControlled, SystemDefault, None, Fade, Slide, Unfold, Random
+        SystemDefault
     }
 
     public enum eButtonColor
     {
-        Flat, Office2007WithBackground, OrangeWithBackground, BlueWithBackground, Orange, Blue, Magenta, BlueOrb
+        Flat, Office2007WithBackground, OrangeWithBackground
     }
 
     public enum eSuperTabStyle
     {
-        Office2007, Office2010BackstageBlue, OneNote2007, VisualStudio2008Dock, VisualStudio2008Document, WinMediaPlayer12
+        VisualStudio2008Document
     }
 
     #endregion
@@ -133,10 +133,10 @@ namespace DevComponents.DotNetBar
         public eCornerType CornerType { get; set; } = eCornerType.Square;
         public Color TextColor { get; set; } = Color.Empty;
         public Color BackColor { get; set; } = Color.Empty;
-        public eStyleBorderType BorderTop { get; set; } = eStyleBorderType.None;
-        public eStyleBorderType BorderBottom { get; set; } = eStyleBorderType.None;
-        public eStyleBorderType BorderLeft { get; set; } = eStyleBorderType.None;
-        public eStyleBorderType BorderRight { get; set; } = eStyleBorderType.None;
+        public eStyleBorderType BorderTop { get; set; }
+        public eStyleBorderType BorderBottom { get; set; }
+        public eStyleBorderType BorderLeft { get; set; }
+        public eStyleBorderType BorderRight { get; set; }
     }
 
     /// <summary>
@@ -147,15 +147,4 @@ namespace DevComponents.DotNetBar
     }
 
     #endregion
-}
-
-namespace DevComponents.DotNetBar.Rendering
-{
-    /// <summary>
-    /// Tabela de cores do Office 2007: o GED só importa o espaço de nomes; existe para guardar
-    /// a escolha de cores de quem a fizer.
-    /// </summary>
-    public class Office2007ColorTable
-    {
-    }
 }

@@ -124,9 +124,9 @@ namespace DevComponents.DotNetBar
     /// </summary>
     public class ButtonItem : BaseItem
     {
-        public eButtonStyle ButtonStyle { get; set; } = eButtonStyle.Default;
+        public eButtonStyle ButtonStyle { get; set; }
 
-        public ePopupAnimation PopupAnimation { get; set; } = ePopupAnimation.ManagerControlled;
+        public ePopupAnimation PopupAnimation { get; set; }
 
         public string OptionGroup { get; set; } = "";
 
@@ -153,14 +153,9 @@ namespace DevComponents.DotNetBar
 namespace DevComponents.DotNetBar.Metro
 {
     /// <summary>
-    /// Ladrilho Metro: título, texto, imagem e cor guardados para o hospedeiro desenhar.
+    /// Ladrilho Metro: um item com texto.
     /// </summary>
     public class MetroTileItem : DevComponents.DotNetBar.BaseItem
     {
-        public string TitleText { get; set; } = "";
-
-        public Image Image { get; set; }
-
-        public Color TileColor { get; set; } = Color.SteelBlue;
     }
 }

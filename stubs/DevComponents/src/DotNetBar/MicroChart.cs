@@ -9,12 +9,7 @@ using System.Windows.Forms;
 
 namespace DevComponents.DotNetBar
 {
-    #region Enumeração e estilo
-
-    public enum eMicroChartType
-    {
-        LineChart, PlotChart, ScatterChart, AreaChart, ColumnChart, BarChart, WinLoseChart, PieChart, SlotChart, BulletGraph, HundredPctBar
-    }
+    #region Estilo
 
     /// <summary>
     /// Estilo do gráfico de 100%: as cores das barras, na ordem dos pontos.
@@ -39,8 +34,6 @@ namespace DevComponents.DotNetBar
         {
             SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true);
         }
-
-        public eMicroChartType ChartType { get; set; } = eMicroChartType.HundredPctBar;
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public HundredPctMicroChartStyle HundredPctChartStyle { get; } = new HundredPctMicroChartStyle();

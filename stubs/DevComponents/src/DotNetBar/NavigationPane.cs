@@ -56,7 +56,7 @@ namespace DevComponents.DotNetBar
         /// <summary>
         /// O botão marcado, cujo painel aparece.
         /// </summary>
-        public ButtonItem CheckedButton
+        private ButtonItem CheckedButton
         {
             get { return BotoesVisiveis().FirstOrDefault(b => b.Checked); }
         }
@@ -147,7 +147,7 @@ namespace DevComponents.DotNetBar
         /// <summary>
         /// Marca o botão (desmarcando os do mesmo grupo) e mostra o seu painel.
         /// </summary>
-        public void Selecionar(ButtonItem botao)
+        private void Selecionar(ButtonItem botao)
         {
             foreach (var b in Items.OfType<ButtonItem>())
             {

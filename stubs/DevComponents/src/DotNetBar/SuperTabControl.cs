@@ -1,6 +1,6 @@
 // Substituto do DevComponents.DotNetBar (SuperTabControl, SuperTabControlPanel, SuperTabItem e a
 // caixa de controle): abas desenhadas numa faixa no alto; clicar numa aba mostra o seu painel
-// (AttachedControl) e dispara SelectedTabChanged.
+// (AttachedControl) e dispara o Click da aba.
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -15,8 +15,6 @@ namespace DevComponents.DotNetBar
     {
         private const int AlturaFaixa = 25;
         private readonly BaseItem raiz = new BaseItem();
-
-        public event EventHandler<SuperTabStripSelectedTabChangedEventArgs> SelectedTabChanged;
 
         public SuperTabControl()
         {
@@ -38,7 +36,7 @@ namespace DevComponents.DotNetBar
         public bool ReorderTabsEnabled { get; set; }
         public Font SelectedTabFont { get; set; }
         public Font TabFont { get; set; }
-        public eSuperTabStyle TabStyle { get; set; } = eSuperTabStyle.Office2007;
+        public eSuperTabStyle TabStyle { get; set; }
 
         private int selectedTabIndex;
         public int SelectedTabIndex
@@ -46,30 +44,17 @@ namespace DevComponents.DotNetBar
             get { return selectedTabIndex; }
             set
             {
-                var antiga = SelectedTab;
                 selectedTabIndex = value;
                 Atualizar();
-                if (antiga != SelectedTab)
-                {
-                    SelectedTabChanged?.Invoke(this, new SuperTabStripSelectedTabChangedEventArgs(antiga, SelectedTab));
-                }
             }
         }
 
-        public SuperTabItem SelectedTab
+        private SuperTabItem SelectedTab
         {
             get
             {
                 var abas = Tabs.OfType<SuperTabItem>().ToList();
                 return selectedTabIndex >= 0 && selectedTabIndex < abas.Count ? abas[selectedTabIndex] : null;
-            }
-            set
-            {
-                int i = Tabs.OfType<SuperTabItem>().ToList().IndexOf(value);
-                if (i >= 0)
-                {
-                    SelectedTabIndex = i;
-                }
             }
         }
 
@@ -200,8 +185,6 @@ namespace DevComponents.DotNetBar
                 (value?.Parent as SuperTabControl)?.Atualizar();
             }
         }
-
-        public Image Image { get; set; }
     }
 
     /// <summary>
@@ -223,21 +206,6 @@ namespace DevComponents.DotNetBar
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public BaseItem MenuBox { get; } = new BaseItem();
-    }
-
-    /// <summary>
-    /// Argumentos da troca de aba.
-    /// </summary>
-    public class SuperTabStripSelectedTabChangedEventArgs : EventArgs
-    {
-        public SuperTabStripSelectedTabChangedEventArgs(BaseItem oldValue, BaseItem newValue)
-        {
-            OldValue = oldValue;
-            NewValue = newValue;
-        }
-
-        public BaseItem OldValue { get; }
-        public BaseItem NewValue { get; }
     }
 
     #endregion

@@ -455,13 +455,3 @@ namespace DevComponents.DotNetBar.SuperGrid
 
     #endregion
 }
-
-namespace DevComponents.DotNetBar.SuperGrid.Style
-{
-    /// <summary>
-    /// Estilo visual de célula: o GED só importa o espaço de nomes.
-    /// </summary>
-    public class CellVisualStyle
-    {
-    }
-}
