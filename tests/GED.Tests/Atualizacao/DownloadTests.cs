@@ -200,19 +200,19 @@ namespace GED.Tests.Atualizacao
         [Fact]
         public void IpLocalizationLeALocalizacaoOuFicaVazio()
         {
-            IpDetails ip = IpLocalization.getIpDetails("200.128.1.1");
+            IpDetails ip = IpLocalization.getIpDetails("192.0.2.10");
 
-            Assert.Equal("200.128.1.1", ip.IP);
+            Assert.Equal("192.0.2.10", ip.IP);
             Assert.Equal("Brasil", ip.Country);
             Assert.Equal("Bahia", ip.State);
             Assert.Equal("Salvador", ip.City);
             Assert.Equal("-12.9711", ip.Latitude);
             Assert.Equal("-38.5108", ip.Longitude);
-            Assert.Equal("Universidade Federal da Bahia", ip.Organization);
-            Assert.Equal("AS1916 Rede Nacional de Ensino e Pesquisa", ip.HostName);
+            Assert.Equal("Instituto Exemplo da Bahia", ip.Organization);
+            Assert.Equal("AS64500 Rede Exemplo de Provedores", ip.HostName);
 
             // Consulta recusada pelo serviço (status "fail"): nenhum campo preenchido.
-            ip = IpLocalization.getIpDetails("8.8.8.8");
+            ip = IpLocalization.getIpDetails("198.51.100.10");
             Assert.Null(ip.IP);
             Assert.Null(ip.City);
         }
