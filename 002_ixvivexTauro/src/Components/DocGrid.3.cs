@@ -9,6 +9,8 @@ using System.Windows.Forms;
 using _ixvivex.Dados.Model;
 using _ixvivex.PDF;
 using _ixvivex.Store;
+using _ixvivex.Tauro.Components.ApplicationSettings;
+using _ixvivex.Tauro.Components.TribunalDeContas;
 using _ixvivex.Tauro.DataManager;
 using _ixvivex.Tauro.Forms;
 using ComponentOwl.BetterListView;
@@ -602,6 +604,127 @@ namespace _ixvivex.Tauro.Components
                 getTotalItens();
             }
             TrashClear?.Invoke(this, EventArgs.Empty);
+        }
+
+        #endregion
+
+        #region Tribunal de Contas
+
+        /// <summary>
+        /// O usuário do tribunal desta unidade e do usuário logado: CPF no tribunal e senha.
+        /// </summary>
+        private void usuárioToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                UsuarioTribunal usuario = new UsuarioTribunal(RuntimeInfo.Instance.NuCnpj, RuntimeInfo.Instance.NuCpf);
+                TextBox txtCpf = new TextBox { Name = "txtCpf", Text = usuario.NuCpfTribunal };
+                TextBox txtSenha = new TextBox { Name = "txtSenha", Text = usuario.DsSenha, UseSystemPasswordChar = true };
+
+                using (frmTribunal frm = new frmTribunal("Usuário do Tribunal de Contas", "CPF no tribunal:", txtCpf, "Senha:", txtSenha))
+                {
+                    if (frm.ShowDialog(getParentForm()) != DialogResult.OK)
+                    {
+                        return;
+                    }
+                }
+
+                if (txtCpf.Text.Trim() == "" || txtSenha.Text == "")
+                {
+                    MessageBox.Show("Informe o CPF e a senha do usuário no tribunal.", "Tribunal de Contas", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
+                }
+
+                usuario.NuCpfTribunal = txtCpf.Text.Trim();
+                usuario.DsSenha = txtSenha.Text;
+                usuario.Salvar();
+            }
+            catch (Exception ex)
+            {
+                Funcoes.TratarExcecao(ex);
+            }
+        }
+
+        /// <summary>
+        /// Envia os PDFs selecionados ao e-TCM com o usuário gravado, na prestação de contas e na
+        /// classificação escolhidas; o resultado de cada arquivo é mostrado no fim.
+        /// </summary>
+        private void transmitirArquivosToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            List<BetterListViewItem> items = getSelectedStoredItems().Where(i => Path.GetExtension(i.Text).ToLower() == ".pdf").ToList();
+            if (items.Count == 0)
+            {
+                MessageBox.Show("Selecione pelo menos um documento PDF para transmitir.", "Selecione item", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
+            }
+            if (attachFile == null)
+            {
+                MessageBox.Show(connectionServerWaiting, "Conexão Incompleta", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+
+            try
+            {
+                UsuarioTribunal usuario = new UsuarioTribunal(RuntimeInfo.Instance.NuCnpj, RuntimeInfo.Instance.NuCpf);
+                if (string.IsNullOrEmpty(usuario.NuCpfTribunal))
+                {
+                    MessageBox.Show("Informe antes o usuário do tribunal em \"Usuário\".", "Tribunal de Contas", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
+                }
+
+                ETCMBahia portal = new ETCMBahia(usuario.NuCpfTribunal, usuario.DsSenha);
+                portal.WebRequestChanged += (s, situacao) =>
+                {
+                    lblReadPage.Text = "Tribunal de Contas: " + situacao;
+                    lblReadPage.Visible = true;
+                };
+                if (!portal.Autenticate())
+                {
+                    lblReadPage.Visible = false;
+                    MessageBox.Show("O tribunal não aceitou o usuário e a senha gravados em \"Usuário\".", "Tribunal de Contas", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
+                }
+
+                List<PrestacaoContas> prestacoes = portal.PrestacaoContasCollection;
+                List<ClassificacaoDocumento> classificacoes = null;
+                ComboBox cbbPrestacao = new ComboBox { Name = "cbbPrestacao", DropDownStyle = ComboBoxStyle.DropDownList };
+                ComboBox cbbClassificacao = new ComboBox { Name = "cbbClassificacao", DropDownStyle = ComboBoxStyle.DropDownList };
+                cbbPrestacao.SelectedIndexChanged += (s, a) =>
+                {
+                    classificacoes = portal.getClassificacaoDocumentos(prestacoes[cbbPrestacao.SelectedIndex].Indice);
+                    cbbClassificacao.Items.Clear();
+                    cbbClassificacao.Items.AddRange(classificacoes.Select(c => (object)c.Classificacao).ToArray());
+                };
+                cbbPrestacao.Items.AddRange(prestacoes.Select(p => (object)(p.Tipo + " " + p.Competencia)).ToArray());
+
+                using (frmTribunal frm = new frmTribunal("Transmitir arquivos", "Prestação de contas:", cbbPrestacao, "Classificação:", cbbClassificacao))
+                {
+                    if (frm.ShowDialog(getParentForm()) != DialogResult.OK || cbbClassificacao.SelectedIndex < 0)
+                    {
+                        lblReadPage.Visible = false;
+                        return;
+                    }
+                }
+
+                string resultado = "";
+                ProgressBox.Instance.Show("Transmitindo arquivos", 0, items.Count);
+                foreach (BetterListViewItem item in items)
+                {
+                    ProgressBox.Instance.Operation = item.Text;
+                    StorageFile arquivo = attachFile.Download(getFileId(item), null);
+                    resultado += item.Text + ": " + (portal.Upload(arquivo.ByteArray, item.Text, classificacoes[cbbClassificacao.SelectedIndex].Indice) ? "transmitido" : "não transmitido") + "\n";
+                    ProgressBox.Instance.Value = items.IndexOf(item) + 1;
+                }
+                ProgressBox.Instance.Close();
+                lblReadPage.Visible = false;
+                MessageBox.Show(resultado, "Transmitir arquivos", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
+            catch (Exception ex)
+            {
+                ProgressBox.Instance.Close();
+                lblReadPage.Visible = false;
+                Funcoes.TratarExcecao(ex);
+            }
         }
 
         #endregion

@@ -170,11 +170,13 @@ namespace _ixvivex.Tauro.Components
             // 
             this.usuárioToolStripMenuItem.Name = "usuárioToolStripMenuItem";
             this.usuárioToolStripMenuItem.Text = "Usuário";
+            this.usuárioToolStripMenuItem.Click += new System.EventHandler(this.usuárioToolStripMenuItem_Click);
             // 
             // transmitirArquivosToolStripMenuItem
             // 
             this.transmitirArquivosToolStripMenuItem.Name = "transmitirArquivosToolStripMenuItem";
             this.transmitirArquivosToolStripMenuItem.Text = "Transmitir arquivos";
+            this.transmitirArquivosToolStripMenuItem.Click += new System.EventHandler(this.transmitirArquivosToolStripMenuItem_Click);
             // 
             // btnSeparadorLixeira
             // 

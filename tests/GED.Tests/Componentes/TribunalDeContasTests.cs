@@ -3,7 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Windows.Forms;
+using _ixvivex.Store;
+using _ixvivex.Tauro.Components;
+using _ixvivex.Tauro.Components.ApplicationSettings;
 using _ixvivex.Tauro.Components.TribunalDeContas;
+using GED.Tests.Principal;
 using GED.Tests.RegrasDeNegocio;
 using Xunit;
 
@@ -81,6 +86,64 @@ namespace GED.Tests.Componentes
 
             // Um arquivo que não é PDF é recusado pelo portal.
             Assert.False(portal.Upload(Encoding.ASCII.GetBytes("texto"), "nota.txt", 0));
+        }
+
+        [Fact]
+        public void BotaoTribunalGravaOUsuarioETransmiteOsPdfsSelecionados()
+        {
+            RuntimeInfo.Instance.NuCnpj = BancoDeTeste.NovoCnpj();
+            RuntimeInfo.Instance.NuCpf = "11111111111";
+            string chave = Guid.NewGuid().ToString();
+            string[] nomes = { "balancete-" + Guid.NewGuid().ToString("N") + ".pdf", "folha-" + Guid.NewGuid().ToString("N") + ".pdf" };
+            foreach (string nome in nomes)
+            {
+                StorageFile enviado = new AttachFile(RuntimeInfo.Instance.NuCnpj).Upload(Encoding.ASCII.GetBytes("%PDF-1.4\n%" + nome + "\n%%EOF\n"), nome, ".pdf");
+                BancoDeTeste.Executar("insert into docgrid (nu_cnpj, nm_arquivo, gd_arquivo, nu_bytes, nu_key, sq_sistema, sg_formulario) values (@c, @n, @g, 30, @k, 12, 'frmTeste')",
+                    "@c", RuntimeInfo.Instance.NuCnpj, "@n", nome, "@g", enviado.FullFileId + ".pdf", "@k", chave);
+            }
+
+            using (Form form = new Form { Name = "frmTeste" })
+            {
+                DocGrid docGrid = new DocGrid { SqSistema = 12, ParentFormName = "frmTeste", ParentForm = form, RequestAsync = false };
+                form.Controls.Add(docGrid);
+                form.Show();
+                docGrid.Keys = new object[] { chave };
+                Assert.Equal(2, docGrid.ItemsCollection.Count);
+                Action<string> clicar = item => Tela.Campo<ToolStripMenuItem>(docGrid, item).PerformClick();
+
+                Tela.Quando<frmTribunal>(f =>
+                {
+                    Tela.Controle<TextBox>(f, "txtCpf").Text = "11111111111";
+                    Tela.Controle<TextBox>(f, "txtSenha").Text = "123456";
+                    Tela.Clicar(f, "btnOk");
+                });
+                clicar("usuárioToolStripMenuItem");
+                Assert.Equal("123456", new UsuarioTribunal(RuntimeInfo.Instance.NuCnpj, "11111111111").DsSenha);
+
+                foreach (var item in docGrid.ItemsCollection)
+                {
+                    item.Selected = true;
+                }
+                Tela.Quando<frmTribunal>(f =>
+                {
+                    Tela.Controle<ComboBox>(f, "cbbPrestacao").SelectedIndex = 0;
+                    Tela.Controle<ComboBox>(f, "cbbClassificacao").SelectedIndex = 0;
+                    Tela.Responder(DialogResult.OK);
+                    Tela.Clicar(f, "btnOk");
+                });
+                clicar("transmitirArquivosToolStripMenuItem");
+                string pasta = Environment.GetEnvironmentVariable("GED_ETCM_PASTA") ?? "/tmp/ged-etcm";
+                Assert.All(nomes, nome => Assert.Single(Directory.GetFiles(pasta, nome, SearchOption.AllDirectories)));
+
+                // Com a senha errada gravada, o tribunal recusa o login e nada é perguntado.
+                new UsuarioTribunal { NuCnpj = RuntimeInfo.Instance.NuCnpj, NuCpfUsuario = "11111111111", NuCpfTribunal = "11111111111", DsSenha = "errada" }.Salvar();
+                Func<bool> avisou = Tela.Responder(DialogResult.OK);
+                bool perguntou = false;
+                Tela.Quando<frmTribunal>(f => { perguntou = true; f.Close(); });
+                clicar("transmitirArquivosToolStripMenuItem");
+                Assert.True(avisou());
+                Assert.False(perguntou);
+            }
         }
 
         [Fact]

@@ -56,16 +56,6 @@ namespace GED.Tests.Principal
             Assert.Equal(pai["id_grupo"], Grupo.Consultar("Contratos", new System.Collections.Hashtable { { "nu_cnpj", RuntimeInfo.Instance.NuCnpj } }).Rows[0]["id_grupo"]);
         }
 
-        /// <summary>
-        /// Responde com resposta a caixa de mensagem quando ela abre; o retorno diz se ela abriu.
-        /// </summary>
-        private static Func<bool> Responder(DialogResult resposta)
-        {
-            bool abriu = false;
-            Tela.Quando<Form>(f => { abriu = true; f.DialogResult = resposta; }, () => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
-            return () => abriu;
-        }
-
         private static DataGridViewRow Linha(Form form, string grade, string nome)
         {
             return Tela.Controle<DataGridView>(form, grade).Rows.Cast<DataGridViewRow>().Single(r => nome.Equals(r.Cells[0].Value));
@@ -86,7 +76,7 @@ namespace GED.Tests.Principal
             {
                 DataGridView gv = Tela.Controle<DataGridView>(frm, "gvGrupo");
                 gv.CurrentCell = Linha(frm, "gvGrupo", "Licitações").Cells[0];
-                Responder(DialogResult.Yes);
+                Tela.Responder(DialogResult.Yes);
                 Tela.Clicar(frm, "btnExcluir");
                 Assert.Equal(new[] { "Contratos", "Obras" }, gv.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
                 Tela.Clicar(frm, "btnSalvar");
@@ -128,7 +118,7 @@ namespace GED.Tests.Principal
             Tela.Quando<frmAtributo>(frm =>
             {
                 Incluir(frm, "btnIncluirAtributo", "gvAtributo", "");
-                avisou = Responder(DialogResult.OK);
+                avisou = Tela.Responder(DialogResult.OK);
                 Tela.Clicar(frm, "btnSalvar");
                 frm.Close();
             });

@@ -35,6 +35,16 @@ namespace GED.Tests.Principal
             timer.Start();
         }
 
+        /// <summary>
+        /// Responde com resposta a caixa de mensagem quando ela abre; o retorno diz se ela abriu.
+        /// </summary>
+        public static Func<bool> Responder(DialogResult resposta)
+        {
+            bool abriu = false;
+            Quando<Form>(f => { abriu = true; f.DialogResult = resposta; }, () => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
+            return () => abriu;
+        }
+
         public static bool Esperar(Func<bool> condicao, int segundos = 30)
         {
             DateTime limite = DateTime.Now.AddSeconds(segundos);
