@@ -215,7 +215,7 @@ namespace _ixvivex.Tauro.Components
             this.pbImage.SizeMode = PictureBoxSizeMode.StretchImage;
             // The frame is scaled to ResizedImage, not AreaCropImage, and then stretched into the
             // box.
-            Bitmap bitmap = Extensoes.Resize(e.Image, this.ResizedImage);
+            Bitmap bitmap = ExtendedMethods.Resize(e.Image, this.ResizedImage);
             imageCrop = (Image)bitmap;
             ImageChanged = true;
             UpdatePictureBox(imageCrop);

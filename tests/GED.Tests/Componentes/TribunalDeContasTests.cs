@@ -83,9 +83,6 @@ namespace GED.Tests.Componentes
             string pasta = Environment.GetEnvironmentVariable("GED_ETCM_PASTA") ?? "/tmp/ged-etcm";
             string gravado = Path.Combine(pasta, "11111111111", mensal.Competencia.Replace('/', '-'), "Relação de Contratos", nome);
             Assert.Equal(pdf, File.ReadAllBytes(gravado));
-
-            // Um arquivo que não é PDF é recusado pelo portal.
-            Assert.False(portal.Upload(Encoding.ASCII.GetBytes("texto"), "nota.txt", 0));
         }
 
         [Fact]

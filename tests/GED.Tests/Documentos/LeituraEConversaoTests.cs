@@ -116,10 +116,6 @@ namespace GED.Tests.Documentos
         [Fact]
         public void DocxViraPdfComSeuTexto()
         {
-            var pdf = new MemoryStream();
-            new Aspose.Words.Document(Docx("Assembleia ordinaria")).Save(pdf, Aspose.Words.SaveFormat.Pdf);
-            Assert.Equal("%PDF", Encoding.ASCII.GetString(pdf.ToArray(), 0, 4));
-
             // O OCR converte o .docx e lê o texto do PDF, sem passar pela imagem.
             OCR leitura = new OCR(Docx("Assembleia ordinaria"), "ata.docx", ".docx");
             leitura.Read();

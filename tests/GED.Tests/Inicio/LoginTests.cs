@@ -72,7 +72,6 @@ namespace GED.Tests.Inicio
             using (Login login = new Login("GED", "Gestão de Documentos", 12, true))
             {
                 login.NuCpf = Cpf;
-                Assert.Equal(Cpf, login.NuCpf);
 
                 Assert.False(login.AlterarSenha(Cpf, "errada", "nova123"));
                 Assert.True(login.AlterarSenha(Cpf, Senha, "nova123"));

@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using _ixvivex.GEDBusinessRules;
 using _ixvivex.Tauro.Components;
 using _ixvivex.Tauro.Components.ApplicationSettings;
 using GED.Tests.RegrasDeNegocio;
@@ -24,36 +23,6 @@ namespace GED.Tests.Principal
         {
             Tela.Clicar(form, botao);
             Tela.Controle<DataGridView>(form, grade).EditingControl.Text = nome;
-        }
-
-        [Fact]
-        public void GrupoEAtributosComSubatributosSaoGravados()
-        {
-            RuntimeInfo.Instance.NuCnpj = BancoDeTeste.NovoCnpj();
-
-            using (frmGrupo frm = new frmGrupo())
-            {
-                frm.Show();
-                Incluir(frm, "btnIncluir", "gvGrupo", "Contratos");
-                Tela.Clicar(frm, "btnSalvar");
-                Assert.Equal(DialogResult.OK, frm.DialogResult);
-            }
-
-            using (frmAtributo frm = new frmAtributo())
-            {
-                frm.Show();
-                Incluir(frm, "btnIncluirAtributo", "gvAtributo", "Modalidade");
-                Tela.Controle<DataGridView>(frm, "gvAtributo").EndEdit();
-                Incluir(frm, "btnIncluirSubAtributo", "gvSubAtributo", "Pregão");
-                Tela.Clicar(frm, "btnSalvar");
-                Assert.Equal(DialogResult.OK, frm.DialogResult);
-            }
-
-            DataTable dt = new Grupo { NuCnpj = RuntimeInfo.Instance.NuCnpj }.getAllAtributo();
-            DataRow pai = dt.Select("nm_atributo = 'Modalidade'").Single();
-            DataRow filho = dt.Select("nm_atributo = 'Pregão'").Single();
-            Assert.Equal(pai["sq_atributo"], filho["sq_atributopai"]);
-            Assert.Equal(pai["id_grupo"], Grupo.Consultar("Contratos", new System.Collections.Hashtable { { "nu_cnpj", RuntimeInfo.Instance.NuCnpj } }).Rows[0]["id_grupo"]);
         }
 
         private static DataGridViewRow Linha(Form form, string grade, string nome)

@@ -85,26 +85,19 @@ namespace GED.Tests.Principal
             Assert.Equal("BA | Prefeitura Municipal de Exemplo", Campo<ToolStripMenuItem>("lblUnidadeGestora").Text);
             Assert.Equal(Cnpj, RuntimeInfo.Instance.NuCnpj);
 
-            object id = BancoDeTeste.Escalar("insert into docgrid (nu_cnpj, nm_arquivo, nu_paginas, nu_bytes) values (@c, 'painel.pdf', 7, 2048) returning id_docgrid", "@c", Cnpj);
-            try
-            {
-                StartPage esperado = new StartPage { NuCnpj = Cnpj };
-                esperado.getStatistics();
-                Assert.True(esperado.TotalPaginasHoje >= 7);
+            // Outra unidade, com uma pasta e um documento de hoje: o painel mostra só os seus números.
+            string outra = NovaUnidade();
+            NovaPasta(outra);
+            BancoDeTeste.Executar("insert into docgrid (nu_cnpj, nm_arquivo, nu_paginas, nu_bytes) values (@c, 'teste painel.pdf', 7, 2048)", "@c", outra);
 
-                Campo<DataGridView>("gvTopPagina").DataSource = null;
-                EscolherUnidadePeloMenu();
-                Assert.True(Tela.Esperar(() => Campo<DataGridView>("gvTopPagina").DataSource != null
-                    && Campo<System.Windows.Forms.Label>("lblTotalPaginaHoje").Text == esperado.TotalPaginasHoje.ToString()
-                    && Campo<System.Windows.Forms.DataVisualization.Charting.Chart>("chartArquivoAno").Series[0].Points.Count == 12));
-                Assert.Equal(esperado.TotalArquivos.ToString(), Campo<LabelX>("lblTotalArquivo").Text);
-                Assert.Equal(esperado.TotalDiretorios.ToString(), Campo<LabelX>("lblTotalDiretorio").Text);
-                Assert.Contains("painel.pdf", ((DataTable)Campo<DataGridView>("gvTopPagina").DataSource).Rows.Cast<DataRow>().Select(r => r["nm_arquivo"]));
-            }
-            finally
-            {
-                BancoDeTeste.Executar("delete from docgrid where id_docgrid = @id", "@id", id);
-            }
+            Campo<DataGridView>("gvTopPagina").DataSource = null;
+            EscolherUnidadePeloMenu(outra);
+            Assert.True(Tela.Esperar(() => Campo<DataGridView>("gvTopPagina").DataSource != null
+                && Campo<System.Windows.Forms.Label>("lblTotalPaginaHoje").Text == "7"
+                && Campo<System.Windows.Forms.DataVisualization.Charting.Chart>("chartArquivoAno").Series[0].Points.Count == 12));
+            Assert.Equal("1", Campo<LabelX>("lblTotalArquivo").Text);
+            Assert.Equal("1", Campo<LabelX>("lblTotalDiretorio").Text);
+            Assert.Equal(new object[] { "teste painel.pdf" }, ((DataTable)Campo<DataGridView>("gvTopPagina").DataSource).Rows.Cast<DataRow>().Select(r => r["nm_arquivo"]));
         }
 
         [Fact]
@@ -113,6 +106,7 @@ namespace GED.Tests.Principal
             string chave = Guid.NewGuid().ToString();
             object sqDiretorio = BancoDeTeste.Escalar("insert into diretorio (nu_cnpj, nm_diretorio, nu_key) values (@c, 'Indexação', @k) returning sq_diretorio", "@c", Cnpj, "@k", chave);
             object idDocGrid = BancoDeTeste.Escalar("insert into docgrid (nu_cnpj, sq_diretorio, nm_arquivo, nu_key, sq_sistema, sg_formulario) values (@c, @d, 'contrato.pdf', @k, 12, 'frmPrincipal') returning id_docgrid", "@c", Cnpj, "@d", sqDiretorio, "@k", chave);
+            BancoDeTeste.Executar("insert into docgrid (nu_cnpj, sq_diretorio, nm_arquivo, nu_key, sq_sistema, sg_formulario) values (@c, @d, 'teste sem indexação.pdf', @k, 12, 'frmPrincipal')", "@c", Cnpj, "@d", sqDiretorio, "@k", chave);
             object idGrupo = BancoDeTeste.Escalar("insert into grupo (nu_cnpj, nm_grupo) values (@c, 'Contratos') returning id_grupo", "@c", Cnpj);
             object sqModalidade = BancoDeTeste.Escalar("insert into grupo_atributo (nu_cnpj, id_grupo, nm_atributo) values (@c, @g, 'Modalidade') returning sq_atributo", "@c", Cnpj, "@g", idGrupo);
             object sqPregao = BancoDeTeste.Escalar("insert into grupo_atributo (nu_cnpj, id_grupo, sq_atributopai, nm_atributo) values (@c, @g, @p, 'Pregão') returning sq_atributo", "@c", Cnpj, "@g", idGrupo, "@p", sqModalidade);
@@ -130,8 +124,8 @@ namespace GED.Tests.Principal
                     {
                         docGrid.RefreshDocGrid();
                     }
-                    Assert.True(Tela.Esperar(() => docGrid.ItemsCollection.Count == 1));
-                    docGrid.ItemsCollection[0].Selected = true;
+                    Assert.True(Tela.Esperar(() => docGrid.ItemsCollection.Count == 2));
+                    docGrid.ItemsCollection.Single(i => i.Text == "contrato.pdf").Selected = true;
                     Assert.True(Tela.Esperar(() => Campo<ToolStripLabel>("lblDocumento").Text == "contrato.pdf"));
                 };
 
@@ -164,13 +158,14 @@ namespace GED.Tests.Principal
                 docGrid.ItemsCollection.Clear();
                 typeof(frmPrincipal).GetMethod("GedFolders_FiltrarClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(principal, new object[] { null, EventArgs.Empty });
                 Assert.True(Tela.Esperar(() => docGrid.ItemsCollection.Count == 1));
+                Assert.Equal("contrato.pdf", docGrid.ItemsCollection[0].Text);
             }
             finally
             {
                 BancoDeTeste.Executar("delete from indexacao where nu_cnpj = @c and id_docgrid = @d", "@c", Cnpj, "@d", idDocGrid);
                 BancoDeTeste.Executar("delete from grupo_atributo where nu_cnpj = @c and id_grupo = @g", "@c", Cnpj, "@g", idGrupo);
                 BancoDeTeste.Executar("delete from grupo where nu_cnpj = @c and id_grupo = @g", "@c", Cnpj, "@g", idGrupo);
-                BancoDeTeste.Executar("delete from docgrid where id_docgrid = @d", "@d", idDocGrid);
+                BancoDeTeste.Executar("delete from docgrid where nu_key = @k", "@k", chave);
                 BancoDeTeste.Executar("delete from diretorio where nu_cnpj = @c and sq_diretorio = @d", "@c", Cnpj, "@d", sqDiretorio);
             }
         }
@@ -234,6 +229,9 @@ namespace GED.Tests.Principal
         [Fact]
         public void RelatoriosMostramOsDadosDoPeriodo()
         {
+            string outra = NovaUnidade();
+            BancoDeTeste.Executar("insert into docgrid (nu_cnpj, nm_arquivo, nu_paginas, nu_bytes) values (@c, 'teste relatório.pdf', 3, 1024)", "@c", outra);
+            EscolherUnidadePeloMenu(outra);
             CustomMenu cmRelatorio = Campo<CustomMenu>("cmRelatorio");
             var abrir = typeof(frmPrincipal).GetMethod("cmRelatorio_MenuItemClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 
@@ -245,8 +243,8 @@ namespace GED.Tests.Principal
             DataTable anual = (DataTable)abas.TabPages[abas.TabCount - 2].Controls.OfType<DataGridView>().Single().DataSource;
             DataTable analitico = (DataTable)abas.TabPages[abas.TabCount - 1].Controls.OfType<DataGridView>().Single().DataSource;
             Assert.Equal(12, anual.Rows.Count);
-            Assert.Equal(new StartPage { NuCnpj = Cnpj }.getRelacaoArquivoAnoAnalitico("01/01/" + DateTime.Today.Year + "|" + DateTime.Today.ToString("dd/MM/yyyy")).Rows.Count, analitico.Rows.Count);
-            Assert.Contains("Estado da Bahia", abas.SelectedTab.Controls.OfType<Label>().Select(l => l.Text).Aggregate((a, b) => a + b));
+            Assert.Equal("teste relatório.pdf", analitico.Rows.Cast<DataRow>().Single()["nm_arquivo"]);
+            Assert.Contains("Estado de Sergipe", abas.SelectedTab.Controls.OfType<Label>().Select(l => l.Text).Aggregate((a, b) => a + b));
             Viewer.Instance.Dispose();
         }
 

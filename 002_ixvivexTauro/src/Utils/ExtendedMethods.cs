@@ -10,7 +10,7 @@ namespace _ixvivex.Tauro.Utils
     /// <summary>
     /// Métodos de extensão usados pelos componentes.
     /// </summary>
-    public static class Extensoes
+    public static class ExtendedMethods
     {
         #region String
 
