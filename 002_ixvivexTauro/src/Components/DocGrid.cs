@@ -798,8 +798,9 @@ namespace _ixvivex.Tauro.Components
         }
 
         /// <summary>
-        /// Clears the list and all pending changes and disables the toolbar until Keys is set
-        /// again; the storage client is made again then, for the unit now chosen. The tribunal
+        /// Clears the list, its key and all pending changes and disables the toolbar until Keys is
+        /// set again; the list is then read again and the storage client made again, for the unit
+        /// now chosen. The tribunal
         /// button is shown only when the unit's UF is "BA".
         /// </summary>
         public void Reset()
@@ -808,6 +809,7 @@ namespace _ixvivex.Tauro.Components
             {
                 appConfig = null;
                 attachFile = null;
+                nuKey = null;
                 tsDocGrid.Enabled = false;
                 lblNoFiles.Visible = true;
                 listView.Items.Clear();

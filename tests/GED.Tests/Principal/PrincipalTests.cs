@@ -274,6 +274,10 @@ namespace GED.Tests.Principal
             EscolherUnidadePeloMenu(outra);
             Assert.True(Tela.Esperar(() => !tribunal.Available));
             Assert.Empty(docGrid.ItemsCollection);
+
+            // De volta à BA, a mesma pasta é lida de novo.
+            AbrirPasta(Cnpj, pasta[0]);
+            Assert.True(Tela.Esperar(() => docGrid.ItemsCollection.Count == 1 && tribunal.Available));
         }
 
         [Fact]
