@@ -680,7 +680,6 @@ namespace _ixvivex.Tauro.Components
                 };
                 if (!portal.Autenticate())
                 {
-                    lblReadPage.Visible = false;
                     MessageBox.Show("O tribunal não aceitou o usuário e a senha gravados em \"Usuário\".", "Tribunal de Contas", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
@@ -701,7 +700,6 @@ namespace _ixvivex.Tauro.Components
                 {
                     if (frm.ShowDialog(getParentForm()) != DialogResult.OK || cbbClassificacao.SelectedIndex < 0)
                     {
-                        lblReadPage.Visible = false;
                         return;
                     }
                 }
@@ -716,14 +714,16 @@ namespace _ixvivex.Tauro.Components
                     ProgressBox.Instance.Value = items.IndexOf(item) + 1;
                 }
                 ProgressBox.Instance.Close();
-                lblReadPage.Visible = false;
                 MessageBox.Show(resultado, "Transmitir arquivos", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             catch (Exception ex)
             {
                 ProgressBox.Instance.Close();
-                lblReadPage.Visible = false;
                 Funcoes.TratarExcecao(ex);
+            }
+            finally
+            {
+                lblReadPage.Visible = false;
             }
         }
 

@@ -800,8 +800,7 @@ namespace _ixvivex.Tauro.Components
         /// <summary>
         /// Clears the list, its key and all pending changes and disables the toolbar until Keys is
         /// set again; the list is then read again and the storage client made again, for the unit
-        /// now chosen. The tribunal
-        /// button is shown only when the unit's UF is "BA".
+        /// now chosen. The tribunal button is shown only when the unit's UF is "BA".
         /// </summary>
         public void Reset()
         {
