@@ -365,7 +365,7 @@ namespace GED
 
             if (versao.NrVersao > versaoAtual)
             {
-                string app = @"C:\alriria\Up3\Up3.exe";
+                string app = Funcoes.Configuracao("GED_UP3_PASTA", @"C:\alriria\Up3\") + "Up3.exe";
 
                 if (System.IO.File.Exists(app))
                 {

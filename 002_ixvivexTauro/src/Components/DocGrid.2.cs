@@ -336,6 +336,7 @@ namespace _ixvivex.Tauro.Components
                                 // as PDF.
                                 BetterListViewItem newItem = listView.Items.Add(fi.Name, getIconIndex(fi.Extension)); // 0 = PDF
                                 newItem.Name = fi.Name;
+                                lblNoFiles.Visible = false;
 
                                 OCR ocr = new OCR(fi);
                                 ocr.AfterOCRReadPageHandler += new OCR.OCRReadPageHandler(Ocr_AfterOCRReadPageHandler);

@@ -40,6 +40,16 @@ namespace _ixvivex.Tauro.Components
             }
         }
 
+        /// <summary>
+        /// Na primeira vez que o controle aparece, já com a janela criada para o Invoke, confere a UF
+        /// da unidade gestora para o botão do tribunal, mesmo que Keys o tenha carregado antes.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            mostrarTribunal();
+        }
+
         private Form getParentForm()
         {
             return parentForm ?? FindForm();

@@ -460,16 +460,13 @@ namespace _ixvivex.Tauro.Components
                                         {
                                             listView.Items[contadorList].ImageIndex += 1;
 
-                                            if (mode == DocGridMode.Manual)
-                                            {
-                                                // In Manual mode each new item is matched to its
-                                                // stored file by display name. Two new files with
-                                                // the same name would both get the first match.
-                                                StorageFile sf = ListStorageFile.Find((s) => s.FileInfo.Name == listView.Items[contadorList].Text);
-                                                DocGridItem docGridItem = new DocGridItem() { GdArquivo = sf.FullFileId + sf.Extension, NuBytes = sf.FileInfo.Length };
-                                                listView.Items[contadorList].Tag = docGridItem;
-                                                listView.Items[contadorList].Name = sf.Tag.ToString();
-                                            }
+                                            // Each new item is matched to its stored file by
+                                            // display name. Two new files with the same name would
+                                            // both get the first match.
+                                            StorageFile sf = ListStorageFile.Find((s) => s.FileInfo.Name == listView.Items[contadorList].Text);
+                                            DocGridItem docGridItem = new DocGridItem() { GdArquivo = sf.FullFileId + sf.Extension, NuBytes = sf.FileInfo.Length };
+                                            listView.Items[contadorList].Tag = docGridItem;
+                                            listView.Items[contadorList].Name = sf.Tag.ToString();
                                         }
                                         contadorList += 1;
                                     }
@@ -821,20 +818,28 @@ namespace _ixvivex.Tauro.Components
                 {
                     docGridBusinessRules.FlLixeira = sourceTrash;
                 }
-                // Exception is read just after StartNew, while the task is usually still running,
-                // so the message shows only if the task has already failed by then.
-                if (Task.Factory.StartNew(() => 
-                {
-                    string sgUF = DocGridBusinessRules.getUFUnidadeGestora();
-                    this.Invoke(new MethodInvoker(() => 
-                    {
-                        sendTribunalVisible = btnTribunal.Visible = (sgUF == "BA");
-                    }));
-                }).Exception != null)
-                {
-                    MessageBox.Show("Não foi possível obter a UF da Unidade Gestora. Verifique sua conexão com a Internet e tente novamente.", "Falha na UF", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                }
+                mostrarTribunal();
             }   
+        }
+
+        /// <summary>
+        /// Mostra o botão do tribunal só quando a UF da unidade gestora é "BA".
+        /// </summary>
+        private void mostrarTribunal()
+        {
+            // Exception is read just after StartNew, while the task is usually still running,
+            // so the message shows only if the task has already failed by then.
+            if (Task.Factory.StartNew(() => 
+            {
+                string sgUF = DocGridBusinessRules.getUFUnidadeGestora();
+                this.Invoke(new MethodInvoker(() => 
+                {
+                    sendTribunalVisible = btnTribunal.Visible = (sgUF == "BA");
+                }));
+            }).Exception != null)
+            {
+                MessageBox.Show("Não foi possível obter a UF da Unidade Gestora. Verifique sua conexão com a Internet e tente novamente.", "Falha na UF", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
     }
 }

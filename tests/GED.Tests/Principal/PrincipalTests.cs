@@ -253,10 +253,66 @@ namespace GED.Tests.Principal
         {
             string[] pasta = NovaPasta(Cnpj);
             AbrirPasta(Cnpj, pasta[0]);
+            System.Windows.Forms.Label nenhumArquivo = Tela.Campo<System.Windows.Forms.Label>(Campo<DocGrid>("docGrid"), "lblNoFiles");
+            Assert.True(nenhumArquivo.Visible);
 
             Adicionar(Pdf("teste edital.pdf"));
 
             Assert.True(Tela.Esperar(() => Convert.ToInt32(BancoDeTeste.Escalar("select count(*) from docgrid where nu_key = @k", "@k", pasta[1])) == 1));
+            Assert.False(nenhumArquivo.Visible);
+        }
+
+        [Fact]
+        public void DocumentoAdicionadoSelecionadoERemovidoSemVoltarAPasta()
+        {
+            string[] pasta = NovaPasta(Cnpj);
+            AbrirPasta(Cnpj, pasta[0]);
+            DocGrid docGrid = Campo<DocGrid>("docGrid");
+
+            Adicionar(Pdf("teste contrato.pdf"));
+
+            Assert.True(Tela.Esperar(() => docGrid.ItemsCollection.Count == 1 && docGrid.ItemsCollection[0].Tag != null));
+            object id = BancoDeTeste.Escalar("select id_docgrid from docgrid where nu_key = @k", "@k", pasta[1]);
+            Assert.Equal(id.ToString(), docGrid.ItemsCollection[0].Name);
+            docGrid.ItemsCollection[0].Selected = true;
+            Assert.Equal("teste contrato.pdf", Campo<ToolStripLabel>("lblDocumento").Text);
+
+            // Removido, o documento vai para a lixeira da unidade.
+            Tela.Responder(DialogResult.OK);
+            Tela.Campo<ToolStripButton>(docGrid, "btnRemover").PerformClick();
+            Assert.True(Tela.Esperar(() => (bool)BancoDeTeste.Escalar("select fl_lixeira from docgrid where id_docgrid = @i", "@i", id)));
+        }
+
+        [Fact]
+        public void TribunalAparecePelaUnidadeEscolhidaNoInicio()
+        {
+            ToolStripItem tribunal = Tela.Campo<ToolStripDropDownButton>(Campo<DocGrid>("docGrid"), "btnTribunal");
+
+            Campo<SuperTabControl>("superTabControl1").SelectedTabIndex = 1;
+
+            Assert.True(Tela.Esperar(() => tribunal.Available));
+        }
+
+        [Fact]
+        public void VerificarAtualizacaoIniciaOAtualizadorDaPastaConfigurada()
+        {
+            // Sem GED.versao a versão instalada é 0, e a publicada é 1.
+            File.Delete(Funcoes.getPathByAssembly() + "GED.versao");
+            string up3 = Funcoes.Configuracao("GED_UP3_PASTA", "") + "Up3.exe";
+            string processo = null;
+            Func<bool> naoEncontrado = Tela.Responder(DialogResult.OK, 1);
+
+            Campo<ToolStripMenuItem>("atualizarToolStripMenuItem1").PerformClick();
+
+            Assert.True(Tela.Esperar(() => (processo = ProgramaTests.Processo(up3)) != null));
+            string[] argumentos = ProgramaTests.LinhaDeComando(processo).SkipWhile(a => a != up3).Skip(1).Take(2).ToArray();
+            Process.GetProcessById(int.Parse(processo)).Kill();
+            Assert.Equal(new[] { "GED", "1" }, argumentos);
+            Assert.False(naoEncontrado());
+            Assert.False(principal.Visible);
+            // A fila de mensagens roda mais um segundo: o fim pedido por ExitThread e a resposta
+            // à caixa de mensagem não alcançam o teste seguinte.
+            Tela.Esperar(() => false, 1);
         }
 
         [Fact]

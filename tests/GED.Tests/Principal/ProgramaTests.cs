@@ -43,7 +43,7 @@ namespace GED.Tests.Principal
         /// <summary>
         /// Os argumentos do processo com o id dado (nenhum se ele já terminou).
         /// </summary>
-        private static string[] LinhaDeComando(string id)
+        internal static string[] LinhaDeComando(string id)
         {
             try
             {
@@ -53,6 +53,14 @@ namespace GED.Tests.Principal
             {
                 return new string[0];
             }
+        }
+
+        /// <summary>
+        /// O id do processo que roda o programa dado (null se nenhum).
+        /// </summary>
+        internal static string Processo(string programa)
+        {
+            return Directory.GetDirectories("/proc").Select(Path.GetFileName).FirstOrDefault(id => id.All(char.IsDigit) && LinhaDeComando(id).Contains(programa));
         }
 
         /// <summary>
@@ -105,7 +113,7 @@ namespace GED.Tests.Principal
                 }
                 Assert.True(terminou);
             }
-            Assert.True(Tela.Esperar(() => (processo = Directory.GetDirectories("/proc").Select(Path.GetFileName).FirstOrDefault(id => id.All(char.IsDigit) && LinhaDeComando(id).Contains(up3))) != null));
+            Assert.True(Tela.Esperar(() => (processo = Processo(up3)) != null));
             string[] argumentos = LinhaDeComando(processo).SkipWhile(a => a != up3).Skip(1).Take(5).ToArray();
             Process.GetProcessById(int.Parse(processo)).Kill();
 

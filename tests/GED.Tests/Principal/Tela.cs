@@ -12,13 +12,13 @@ namespace GED.Tests.Principal
     internal static class Tela
     {
         /// <summary>
-        /// Roda a ação no formulário T assim que ele estiver visível; achar o localiza (por padrão,
-        /// entre os abertos).
+        /// Roda a ação no formulário T assim que ele estiver visível, se ele abrir em até segundos;
+        /// achar o localiza (por padrão, entre os abertos).
         /// </summary>
-        public static void Quando<T>(Action<T> acao, Func<T> achar = null) where T : Form
+        public static void Quando<T>(Action<T> acao, Func<T> achar = null, int segundos = 30) where T : Form
         {
             Timer timer = new Timer { Interval = 100 };
-            DateTime limite = DateTime.Now.AddSeconds(30);
+            DateTime limite = DateTime.Now.AddSeconds(segundos);
             timer.Tick += (s, e) =>
             {
                 T form = achar != null ? achar() : Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
@@ -36,12 +36,12 @@ namespace GED.Tests.Principal
         }
 
         /// <summary>
-        /// Responde com resposta a caixa de mensagem quando ela abre; o retorno diz se ela abriu.
+        /// Responde com resposta a caixa de mensagem que abrir em até segundos; o retorno diz se ela abriu.
         /// </summary>
-        public static Func<bool> Responder(DialogResult resposta)
+        public static Func<bool> Responder(DialogResult resposta, int segundos = 30)
         {
             bool abriu = false;
-            Quando<Form>(f => { abriu = true; f.DialogResult = resposta; }, () => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
+            Quando<Form>(f => { abriu = true; f.DialogResult = resposta; }, () => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"), segundos);
             return () => abriu;
         }
 
