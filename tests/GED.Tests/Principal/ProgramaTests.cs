@@ -64,16 +64,29 @@ namespace GED.Tests.Principal
         }
 
         /// <summary>
-        /// Espera (até 60 s) a janela com o título dado; com tecla, manda-a para ela.
+        /// Espera (até 60 s) a janela com o título dado; com tecla, manda-a para ela. O xdotool
+        /// termina com erro (BadWindow) quando uma janela se fecha durante a busca: busca-se de novo.
         /// </summary>
         private static bool Janela(string titulo, string tecla = null)
         {
-            string comando = "search --sync --onlyvisible --name '^" + titulo + "$'" + (tecla == null ? "" : " windowfocus --sync key " + tecla);
-            using (Process p = Process.Start(new ProcessStartInfo("timeout", "60 xdotool " + comando) { UseShellExecute = false, RedirectStandardOutput = true }))
+            string janela = null;
+            if (!Tela.Esperar(() => janela != null || (janela = Xdotool("search --onlyvisible --name '^" + titulo + "$'")) != null, 60))
             {
-                p.StandardOutput.ReadToEnd();
+                return false;
+            }
+            return tecla == null || Xdotool("windowfocus --sync " + janela.Split('\n')[0] + " key " + tecla) != null;
+        }
+
+        /// <summary>
+        /// A saída do xdotool com os argumentos dados (null se ele terminou com erro).
+        /// </summary>
+        private static string Xdotool(string comando)
+        {
+            using (Process p = Process.Start(new ProcessStartInfo("timeout", "10 xdotool " + comando) { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                string saida = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
-                return p.ExitCode == 0;
+                return p.ExitCode == 0 ? saida.Trim() : null;
             }
         }
 
