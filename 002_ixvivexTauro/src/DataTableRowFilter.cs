@@ -34,9 +34,9 @@ namespace _ixvivex.Tauro
 
             int indicePrefixo = 0;
 
-            // Each pass takes the first column name carrying the current prefix, up to a comma or
-            // space. It then deletes that prefix, so the same spot is not found again. A name that
-            // runs to the end of the string throws IndexOutOfRange.
+            // Each pass takes the first column name carrying the current prefix, up to the first
+            // character that is not a letter, digit or '_' (or the end of the string). It then
+            // deletes that prefix, so the same spot is not found again.
             while (indicePrefixo != prefixoBuscaAI.Length)
             {
                 int searchHref = filtros.IndexOf(prefixoBuscaAI[indicePrefixo]);
@@ -44,7 +44,7 @@ namespace _ixvivex.Tauro
 
                 if (searchHref != -1)
                 {
-                    while (filtros[searchHref] != ',' && filtros[searchHref] != ' ')
+                    while (searchHref < filtros.Length && (char.IsLetterOrDigit(filtros[searchHref]) || filtros[searchHref] == '_'))
                     {
                         nomeColuna.Append(filtros[searchHref]);
                         searchHref++;
@@ -60,7 +60,8 @@ namespace _ixvivex.Tauro
                 }
             }
 
-            string[] palavrasChave = (string[])colunasBusca.ToArray(typeof(string));
+            // A column named more than once in the filter is handled once.
+            string[] palavrasChave = colunasBusca.Cast<string>().Distinct().ToArray();
 
             int totalRows = dt.Rows.Count;
 
@@ -72,7 +73,7 @@ namespace _ixvivex.Tauro
                 // call, before the shadow columns are added below.
                 for (int i = 0; i < dt.Columns.Count; i++)
                 {
-                    if (dt.Columns[i].ColumnName.Substring(dt.Columns[i].ColumnName.Length - 2, 2) == "AI")
+                    if (dt.Columns[i].ColumnName.EndsWith("AI", StringComparison.Ordinal))
                     {
                         achou = true;
                         break;
@@ -105,18 +106,18 @@ namespace _ixvivex.Tauro
 
             for (int i = 0; i < palavrasChave.Length; i++)
             {
-                // Every named column in the filter is pointed at its shadow column. For example,
-                // "nm_Pais = '%x%'" becomes "nm_PaisAI = '%x%'".
-                int position = filtrosWithAI.IndexOf(palavrasChave[i]) + palavrasChave[i].Length;
-                filtrosWithAI = filtrosWithAI.Insert(position, "AI");
+                // Every occurrence of each named column, as a whole name, is pointed at its shadow
+                // column. For example, "nm_Pais = '%x%' or nm_PaisNascimento = '%x%'" becomes
+                // "nm_PaisAI = '%x%' or nm_PaisNascimentoAI = '%x%'".
+                filtrosWithAI = System.Text.RegularExpressions.Regex.Replace(filtrosWithAI, @"(?<!\w)" + System.Text.RegularExpressions.Regex.Escape(palavrasChave[i]) + @"(?!\w)", palavrasChave[i] + "AI");
             }
 
             dt.DefaultView.RowFilter = filtrosWithAI;
         }
 
         /// <summary>
-        /// Fills only empty AI values, so a row edited after the fill keeps its old accent-free
-        /// text.
+        /// Recomputes the AI values of an added or edited row. A value is written only when it
+        /// differs, so the RowChanged raised by that write changes nothing and stops there.
         /// </summary>
         private static void dt_RowChanged(object sender, System.Data.DataRowChangeEventArgs e)
         {
@@ -124,14 +125,15 @@ namespace _ixvivex.Tauro
             {
                 for (int i = 0; i < e.Row.Table.Columns.Count; i++)
                 {
-                    if (e.Row.Table.Columns[i].ColumnName.Substring(e.Row.Table.Columns[i].ColumnName.Length - 2, 2) == "AI")
+                    if (e.Row.Table.Columns[i].ColumnName.EndsWith("AI", StringComparison.Ordinal))
                     {
-                        // Replace removes every "AI" in the name, not just the suffix.
-                        string nomeCampoOrigem = e.Row.Table.Columns[i].ColumnName.Replace("AI", "");
+                        // Only the "AI" suffix is taken off the name.
+                        string nomeCampoOrigem = e.Row.Table.Columns[i].ColumnName.Substring(0, e.Row.Table.Columns[i].ColumnName.Length - 2);
+                        string valorDescodificado = removerAcentos(e.Row[nomeCampoOrigem].ToString().ToLower());
 
-                        if (e.Row[e.Row.Table.Columns[i].ColumnName] == DBNull.Value || string.IsNullOrEmpty(e.Row[e.Row.Table.Columns[i].ColumnName].ToString()))
+                        if (e.Row[e.Row.Table.Columns[i].ColumnName].ToString() != valorDescodificado)
                         {
-                            e.Row[e.Row.Table.Columns[i].ColumnName] = removerAcentos(e.Row[nomeCampoOrigem].ToString());
+                            e.Row[e.Row.Table.Columns[i].ColumnName] = valorDescodificado;
                         }
                     }
                 }

@@ -54,5 +54,39 @@ namespace GED.Tests
 
             Assert.Equal(new[] { "Conceição", "Nova Conceição" }, dt.DefaultView.Cast<DataRowView>().Select(r => (string)r["nm_cidade"]));
         }
+
+        [Fact]
+        public void LinhaAlteradaDepoisDoFiltroEAchadaPeloNovoNome()
+        {
+            DataTable dt = Cidades();
+            DataTableRowFilter.Filter("nm_cidade like '%sertao%'", dt);
+
+            dt.Rows[2]["nm_cidade"] = "Ribeirão";
+            DataTableRowFilter.Filter("nm_cidade like '%ribeirao%'", dt);
+
+            Assert.Equal(new[] { "Ribeirão" }, dt.DefaultView.Cast<DataRowView>().Select(r => (string)r["nm_cidade"]));
+        }
+
+        [Fact]
+        public void FiltroComAColunaDuasVezesEComNomesQueComecamIgual()
+        {
+            DataTable dt = Cidades();
+            dt.Columns.Add("nm_cidadeNatal");
+            dt.Rows[1]["nm_cidadeNatal"] = "Sertão";
+
+            DataTableRowFilter.Filter("nm_cidadeNatal like '%sertao%' or nm_cidade like '%paulo%' or nm_cidade like '%sao%'", dt);
+
+            Assert.Equal(new[] { "São Paulo", "Conceição" }, dt.DefaultView.Cast<DataRowView>().Select(r => (string)r["nm_cidade"]));
+        }
+
+        [Fact]
+        public void FiltroSemEspacoAntesDoOperador()
+        {
+            DataTable dt = Cidades();
+
+            DataTableRowFilter.Filter("nm_cidade='Sertao'", dt);
+
+            Assert.Equal(new[] { "Sertão" }, dt.DefaultView.Cast<DataRowView>().Select(r => (string)r["nm_cidade"]));
+        }
     }
 }
