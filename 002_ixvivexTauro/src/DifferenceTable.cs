@@ -169,9 +169,11 @@ namespace _ixvivex.Tauro
                                     }
                                 }
 
-                                // Keys found only in the new table are looked for only when no
-                                // empty-key rows were found earlier.
-                                if (objDifferenceTable.InsertedRows.Rows.Count == 0)
+                                // Keys found only in the new table are inserted too, next to any
+                                // empty-key rows found earlier (already taken out of
+                                // dtSecondaryKey). With an empty old table every row was taken
+                                // out above.
+                                if (dtFirst.Rows.Count != 0)
                                 {
                                     for (int j = 0; j < dtSecondaryKey.Rows.Count; j++)
                                     {
@@ -182,7 +184,7 @@ namespace _ixvivex.Tauro
                                             string columnName = dtSecondaryKey.PrimaryKey[k].ColumnName;
                                             value.Append(columnName + " = '" + dtSecondaryKey.Rows[j][columnName].ToString().Replace("'", "''") + "'");
 
-                                            if (k < dtFirst.PrimaryKey.Count() - 1)
+                                            if (k < dtSecondaryKey.PrimaryKey.Count() - 1)
                                             {
                                                 value.Append(" and ");
                                             }

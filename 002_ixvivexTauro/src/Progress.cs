@@ -53,11 +53,15 @@ namespace _ixvivex.Tauro
         public void HideProgress()
         {
             this.Visible = false;
+            // A tick still pending from Show would show the overlay again; the next Show starts
+            // the timer again.
+            timer.Enabled = false;
         }
 
         /// <summary>
         /// Runs once per Show: the timer is always disabled at the end. The first add is delayed by
-        /// Timeout milliseconds, and it is skipped if HideProgress ran before the tick.
+        /// Timeout milliseconds, and it is skipped if HideProgress ran before the tick, since
+        /// HideProgress stops the timer.
         /// </summary>
         private void timer_Tick(object sender, EventArgs e)
         {

@@ -222,14 +222,16 @@ namespace _ixvivex.Tauro.Components
                     }));
 
                     // This runs after the Invoke returns, so it sees the value settled above. The
-                    // dialog closes and the shared instance is dropped only when the outer range
+                    // dialog closes, and the shared instance is dropped, only when the outer range
                     // itself reaches max.
                     if (this.value == max)
                     {
                         DirectClose();
+                        state = StateProgress.Close;
                         // Clearing the static field makes the next Instance access build a new
-                        // ProgressBox, even when this object was not the shared instance.
-                        instance = null;
+                        // ProgressBox. A separately built ProgressBox leaves the shared one alone.
+                        if (instance == this)
+                            instance = null;
                     }
                 }
             }
@@ -375,6 +377,7 @@ namespace _ixvivex.Tauro.Components
         /// </summary>
         public void Reset()
         {
+            min = 0;
             max = 100;
             maxAnt = 100;
             valueAnt = 0;

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -78,6 +79,48 @@ namespace GED.Tests.Auxiliares
         }
 
         [Fact]
+        public void EventsHandlerAchaOTratadorPeloNomeDoEvento()
+        {
+            DataGridView grade = new DataGridView();
+            grade.CellClick += (s, e) => { };
+            grade.Click += (s, e) => { };
+
+            Assert.True(EventsHandler.HasEvent(grade, "CellClick"));
+            Assert.True(EventsHandler.HasEvent(grade, "Click"));
+            Assert.False(EventsHandler.HasEvent(grade, "CellDoubleClick"));
+        }
+
+        [Fact]
+        public void ReportFilterResultModelNovoNaoTemResultado()
+        {
+            ReportFilterResultModel resultado = new ReportFilterResultModel();
+            Assert.False(resultado.Contains);
+
+            resultado.FieldValue = "2024";
+            Assert.True(resultado.Contains);
+        }
+
+        [Fact]
+        public void DifferenceTableInsereAsChavesNovasJuntoComAsVazias()
+        {
+            DataTable antiga = new DataTable("atributo");
+            antiga.Columns.Add("nu_cnpj");
+            antiga.Columns.Add("id_grupo");
+            antiga.Columns.Add("sq_atributo");
+            antiga.Columns.Add("nm_atributo");
+            antiga.Rows.Add("1", "1", "1", "Ano");
+            DataTable nova = antiga.Copy();
+            nova.Rows.Add("1", "1", "2", "Mês");
+            nova.Rows.Add("1", "1", null, "Dia");
+
+            DifferenceTable diferenca = DifferenceTable.Compare<_ixvivex.GEDBusinessRules.Grupo>(antiga, nova);
+
+            Assert.Equal(new[] { "Dia", "Mês" }, diferenca.InsertedRows.Rows.Cast<DataRow>().Select(r => (string)r["nm_atributo"]).OrderBy(n => n));
+            Assert.Empty(diferenca.ChangedRows.Rows);
+            Assert.Empty(diferenca.RemovedRows.Rows);
+        }
+
+        [Fact]
         public void ReportFilterModelGravaAlteraEExcluiOFiltro()
         {
             string cnpj = BancoDeTeste.NovoCnpj();
@@ -150,6 +193,23 @@ namespace GED.Tests.Auxiliares
 
                 progresso.HideProgress();
                 Assert.False(progresso.Visible);
+            }
+        }
+
+        [Fact]
+        public void ProgressEscondidoAntesDoTempoNaoReaparece()
+        {
+            using (Form janela = new Form())
+            {
+                janela.Show();
+                Progress progresso = new Progress { Timeout = 50 };
+                progresso.Show(janela);
+                Assert.True(Tela.Esperar(() => janela.Controls.Contains(progresso), 5));
+
+                progresso.Show(janela);
+                progresso.HideProgress();
+
+                Assert.False(Tela.Esperar(() => progresso.Visible, 1));
             }
         }
 

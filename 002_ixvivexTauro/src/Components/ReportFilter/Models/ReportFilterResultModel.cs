@@ -48,9 +48,9 @@ namespace _ixvivex.Tauro.Components.ReportFilter.Models
         {
             get
             {
-                // The comparison is with "", so a new instance, whose fields are still null, also
-                // returns true. After Clear it returns false until a value or name is set.
-                if(fieldValue != "" || fieldName != "")
+                // A new instance, whose fields are still null, and one after Clear both return
+                // false until a value or name is set.
+                if(!string.IsNullOrEmpty(fieldValue) || !string.IsNullOrEmpty(fieldName))
                     return true;
                 return false;
             }
