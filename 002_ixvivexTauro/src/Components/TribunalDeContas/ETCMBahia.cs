@@ -373,7 +373,7 @@ namespace _ixvivex.Tauro.Components.TribunalDeContas
                 parameters.Add("javax.faces.ViewState", this.inputViewState);
                 parameters.Add("javax.faces.source", "defaultTabPanel:uploadForm:uploadClassificacaoDecoration:uploadClassificacao");
                 parameters.Add("javax.faces.partial.event", "change");
-                parameters.Add("avax.faces.partial.execute", "defaultTabPanel:uploadForm:uploadClassificacaoDecoration:uploadClassificacao @component");
+                parameters.Add("javax.faces.partial.execute", "defaultTabPanel:uploadForm:uploadClassificacaoDecoration:uploadClassificacao @component");
                 parameters.Add("javax.faces.partial.render", "@component");
                 parameters.Add("javax.faces.behavior.event", "change");
                 parameters.Add("org.richfaces.ajax.component", "defaultTabPanel:uploadForm:uploadClassificacaoDecoration:uploadClassificacao");
@@ -438,7 +438,7 @@ namespace _ixvivex.Tauro.Components.TribunalDeContas
                 parameters.Add("javax.faces.ViewState", this.inputViewState);
                 parameters.Add("javax.faces.source", "defaultTabPanel:uploadForm:uploadModeloSubmitButton");
                 parameters.Add("javax.faces.partial.event", "click");
-                parameters.Add("avax.faces.partial.execute", "defaultTabPanel:uploadForm:uploadModeloSubmitButton @component");
+                parameters.Add("javax.faces.partial.execute", "defaultTabPanel:uploadForm:uploadModeloSubmitButton @component");
                 parameters.Add("javax.faces.partial.render", "@component");
                 parameters.Add("defaultTabPanel:uploadForm:" + s, fileName);
                 parameters.Add("org.richfaces.ajax.component", "defaultTabPanel:uploadForm:uploadModeloSubmitButton");
