@@ -151,11 +151,14 @@ namespace _ixvivex.Tauro.Components
                 return Environment.OSVersion.VersionString;
 
             string result = string.Empty;
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
-            foreach (ManagementObject os in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem"))
+            using (ManagementObjectCollection sistemas = searcher.Get())
             {
-                result = os["Caption"].ToString();
-                break;
+                foreach (ManagementObject os in sistemas)
+                {
+                    result = os["Caption"].ToString();
+                    break;
+                }
             }
             return result;
         }
@@ -236,9 +239,13 @@ namespace _ixvivex.Tauro.Components
                     if (!File.Exists(targetPath))
                     {
                         this.idDonwload = 0;
-                        DownloadNewVersion(targetTempPath);
 
-                        e.Result = targetTempPath;
+                        // Sem nenhum servidor que tenha entregado o arquivo, o temporário (parcial ou vazio) é apagado
+                        // para não ser renomeado a zip; a próxima consulta tenta de novo.
+                        if (DownloadNewVersion(targetTempPath))
+                            e.Result = targetTempPath;
+                        else
+                            File.Delete(targetTempPath);
                     }
                 }
             }
@@ -248,7 +255,8 @@ namespace _ixvivex.Tauro.Components
         /// Método que faz o download das versões mais recentes do sistema
         /// </summary>
         /// <param name="targetTempPath"></param>
-        private void DownloadNewVersion(string targetTempPath)
+        /// <returns>Se algum servidor entregou o arquivo</returns>
+        private bool DownloadNewVersion(string targetTempPath)
         {
             Up3AsyncData up3Async = new Up3AsyncData();
             
@@ -304,6 +312,8 @@ namespace _ixvivex.Tauro.Components
                 if (success)
                     break;
             }
+
+            return success;
         }
 
         /// <summary>
@@ -322,6 +332,11 @@ namespace _ixvivex.Tauro.Components
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                timer.Dispose();
+                bgwVersao.Dispose();
             }
             base.Dispose(disposing);
         }
