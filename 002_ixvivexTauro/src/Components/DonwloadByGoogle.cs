@@ -31,9 +31,12 @@ namespace _ixvivex.Tauro.Components
         /// <param name="targetPath"></param>
         public void Download(string softwareName, string targetPath)  
         {
+            started = false;
+
             try
             {
                 AttachFile attachFile = new AttachFile("alririaUpdate");
+                bool encontrado = false;
 
                 DataTable files = attachFile.GetAllFiles("alririaUpdate");
                 for (int i = 0; i < files.Rows.Count; i++)
@@ -43,6 +46,8 @@ namespace _ixvivex.Tauro.Components
                     DataRow file = files.Rows[i];
                     if (file["title"].ToString().ToLower() == softwareName.ToLower() + ".zip")
                     {
+                        encontrado = true;
+
                         // faz o download do zip da ultima versão
                         string fileId = file["fileId"].ToString();
                         StorageFile zipFile = attachFile.Download(fileId, new Action<long, long>((totalBytes, bytesDownloadedProgress) =>
@@ -71,6 +76,9 @@ namespace _ixvivex.Tauro.Components
                         break;
                     }
                 }
+
+                if (!encontrado)
+                    RunEventDownloadFileCompleted(new Exception("Arquivo " + softwareName.ToLower() + ".zip não encontrado."));
             }
             catch (Exception ex)
             {

@@ -149,7 +149,7 @@ namespace GED.Tests.Atualizacao
         }
 
         [Fact]
-        public void GoogleBaixaOZipComProgressoESemArquivoNaoAvisa()
+        public void GoogleBaixaOZipComProgressoOuAvisaAFalta()
         {
             Substitutos.Publicar(sistema.ToLower() + ".zip", zip);
             DonwloadByGoogle google = new DonwloadByGoogle();
@@ -164,10 +164,9 @@ namespace GED.Tests.Atualizacao
             Assert.Null(fim.Error);
             Assert.Equal(zip, File.ReadAllBytes(destino));
 
-            // Sem o zip na pasta: nenhum aviso, e o Up3Async passa ao próximo servidor.
-            fim = null;
+            // Sem o zip na pasta: o fim avisa a falha, e o Up3Async passa ao próximo servidor.
             google.Download("inexistente", destino);
-            Assert.Null(fim);
+            Assert.NotNull(fim.Error);
         }
 
         [Fact]
