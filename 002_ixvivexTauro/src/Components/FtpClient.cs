@@ -1,5 +1,7 @@
 using EnterpriseDT.Net.Ftp;
 using System;
+using System.IO;
+using System.Net.Sockets;
 
 namespace _ixvivex.Tauro.Components
 {
@@ -49,9 +51,11 @@ namespace _ixvivex.Tauro.Components
         {
             if (ftp.IsConnected)
             {
-                // Does nothing when the session is not connected, so the caller gets no error and
-                // no file.
                 ftp.Get(targetPathFile, dirFtp + sourcePathFile);
+            }
+            else
+            {
+                throw new Exception("Não foi possível a conexão com o servidor! Observe sua conexão com a Internet e tente novamente.");
             }
         }
 
@@ -71,10 +75,19 @@ namespace _ixvivex.Tauro.Components
         {
             string[] files = null;
 
-            // A listing error is treated as "file absent" rather than passed to the caller.
+            // A refusal from the server (no such file) is treated as "file absent"; a network
+            // error or timeout is passed to the caller.
             try
             {
                 files = ftp.Dir(pathFile);
+            }
+            catch (IOException)
+            {
+                throw;
+            }
+            catch (SocketException)
+            {
+                throw;
             }
             catch (Exception)
             {                
