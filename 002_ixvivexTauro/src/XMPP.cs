@@ -144,7 +144,14 @@ namespace _ixvivex.Tauro
         private void XmppClient_OnClose(object sender, Matrix.EventArgs e)
         {
             this.connected = false;
+            // An attempt that ends without a login also ends here, so the next tick may try again.
+            this.tryReconnect = false;
             this.timerReconnect.Enabled = true;
+
+            if (this.OnXmppConnectionChanged != null)
+            {
+                this.OnXmppConnectionChanged(this, new EventArgs());
+            }
         }
 
         private void XmppClient_OnLogin(object sender, Matrix.EventArgs e)
@@ -216,18 +223,20 @@ namespace _ixvivex.Tauro
         {
             if (!connected && !this.tryReconnect && ConexaoInternet.Conectado())
             {
-                // Stays true until OnLogin clears it, so ticks in between start no new attempt.
-                this.tryReconnect = true;
-
+                // While the server still lists the user as online, the flag stays false and a later
+                // tick checks again.
                 if (!UserIsOnline(this.usuario.NuCpf ))
                 {
                     try
                     {
+                        // Stays true until OnLogin or OnClose clears it, so ticks in between start
+                        // no new attempt. An Open that throws clears it here.
+                        this.tryReconnect = true;
                         this.xmppClient.Open();
                     }
                     catch (Exception)
                     {
-
+                        this.tryReconnect = false;
                     }
   
                 }

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using _ixvivex.Dados;
 using _ixvivex.Dominus;
 using _ixvivex.Tauro;
+using GED.Tests.RegrasDeNegocio;
 using Xunit;
 
 namespace GED.Tests.Mensagens
@@ -116,6 +117,21 @@ namespace GED.Tests.Mensagens
             Esperar(() => false, 1000);
             Assert.Equal(new[] { "entregue" }, recebidasPorB);
             Assert.False(outraSessaoDeA.Connected);
+        }
+
+        [Fact]
+        public void ReconectaQuandoOServidorDeixaDeListarOUsuario()
+        {
+            // O servidor ainda lista uma sessão que caiu: enquanto isso nenhuma conexão é aberta.
+            string cpf = NovoCpf();
+            BancoDeTeste.Executar("INSERT INTO usuario_online (nu_cpf, recurso) VALUES (@c, 'caiu')", "@c", cpf);
+            Xmpp xmpp = new Xmpp();
+            xmpp.Connect(new Usuario { NuCpf = cpf });
+            Esperar(() => false, 1000);
+            Assert.False(xmpp.Connected);
+
+            BancoDeTeste.Executar("DELETE FROM usuario_online WHERE nu_cpf = @c", "@c", cpf);
+            Assert.True(Esperar(() => xmpp.Connected));
         }
 
         #endregion
