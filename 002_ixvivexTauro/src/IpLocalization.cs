@@ -31,18 +31,20 @@ namespace _ixvivex.Tauro
 
             try
             {
-                WebClient objWebClient = new WebClient();
                 DataSet objDataSet = new DataSet();
                 string strXML = string.Empty;
 
-                // With no IP given, the service reports the caller's own public address.
-                if (string.IsNullOrEmpty(nuIP))
+                using (WebClient objWebClient = new WebClient())
                 {
-                    strXML = objWebClient.DownloadString(Funcoes.Configuracao("GED_IPAPI_URL", "http://ip-api.com/xml/"));
-                }
-                else
-                {
-                    strXML = objWebClient.DownloadString(Funcoes.Configuracao("GED_IPAPI_URL", "http://ip-api.com/xml/") + nuIP);
+                    // With no IP given, the service reports the caller's own public address.
+                    if (string.IsNullOrEmpty(nuIP))
+                    {
+                        strXML = objWebClient.DownloadString(Funcoes.Configuracao("GED_IPAPI_URL", "http://ip-api.com/xml/"));
+                    }
+                    else
+                    {
+                        strXML = objWebClient.DownloadString(Funcoes.Configuracao("GED_IPAPI_URL", "http://ip-api.com/xml/") + nuIP);
+                    }
                 }
 
                 // The root element is renamed so the DataSet reads the response as one table. The
@@ -56,7 +58,10 @@ namespace _ixvivex.Tauro
                 objSettings.DtdProcessing = DtdProcessing.Ignore;
                 objSettings.XmlResolver = null;
 
-                objDataSet.ReadXml(XmlReader.Create(new StringReader(strXML), objSettings));
+                using (XmlReader objReader = XmlReader.Create(new StringReader(strXML), objSettings))
+                {
+                    objDataSet.ReadXml(objReader);
+                }
 
                 if (objDataSet.Tables.Count > 0)
                 {
