@@ -32,12 +32,14 @@ namespace _ixvivex.Tauro.Components
         /// <param name="targetPath">Caminho do arquivo temporario para fazer o downloado</param>
         public void Download(Up3AsyncServidor server, string softwareName, string targetPath)
         {
+            FTPClient ftp = null;
+
             try
             {
                 string ftpDirectory = "/httpdocs/update/";
                 
                 clsCriptografia criptografia = new clsCriptografia()                ;
-                FTPClient ftp = new FTPClient(server.DsUrl);
+                ftp = new FTPClient(server.DsUrl);
                 ftp.BytesTransferred += new BytesTransferredHandler(Ftp_BytesTransferred);
                 ftp.Login(server.DsUsuario, criptografia._ixvivexDescriptografa(server.DsSenha));
                 ftp.ConnectMode = FTPConnectMode.PASV;
@@ -63,6 +65,12 @@ namespace _ixvivex.Tauro.Components
             catch (Exception ex)
             {
                 RunEventDownloadFileCompleted(ex);
+            }
+            finally
+            {
+                // Encerra a sessão de controle no servidor em qualquer saída
+                if (ftp != null && ftp.IsConnected)
+                    ftp.Quit();
             }
         }
 

@@ -134,6 +134,21 @@ namespace EnterpriseDT.Net.Ftp
             return nomes.ToArray();
         }
 
+        /// <summary>
+        /// Encerra a sessão (QUIT) e fecha a conexão de controle.
+        /// </summary>
+        public void Quit()
+        {
+            try
+            {
+                Comando("QUIT", 221);
+            }
+            finally
+            {
+                controle.Close();
+            }
+        }
+
         #endregion
 
         #region Protocolo
