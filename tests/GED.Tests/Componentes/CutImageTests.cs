@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using _ixvivex.Tauro.Components;
 using _ixvivex.Tauro.Components.WebcamView;
+using AForge.Video.DirectShow;
+using GED.Tests.Principal;
 using Xunit;
 
 namespace GED.Tests.Componentes
@@ -75,6 +78,93 @@ namespace GED.Tests.Componentes
                 Assert.True(camera.IsDisposed);
                 Assert.True(campo.ImageChanged);
                 Assert.Equal(new Size(320, 240), campo.ImageCrop.Size);
+            }
+        }
+
+        private static bool Descartada(Image imagem)
+        {
+            try
+            {
+                return imagem.Width < 0;
+            }
+            catch (ArgumentException)
+            {
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Cada quadro novo da webcam substitui o anterior: a cópia do dispositivo, o quadro
+        /// capturado e a imagem exibida anteriores são descartados.
+        /// </summary>
+        [Fact]
+        public void QuadrosSubstituidosSaoDescartados()
+        {
+            using (Form janela = new Form())
+            {
+                WebCamView webCam = new WebCamView();
+                janela.Controls.Add(webCam);
+                janela.Show();
+                Zolbec dispositivo = Tela.Campo<Zolbec>(webCam, "webCamDevice");
+                PictureBox exibida = (PictureBox)webCam.Controls.Find("pictureBoxMain", true)[0];
+
+                Assert.True(webCam.Start());
+                Assert.True(Tela.Esperar(() => webCam.CapturedFrame != null && exibida.Image != null && dispositivo.Image != null, 10));
+                Bitmap quadro = webCam.CapturedFrame, copia = dispositivo.Image;
+                Image imagem = exibida.Image;
+                Assert.True(Tela.Esperar(() => webCam.CapturedFrame != quadro && exibida.Image != imagem && dispositivo.Image != copia, 10));
+                webCam.Stop();
+
+                Assert.True(Tela.Esperar(() => Descartada(quadro) && Descartada(copia) && Descartada(imagem), 5));
+                Assert.False(Descartada(webCam.CapturedFrame));
+            }
+        }
+
+        /// <summary>
+        /// Capturar antes do primeiro quadro não faz nada; escolher uma câmera que não liga avisa o
+        /// usuário, como Start.
+        /// </summary>
+        [Fact]
+        public void CapturarSemQuadroECameraQueNaoLigaNaoDerrubamATela()
+        {
+            using (Form janela = new Form())
+            {
+                WebCamView webCam = new WebCamView();
+                janela.Controls.Add(webCam);
+                janela.Show();
+                bool capturou = false;
+                webCam.OnCaptureFrame += (s, e) => capturou = true;
+
+                ((Button)webCam.Controls.Find("buttonCapturar", true)[0]).PerformClick();
+                Assert.False(capturou);
+
+                ComboBox dispositivos = (ComboBox)webCam.Controls.Find("comboBoxConnectedDevices", true)[0];
+                dispositivos.DataSource = new List<FilterInfo> { new FilterInfo(VideoCaptureDevice.CameraVirtual), new FilterInfo("camera-desconectada") };
+                Func<bool> avisou = Tela.Responder(DialogResult.OK);
+                dispositivos.SelectedIndex = 1;
+                Assert.True(avisou());
+            }
+        }
+
+        [Fact]
+        public void FecharAJanelaDesligaAWebcam()
+        {
+            Form janela = new Form();
+            WebCamView webCam = new WebCamView();
+            janela.Controls.Add(webCam);
+            janela.Show();
+            Zolbec dispositivo = Tela.Campo<Zolbec>(webCam, "webCamDevice");
+            try
+            {
+                Assert.True(webCam.Start());
+                Assert.True(Tela.Esperar(() => webCam.CapturedFrame != null, 10));
+
+                janela.Dispose();
+                Assert.False(dispositivo.SourceVideo.IsRunning);
+            }
+            finally
+            {
+                dispositivo.SourceVideo.Stop();
             }
         }
     }

@@ -6,6 +6,11 @@ namespace _ixvivex.Tauro.Components.WebcamView
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                // A streaming webcam is stopped, so no frame reaches the disposed control.
+                Stop();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

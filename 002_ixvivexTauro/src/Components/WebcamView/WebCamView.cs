@@ -180,12 +180,27 @@ namespace _ixvivex.Tauro.Components.WebcamView
             Bitmap image = (Bitmap)eventArgs.Frame.Clone();
 
             Bitmap resizeImage = image.Resize(new Size(this.ImageSize.Width, this.ImageSize.Height));
+            image.Dispose();
 
             // CapturedFrame keeps the scaled image without the drawn frame. Rectangle is in these
             // same scaled coordinates, so cropping it later selects exactly what the user saw
-            // inside the frame.
+            // inside the frame. The previous frame and the previous displayed image are disposed
+            // once replaced; the displayed one on the UI thread, after any paint still using it.
+            Bitmap frameAnterior = CapturedFrame;
+            Image imagemAnterior = pictureBoxMain.Image;
             CapturedFrame = resizeImage;
             pictureBoxMain.Image = resizeImage.DrawRectangle(Rectangle);
+            if (frameAnterior != null)
+            {
+                frameAnterior.Dispose();
+            }
+            if (imagemAnterior != null)
+            {
+                if (pictureBoxMain.IsHandleCreated)
+                    pictureBoxMain.BeginInvoke(new Action(imagemAnterior.Dispose));
+                else
+                    imagemAnterior.Dispose();
+            }
         }
 
         /// <summary>
@@ -195,6 +210,13 @@ namespace _ixvivex.Tauro.Components.WebcamView
         /// <param name="e">Parâmetros do evento.</param>
         private void buttonCapturar_Click(object sender, EventArgs e)
         {
+            // Before the first frame arrives there is nothing to capture, and the stream keeps
+            // running.
+            if (CapturedFrame == null)
+            {
+                return;
+            }
+
             try
             {
                 // The stream is stopped before cropping so that no new frame replaces
@@ -234,8 +256,16 @@ namespace _ixvivex.Tauro.Components.WebcamView
         /// <param name="e">Parâmetros do evento.</param>
         private void comboBoxConnectedDevices_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Picking a device starts streaming from it straight away.
-            webCamDevice.Start(this.comboBoxConnectedDevices.SelectedValue.ToString());
+            // Picking a device starts streaming from it straight away. As in Start, a device that
+            // cannot be started is reported to the user.
+            try
+            {
+                webCamDevice.Start(this.comboBoxConnectedDevices.SelectedValue.ToString());
+            }
+            catch (DeviceUnsupportedOperationException ex)
+            {
+                Funcoes.TratarExcecao(ex);
+            }
         }
 
         /// <summary>

@@ -90,18 +90,19 @@ namespace _ixvivex.Tauro.Components.WebcamView
                 if (command == Commands.CONNECT)
                 {
                     // Capturando Captura de Vídeo.
+                    // The previous device is dropped first: if no device matches, SourceVideo
+                    // stays null and the connect fails instead of restarting the previous camera.
+                    SourceVideo = null;
                     for (int index = 0; index < VideoCaptureDevices.Count; index++)
                     {
-                        // If no device matches, SourceVideo keeps its previous value, which is
-                        // null on the first start.
                         if (VideoCaptureDevices[index].MonikerString == SelectedDevice)
                         {
                             SourceVideo = new VideoCaptureDevice(VideoCaptureDevices[index].MonikerString);
                         }
                     }
 
-                    // The handler is added on every connect, so reconnecting the same device
-                    // object would add it again.
+                    // Each connect creates a new device object, so the handler is added once per
+                    // object.
                     SourceVideo.NewFrame += new AForge.Video.NewFrameEventHandler(FinalVideo_NewFrame);
                     SourceVideo.Start();
                 }
@@ -124,8 +125,13 @@ namespace _ixvivex.Tauro.Components.WebcamView
         private void FinalVideo_NewFrame(object sender, AForge.Video.NewFrameEventArgs eventArgs)
         {
             // The frame bitmap belongs to AForge and is reused after the handler returns, so a
-            // clone is kept instead.
+            // clone is kept instead. The previous clone is disposed once it is replaced.
+            Bitmap anterior = Image;
             Image = (Bitmap)eventArgs.Frame.Clone();
+            if (anterior != null)
+            {
+                anterior.Dispose();
+            }
 
             if (OnNewFrameCapture != null)
             {
