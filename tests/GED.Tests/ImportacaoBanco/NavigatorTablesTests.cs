@@ -2,11 +2,13 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using _ixvivex.Tauro.Components.ApplicationSettings;
 using _ixvivex.Tauro.Components.DataBaseImport.Tables;
 using _ixvivex.Tauro.Components.DataBaseImport.Tables.Models;
 using DevComponents.AdvTree;
+using GED.Tests.Principal;
 using GED.Tests.RegrasDeNegocio;
 using Xunit;
 using Console = _ixvivex.Tauro.Components.DataBaseImport.ConsoleOutput.Console;
@@ -56,6 +58,53 @@ namespace GED.Tests.ImportacaoBanco
             Assert.Equal("Execução Orçamentária", selecionado.Text);
             // O progresso da carga bloqueia o formulário só enquanto está aberto.
             Assert.True(habilitado);
+        }
+
+        /// <summary>
+        /// Atualizar clicado de novo com a carga do primeiro clique em andamento não falha, e a
+        /// árvore volta carregada.
+        /// </summary>
+        [Fact]
+        public void AtualizarDuranteACargaNaoFalha()
+        {
+            NavigatorTables navegador = new NavigatorTables();
+            AdvTree tvTables = (AdvTree)navegador.Controls.Find("tvTables", true)[0];
+            Exception erro = null;
+            bool recarregou = false;
+
+            Assert.True(Janela.Mostrar(navegador, () => tvTables.Nodes[0].Text == "Servidor alriRia", () =>
+            {
+                ToolStripItem atualizar = ((ToolStrip)navegador.Controls.Find("toolStrip1", true)[0]).Items["btnRefresh"];
+                try
+                {
+                    atualizar.PerformClick();
+                    atualizar.PerformClick();
+                }
+                catch (InvalidOperationException ex)
+                {
+                    erro = ex;
+                }
+                recarregou = Tela.Esperar(() => tvTables.Nodes[0].Text == "Servidor alriRia");
+            }));
+
+            Assert.Null(erro);
+            Assert.True(recarregou);
+            Assert.Equal("material", tvTables.Nodes[0].Nodes.Cast<Node>().Single(n => n.DataKeyString == "3").Nodes[0].Text);
+        }
+
+        [Fact]
+        public void CtrlFSemNoSelecionadoNaoAbreOFiltro()
+        {
+            NavigatorTables navegador = new NavigatorTables();
+            AdvTree tvTables = (AdvTree)navegador.Controls.Find("tvTables", true)[0];
+            bool abriu = false;
+            navegador.TableDataViewClick += (s, e) => abriu = true;
+
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(tvTables, new object[] { new KeyEventArgs(Keys.Control | Keys.F) });
+
+            Assert.Null(tvTables.SelectedNode);
+            Assert.False(abriu);
         }
 
         /// <summary>

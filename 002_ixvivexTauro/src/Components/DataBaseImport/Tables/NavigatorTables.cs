@@ -111,7 +111,7 @@ namespace _ixvivex.Tauro.Components.DataBaseImport.Tables
                             TableSchemaXml = table_schema_xml
                         };
                         // Each table shown is also registered in the shared TableCollection. That
-                        // collection is cleared only when the host form is first shown.
+                        // collection is cleared when the host form is first shown and on refresh.
                         TableCollection.Instance.Collection.Add((Models.Table)group.Nodes[ni].Tag);
                     }
                     else
@@ -216,18 +216,20 @@ namespace _ixvivex.Tauro.Components.DataBaseImport.Tables
             {
                 if (String.IsNullOrEmpty(e.ErrorMessage))
                 {
+                    // The start is logged first, so a table with a single record logs both its
+                    // start and its end.
+                    if (actualTableImported != e.TableName)
+                    {
+                        actualTableImported = e.TableName;
+                        datetimeBeginImport = DateTime.Now;
+                        Console.Log(String.Format("{0} iniciada a importação.", e.TableName));
+                    }
                     // Record equal to Count marks the last record of a table. For example, a start
                     // at 10:00:00 and an end at 10:02:05 logs "00:02:05".
                     if (e.Record == e.Count)
                     {
                         var tsp = DateTime.Now.Subtract(datetimeBeginImport);
                         Console.Log(String.Format("{0} importação concluída em {1}", e.TableName, tsp.ToString(@"hh\:mm\:ss")));
-                    }
-                    else if (actualTableImported != e.TableName)
-                    {
-                        actualTableImported = e.TableName;
-                        datetimeBeginImport = DateTime.Now;
-                        Console.Log(String.Format("{0} iniciada a importação.", e.TableName));
                     }
                 }
                 else
@@ -399,6 +401,13 @@ namespace _ixvivex.Tauro.Components.DataBaseImport.Tables
 
         private void btnRefresh_Click(object sender, EventArgs e)
         {
+            // A load already running (the initial one or a previous click) rebuilds the tree by
+            // itself, so the click is ignored.
+            if (bgwGrupo.IsBusy)
+            {
+                return;
+            }
+
             nodeServer.Text = "Servidor alriRia(carregando...)";
             // Only groups and tables are cleared; the module nodes come from the designer and
             // stay. The server label returns to normal when the table reader finishes.
@@ -406,23 +415,25 @@ namespace _ixvivex.Tauro.Components.DataBaseImport.Tables
             {
                 node.Nodes.Clear();
             }
+            TableCollection.Instance.Collection.Clear();
             bgwGrupo.RunWorkerAsync();
         }
 
         private void filtrarToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (null != TableDataViewClick && tvTables.SelectedNode.ImageIndex == 2)
+            if (null != TableDataViewClick && null != tvTables.SelectedNode && tvTables.SelectedNode.ImageIndex == 2)
             {
                 var table = tvTables.SelectedNode.Tag as Tables.Models.Table;
                 var filterSql = new FilterToSqlQuery(table);
 
                 // The node's AccessibleDescription keeps the last filter as "top|ano|where" so the
-                // dialog reopens pre-filled.
+                // dialog reopens pre-filled. The where clause is everything after the second bar,
+                // so a bar inside it is kept.
                 if (!String.IsNullOrEmpty(tvTables.SelectedNode.AccessibleDescription))
                 {
                     filterSql.SqlTop = tvTables.SelectedNode.AccessibleDescription.Split('|')[0];
                     filterSql.Ano = tvTables.SelectedNode.AccessibleDescription.Split('|')[1];
-                    filterSql.SqlWhere = tvTables.SelectedNode.AccessibleDescription.Split('|')[2];
+                    filterSql.SqlWhere = tvTables.SelectedNode.AccessibleDescription.Split(new[] { '|' }, 3)[2];
                 }
 
                 if (filterSql.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -447,7 +458,7 @@ namespace _ixvivex.Tauro.Components.DataBaseImport.Tables
         {
             if (e.Control && e.KeyCode == Keys.F)
             {
-                // Ctrl+F reuses the Filtrar menu handler, with the same table-node check.
+                // Ctrl+F reuses the Filtrar menu handler, with the same selected table-node check.
                 filtrarToolStripMenuItem_Click(filtrarToolStripMenuItem, new EventArgs());
             }
         }
