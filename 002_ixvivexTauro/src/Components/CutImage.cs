@@ -149,17 +149,21 @@ namespace _ixvivex.Tauro.Components
                 // images are used as they are and stretched.
                 if (image.Size.Width > areaCropImage.Width || image.Size.Height > areaCropImage.Height)
                 {
-                    frmCropImage imageCrop = new frmCropImage(areaCropImage, image);
-
-                    // If the crop dialog is cancelled, the previous image and ImageChanged stay as
-                    // they were.
-                    if (DialogResult.OK == imageCrop.ShowDialog())
+                    using (frmCropImage imageCrop = new frmCropImage(areaCropImage, image))
                     {
-                        this.pbImage.SizeMode = PictureBoxSizeMode.StretchImage;
-                        this.imageCrop = imageCrop.RetImage;
-                        ImageChanged = true;
-                        UpdatePictureBox(this.imageCrop);
+                        // If the crop dialog is cancelled, the previous image and ImageChanged stay
+                        // as they were.
+                        if (DialogResult.OK == imageCrop.ShowDialog())
+                        {
+                            this.pbImage.SizeMode = PictureBoxSizeMode.StretchImage;
+                            this.imageCrop = imageCrop.RetImage;
+                            ImageChanged = true;
+                            UpdatePictureBox(this.imageCrop);
+                        }
                     }
+                    // The crop dialog works on its own copy and RetImage is a new bitmap, so the
+                    // loaded image is disposed here and the file is released.
+                    image.Dispose();
                 }
                 else
                 {

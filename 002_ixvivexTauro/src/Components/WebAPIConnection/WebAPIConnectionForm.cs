@@ -96,12 +96,14 @@ namespace _ixvivex.Tauro.Components.WebAPIConnection
 
         private void warningBox_OptionsClick(object sender, EventArgs e)
         {
-            var formProxy = new ProxyConfigForm();
-            if (formProxy.ShowDialog() == DialogResult.OK)
+            using (var formProxy = new ProxyConfigForm())
             {
-                WarningBoxResetLocation();
-                this.ShowConnectionError(false);
-                Reconnect();
+                if (formProxy.ShowDialog() == DialogResult.OK)
+                {
+                    WarningBoxResetLocation();
+                    this.ShowConnectionError(false);
+                    Reconnect();
+                }
             }
 
         }

@@ -64,6 +64,10 @@ namespace _ixvivex.Tauro.Components.DataBaseImport.Tables
                     // values by name.
                     this.dataTable.Columns.Add(dc.Name);
                 }
+
+                // Without a primary key no row can be identified for the update, so such a table
+                // is shown read-only instead of failing on every edit.
+                this.dataGridViewX.ReadOnly = !this.dtSchema.Rows.Cast<DataRow>().Any(r => r["primary_key"].ToString() == "1");
             }
 
             // Detached while rows load so that filling cells does not start database updates;

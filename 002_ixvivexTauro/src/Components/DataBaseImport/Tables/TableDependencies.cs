@@ -45,13 +45,17 @@ namespace _ixvivex.Tauro.Components.DataBaseImport.Tables
                     var tableName = item["table_name"].ToString();
                     var column = item["column_name"].ToString();
 
-                    // The search also looks at child nodes, whose names are column names.
-                    var node = treview.Nodes.Find(tableName, true);
+                    // Only the top-level table nodes are searched; their children are named
+                    // after columns.
+                    var node = treview.Nodes.Find(tableName, false);
 
                     if (node.Length > 0)
                     {
                         // Rows for the same table go under one node, for example (A, x) and (A, y)
-                        // give A with children x and y.
+                        // give A with children x and y. A column already listed is not added again.
+                        if (node[0].Nodes.Find(column, false).Length > 0)
+                            continue;
+
                         var childId = node[0].Nodes.Add(new Node(column));
                         // Image 1 is the key icon and image 0 is the table icon, as set in the
                         // image list.

@@ -24,17 +24,19 @@ namespace _ixvivex.Tauro.Components.DataBaseImport.XmlDisplayHtml
 
         public void DisplayHtml(Table tableItem)
         {
+            // A call made while the worker is still busy is dropped, and the previous preview
+            // stays on screen. tableItem is read by the worker, so it is not replaced meanwhile.
+            if (bgw.IsBusy)
+            {
+                return;
+            }
+
             this.tableItem = tableItem;
 
             string html = getHtmlTemplate();
             html = html.Replace("[source-code]", xmlToFormatHtml());
 
-            // A call made while the worker is still busy is dropped, and the previous preview
-            // stays on screen.
-            if (!bgw.IsBusy)
-            {
-                bgw.RunWorkerAsync(html);
-            }
+            bgw.RunWorkerAsync(html);
         }
 
         public void DisplayHtmlFromXml(string xml)
@@ -116,16 +118,16 @@ namespace _ixvivex.Tauro.Components.DataBaseImport.XmlDisplayHtml
         string getHtmlTemplate()
         {
             Assembly asm;
-            Stream stream;
-            StreamReader sr;
 
             asm = Assembly.GetCallingAssembly();
 
             // The resource is read from the calling assembly. If the name does not match, the
             // stream is null and the StreamReader constructor throws.
-            stream = asm.GetManifestResourceStream("_ixvivex.Tauro.Components.DataBaseImport.XmlDisplayHtml.Html.Model.html");
-            sr = new StreamReader(stream);
-            return sr.ReadToEnd();
+            using (Stream stream = asm.GetManifestResourceStream("_ixvivex.Tauro.Components.DataBaseImport.XmlDisplayHtml.Html.Model.html"))
+            using (StreamReader sr = new StreamReader(stream))
+            {
+                return sr.ReadToEnd();
+            }
         }
 
         private static string htmlEncode(string value)
