@@ -66,10 +66,8 @@ namespace _ixvivex.GEDBusinessRules
                 // An empty or null password is sent as null rather than encrypted.
                 if (!string.IsNullOrEmpty(DsSenha))
                 {
-                    // This overwrites DsSenha with the encrypted text, so calling Salvar twice on
-                    // the same instance encrypts the already encrypted value.
-                    DsSenha = cripto._ixvivexCriptografa(DsSenha);
-                    acessoDados._ixvivexAddParametro("@ds_senha", SqlDbType.VarChar, DsSenha);
+                    // Only the value sent is encrypted; DsSenha keeps the decrypted password.
+                    acessoDados._ixvivexAddParametro("@ds_senha", SqlDbType.VarChar, cripto._ixvivexCriptografa(DsSenha));
                 }
                 else
                 {
