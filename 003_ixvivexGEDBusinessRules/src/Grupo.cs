@@ -88,6 +88,14 @@ namespace _ixvivex.GEDBusinessRules
             Log LOG = new Log(this);
             LOG.Gravar(evento);
         }
+
+        /// <summary>
+        /// Nome sob o qual os atributos do grupo ficam no cache, um por CNPJ e grupo.
+        /// </summary>
+        private string ChaveCacheAtributo()
+        {
+            return "atributo¬" + nuCnpj + "¬" + idGrupo;
+        }
         #endregion
 
         #region Métodos Públicos
@@ -177,8 +185,9 @@ namespace _ixvivex.GEDBusinessRules
             try
             {
                 D.IniciarTransacao();
-                // Unlike Inserir, parameters are not cleared first, so an injected data access
-                // object must arrive with no parameters.
+                // As in Inserir, parameters are cleared because an injected data access object
+                // may still hold parameters from an earlier call.
+                D.Parametros.Clear();
                 D._ixvivexAddParametro("@nu_cnpj", SqlDbType.VarChar, nuCnpj);
                 D._ixvivexAddParametro("@id_grupo", SqlDbType.Int, idGrupo);
 
@@ -189,9 +198,10 @@ namespace _ixvivex.GEDBusinessRules
                 if (atributo != null)
                 {
                     // Changes are found by comparing against the table cached by the last
-                    // getAtributo call. Without that call for the same group, the comparison runs
-                    // against whatever is cached under "atributo".
-                    DifferenceTable difTable = DifferenceTable.Compare<Grupo>(CacheDataTable.Instance.getCacheTable("atributo"), atributo);
+                    // getAtributo call for this same group, so that call has to come first.
+                    DataTable atributoAnterior = CacheDataTable.Instance.getCacheTable(ChaveCacheAtributo());
+                    atributoAnterior.TableName = "atributo";
+                    DifferenceTable difTable = DifferenceTable.Compare<Grupo>(atributoAnterior, atributo);
 
                     // Order matters: removals run first, then changes, then inserts, each as its
                     // own procedure call per row.
@@ -281,10 +291,10 @@ namespace _ixvivex.GEDBusinessRules
                 D._ixvivexAddParametro("@id_grupo", SqlDbType.Int, idGrupo);
                 DataTable output = D._ixvivexGetDataTable("dbo.pc_Grupo_Atributo");
 
-                // The table is renamed and cached under "atributo" so that a later Atualizar can
-                // compare against it. Each call replaces the snapshot for all groups.
+                // The table is renamed and cached under this group's key so that a later
+                // Atualizar of the same group can compare against it.
                 output.TableName = "atributo";
-                CacheDataTable.Instance.Add("atributo", output);
+                CacheDataTable.Instance.Add(ChaveCacheAtributo(), output);
 
                 return output;
             }
@@ -310,7 +320,7 @@ namespace _ixvivex.GEDBusinessRules
                 DataTable output = D._ixvivexGetDataTable("dbo.pc_Grupo_Atributo");
 
                 output.TableName = "atributo";
-                CacheDataTable.Instance.Add("atributo", output);
+                CacheDataTable.Instance.Add(ChaveCacheAtributo(), output);
 
                 return output;
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Linq;
+using _ixvivex.Dados;
 using _ixvivex.GEDBusinessRules;
 using Xunit;
 
@@ -136,6 +137,20 @@ namespace GED.Tests.RegrasDeNegocio
 
             Assert.Equal(new[] { "A", "B2", "D" }, NomesDosAtributos(cnpj));
             Assert.Equal("Processos 2024", Grupo.Consultar(null, new Hashtable { { "nu_cnpj", cnpj } }).Rows[0]["nm_grupo"]);
+
+            // Outro grupo, gravado e alterado pelo mesmo acesso a dados, com os atributos deste
+            // lidos depois dos dele: os deste ficam.
+            Grupo outro = new Grupo { NuCnpj = cnpj, NmGrupo = "Outros", AcessoDados = new clsAcessoDados() };
+            outro.Inserir();
+            DataTable atributosDoOutro = new Grupo { NuCnpj = cnpj, IdGrupo = outro.IdGrupo }.getAtributo();
+            grupo.getAtributo();
+            atributosDoOutro.Rows.Add(cnpj, outro.IdGrupo, DBNull.Value, DBNull.Value, "E", false, false);
+            outro.NmGrupo = "Outros 2024";
+            outro.Atributo = atributosDoOutro;
+            outro.Atualizar();
+
+            Assert.Equal(new[] { "A", "B2", "D", "E" }, NomesDosAtributos(cnpj));
+            Assert.Equal("Outros 2024", Grupo.Consultar(null, new Hashtable { { "nu_cnpj", cnpj }, { "id_grupo", outro.IdGrupo } }).Rows[0]["nm_grupo"]);
         }
     }
 }
