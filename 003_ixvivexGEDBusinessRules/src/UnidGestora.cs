@@ -132,8 +132,10 @@ namespace _ixvivex.GEDBusinessRules {
         public void Atualizar() {
             try {
                 // Unlike the insert paths, no transaction is started and the connection is not
-                // closed here; a shared AcessoDados keeps whatever state the caller gave it.
+                // closed here; a shared AcessoDados keeps whatever state the caller gave it, less
+                // the parameters of its earlier calls.
                 clsAcessoDados control = (acessoDados == null) ? new clsAcessoDados() : acessoDados;
+                control.Parametros.Clear();
                 control._ixvivexAddParametro("@nu_cnpj", SqlDbType.VarChar, nuCnpj);
                 control._ixvivexAddParametro("@nm_unidgestora", SqlDbType.VarChar, nmUnidgestora);
                 control._ixvivexAddParametro("@nu_cnpjsuperior", SqlDbType.VarChar, nuCnpjsuperior);
@@ -146,6 +148,7 @@ namespace _ixvivex.GEDBusinessRules {
         public void Excluir() {
             try {
                 clsAcessoDados control = (acessoDados == null) ? new clsAcessoDados() : acessoDados;
+                control.Parametros.Clear();
                 control._ixvivexAddParametro("@nu_cnpj", SqlDbType.VarChar, nuCnpj);
                 control._ixvivexExecProcedure("dbo.pe_Unid_gestora");
             }

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using _ixvivex.Dados;
 using _ixvivex.GEDBusinessRules;
 using Xunit;
 
@@ -76,6 +77,24 @@ namespace GED.Tests.RegrasDeNegocio
 
             new UnidGestora().Excluir(lista);
             Assert.Empty(UnidGestora.Consultar(null, subordinadas).Rows);
+
+            unidade.Excluir();
+            Assert.False(UnidGestora.Existe(chave));
+        }
+
+        [Fact]
+        public void UnidGestoraComAcessoDadosCompartilhadoAlteraDuasVezesEExclui()
+        {
+            string cnpj = BancoDeTeste.NovoCnpj();
+            Hashtable chave = new Hashtable { { "nu_cnpj", cnpj } };
+            UnidGestora unidade = new UnidGestora { NuCnpj = cnpj, NmUnidgestora = "Câmara", AcessoDados = new clsAcessoDados() };
+
+            unidade.Inserir();
+            unidade.NmUnidgestora = "Câmara Municipal";
+            unidade.Atualizar();
+            unidade.NmUnidgestora = "Câmara Municipal de Teste";
+            unidade.Atualizar();
+            Assert.Equal("Câmara Municipal de Teste", UnidGestora.Consultar(null, chave).Rows[0]["nm_unidgestora"]);
 
             unidade.Excluir();
             Assert.False(UnidGestora.Existe(chave));
