@@ -178,12 +178,14 @@ namespace _ixvivex.GEDBusinessRules
                     accessDB._ixvivexAddParametro("@sq_atributofilho", SqlDbType.Int, this.sqAtributofilho);
 
                     accessDB._ixvivexExecProcedure("dbo.pi_Indexacao");
-                    // One log entry is written per item, before the transaction is committed. If a
-                    // later item fails, entries remain for rows that were rolled back.
-                    GravarLogEvento(Evento.Inserir);
                 }
 
                 accessDB.FinalizarTransacao();
+
+                // One log entry per item, written only after the commit, so a failed item leaves
+                // no entries for the rows that were rolled back.
+                for (int cont = 0; cont < ListIndexacao.Count; cont++)
+                    new Log((System.Object)ListIndexacao[cont]).Gravar(Evento.Inserir);
             }
             catch (Exception ex)
             {
