@@ -47,10 +47,14 @@ namespace GED
                     string periodo = frm.BeginDate.ToString("dd/MM/yyyy") + "|" + frm.EndDate.ToString("dd/MM/yyyy");
                     dt = startPage.getRelacaoArquivoAnoAnalitico(periodo);
                 }
+                else
+                {
+                    return;
+                }
             }
 
-            // These parameters are set for every report. If the period dialog is cancelled, dt
-            // stays null and the report is still opened.
+            // These parameters are set for every report; a cancelled period dialog returned
+            // above without opening one.
             ht["@Empresa"] = sg_unidGestora;
             ht["@Federacao"] = Funcoes.GetFederacao(sg_uf);
 
@@ -395,6 +399,14 @@ namespace GED
 
         private void bgwUsuarioPermissao_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
+            // The result belongs to the previous unit; the load starts again for the current one.
+            if (recarregarPermissao)
+            {
+                recarregarPermissao = false;
+                bgwUsuarioPermissao.RunWorkerAsync();
+                return;
+            }
+
             if (e.Error == null)
             {
                 usuarioPermissao = e.Result as UsuarioPermissao;

@@ -33,6 +33,12 @@ namespace GED
         private Node nodeAtual = null;
         private Node nodeCopy = null;
         private int idDocGrid = 0;
+
+        // Set when a unit is chosen while the worker is still loading for the previous one: the
+        // worker then runs again for the current unit as soon as it finishes.
+        private bool recarregarCertificado = false;
+        private bool recarregarPermissao = false;
+
         public static Formulario formulario;
 
         // objects
@@ -338,10 +344,17 @@ namespace GED
 
             task.Start();
 
-            // Task constructed with new Task is only scheduled by Start, so IsFaulted is read
-            // before the query has run and is normally false; task.Result then blocks the UI
-            // thread until the query finishes and rethrows any failure wrapped in an
-            // AggregateException rather than reaching the else branch.
+            // The groups are waited for here, because the combo must be filled before a folder
+            // is selected (TreeView_AfterNodeSelect sets index 0); a failure is only observed by
+            // the wait, and IsFaulted then sends it to the else branch.
+            try
+            {
+                task.Wait();
+            }
+            catch (AggregateException)
+            {
+            }
+
             if (!task.IsFaulted)
             {
                 this.dtGrupo = task.Result;
@@ -375,40 +388,47 @@ namespace GED
                             Grupo grupo = new Grupo();
                             grupo.NuCnpj = nu_cnpj;
 
-                            // This assignment runs on a worker thread, so code on the UI thread
-                            // that reads dtAtributo (such as the filter dialog) can see either the
-                            // previous table or the new one depending on timing.
-                            this.dtAtributo = grupo.getAllAtributo();
+                            DataTable dt = grupo.getAllAtributo();
 
                             // Ordena pela descrição.
-                            this.dtAtributo.DefaultView.Sort = "nm_atributo asc";
+                            dt.DefaultView.Sort = "nm_atributo asc";
 
                             //só usado no filtro do doc
-                            this.dtAtributo.DefaultView.RowFilter = "sq_atributoPai is null";
+                            dt.DefaultView.RowFilter = "sq_atributoPai is null";
+
+                            return dt;
                         }
                         );
 
-            // StartNew returns at once, so IsFaulted is checked while the lambda is usually still
-            // running; a failure inside it is not reported here, and the branch below runs against
-            // whatever dtAtributo held before this call.
-            if (task.IsFaulted)
+            // The query runs on a worker thread; its result (or its failure) is taken on the UI
+            // thread once it has finished, so dtAtributo is only replaced where it is read and
+            // the selected document is shown again with the new table.
+            task.ContinueWith((cw) =>
             {
-                Funcoes.TratarExcecao(task.Exception);
-            }
-            else
-            {
-                // busca os atributos
-                if (docGrid.SelectedItems.Count == 1) //exibir indexação 
+                this.BeginInvoke((Action)(() =>
                 {
-                    BetterListViewItemCollection itemsSelected = new BetterListViewItemCollection();
-                    itemsSelected.Add(docGrid.SelectedItems[0]);
+                    if (cw.IsFaulted)
+                    {
+                        Funcoes.TratarExcecao(cw.Exception);
+                    }
+                    else
+                    {
+                        this.dtAtributo = cw.Result;
 
-                    cbbGrupo_SelectedIndexChanged(cbbGrupo, new EventArgs());
+                        // busca os atributos
+                        if (docGrid.SelectedItems.Count == 1) //exibir indexação 
+                        {
+                            BetterListViewItemCollection itemsSelected = new BetterListViewItemCollection();
+                            itemsSelected.Add(docGrid.SelectedItems[0]);
 
-                    // força evento de seleção do docs 
-                    docGrid_SelectedItemsChanged(docGrid, new BetterListViewSelectedItemsChangedEventArgs(BetterListViewSelectionChangeMode.Selection, itemsSelected, itemsSelected));
-                }
-            }
+                            cbbGrupo_SelectedIndexChanged(cbbGrupo, new EventArgs());
+
+                            // força evento de seleção do docs 
+                            docGrid_SelectedItemsChanged(docGrid, new BetterListViewSelectedItemsChangedEventArgs(BetterListViewSelectionChangeMode.Selection, itemsSelected, itemsSelected));
+                        }
+                    }
+                }));
+            });
         }
 
          private void getRecentFiles()
@@ -455,11 +475,25 @@ namespace GED
 
                 gedFolders.Start();
 
-                // The certificate is loaded in the background for the chosen unit; calling this
-                // again while the previous load is still running makes RunWorkerAsync throw
-                // InvalidOperationException.
-                bgwCertificate.RunWorkerAsync();
-                bgwUsuarioPermissao.RunWorkerAsync();
+                // The certificate and the permissions are loaded in the background for the chosen
+                // unit; a worker still busy with the previous unit runs again when it finishes.
+                if (bgwCertificate.IsBusy)
+                {
+                    recarregarCertificado = true;
+                }
+                else
+                {
+                    bgwCertificate.RunWorkerAsync();
+                }
+
+                if (bgwUsuarioPermissao.IsBusy)
+                {
+                    recarregarPermissao = true;
+                }
+                else
+                {
+                    bgwUsuarioPermissao.RunWorkerAsync();
+                }
             }
         }              
 
@@ -693,6 +727,14 @@ namespace GED
 
         private void bgwCertificate_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // The result belongs to the previous unit; the load starts again for the current one.
+            if (recarregarCertificado)
+            {
+                recarregarCertificado = false;
+                bgwCertificate.RunWorkerAsync();
+                return;
+            }
+
             if (e.Error == null)
             {
                 // A failed load takes the error branch below, so cd is only read when DoWork

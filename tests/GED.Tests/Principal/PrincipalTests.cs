@@ -147,6 +147,11 @@ namespace GED.Tests.Principal
                 Assert.True(Tela.Esperar(() => gv.Rows.Count == 2 && gv.GetCell(1, gv.Columns["ds_valor"].ColumnIndex).Value.ToString() == "12/2026"));
                 Assert.Equal("Pregão", gv.GetCell(0, gv.Columns["ds_valor"].ColumnIndex).Value);
 
+                // Atributo novo no grupo (OK no diálogo de atributos): a grade o mostra.
+                BancoDeTeste.Executar("insert into grupo_atributo (nu_cnpj, id_grupo, nm_atributo) values (@c, @g, 'Valor')", "@c", Cnpj, "@g", idGrupo);
+                typeof(frmPrincipal).GetMethod("getAllAtributos", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(principal, null);
+                Assert.True(Tela.Esperar(() => gv.Rows.Count == 3));
+
                 // O filtro da pasta pelo valor indexado mostra o documento.
                 Tela.Quando<frmFiltro>(f =>
                 {
@@ -224,6 +229,41 @@ namespace GED.Tests.Principal
             Campo<DocGrid>("docGrid").Certificate = null;
             EscolherUnidadePeloMenu();
             Assert.True(Tela.Esperar(() => !Ocupado() && Campo<DocGrid>("docGrid").Certificate != null));
+
+            // Outra unidade e de volta esta enquanto o certificado da outra ainda é lido (a
+            // tabela fica travada até lá): vale o desta.
+            string outra = NovaUnidade();
+            _ixvivex.Dados.clsAcessoDados trava = new _ixvivex.Dados.clsAcessoDados { ComandoSql = true };
+            trava.IniciarTransacao();
+            trava._ixvivexExecProcedure("lock table certificado_digital");
+            try
+            {
+                EscolherUnidadePeloMenu(outra, false);
+                EscolherUnidadePeloMenu(Cnpj, false);
+            }
+            finally
+            {
+                trava.FecharConexao();
+            }
+            Assert.True(Tela.Esperar(() => !Ocupado()));
+            Assert.NotNull(Campo<DocGrid>("docGrid").Certificate);
+        }
+
+        [Fact]
+        public void GruposQueNaoCarregamMostramOErro()
+        {
+            string conexao = Persistence.Dados.SingletonConnection.Instance.String;
+            Func<bool> erro = Tela.Responder(DialogResult.OK);
+            Persistence.Dados.SingletonConnection.Instance.String = "Data Source=127.0.0.1,1;Initial Catalog=ged;User ID=ged;Password=ged;Connect Timeout=2";
+            try
+            {
+                typeof(frmPrincipal).GetMethod("getGrupo", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(principal, null);
+            }
+            finally
+            {
+                Persistence.Dados.SingletonConnection.Instance.String = conexao;
+            }
+            Assert.True(erro());
         }
 
         [Fact]
@@ -471,7 +511,7 @@ namespace GED.Tests.Principal
             tree.SelectedNode = tree.Nodes.Find(nome, true)[0];
         }
 
-        private void EscolherUnidadePeloMenu(string cnpj = Cnpj)
+        private void EscolherUnidadePeloMenu(string cnpj = Cnpj, bool esperar = true)
         {
             Tela.Quando(ug =>
             {
@@ -480,7 +520,7 @@ namespace GED.Tests.Principal
                 Tela.Clicar(ug, "btnSelecionar");
             }, () => Campo<UGBox>("ugBox"));
             Campo<ToolStripMenuItem>("selecionarUnidadeGestoraToolStripMenuItem").PerformClick();
-            Assert.True(Tela.Esperar(() => !Ocupado()));
+            Assert.True(!esperar || Tela.Esperar(() => !Ocupado()));
         }
 
         internal static void Processo(string programa, string argumentos)
