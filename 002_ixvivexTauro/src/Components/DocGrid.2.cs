@@ -319,46 +319,53 @@ namespace _ixvivex.Tauro.Components
                 {
                     this.UseWaitCursor = true;
 
-                    for (int i = 0; i < openFileDialog.FileNames.Length; i++)
+                    // EndUpdate is in finally, so a file that cannot be opened or read does not
+                    // leave the list frozen.
+                    try
                     {
-                        FileInfo fi = new FileInfo(openFileDialog.FileNames[i]);
-
-                        // FileInfo does not override Equals, so Contains compares references and
-                        // never matches a new instance. Duplicates are really caught by the name
-                        // check below.
-                        if (fi.Exists && !ListFileInfo.Contains(fi))
+                        for (int i = 0; i < openFileDialog.FileNames.Length; i++)
                         {
-                            if ((from lv in listView.Items.Cast<BetterListViewItem>() where lv.Text == fi.Name select lv).Count() == 0)
-                            {
-                                ListFileInfo.Add(fi);
+                            FileInfo fi = new FileInfo(openFileDialog.FileNames[i]);
 
-                                // The fallback index 0 is the PDF icon, so unknown extensions show
-                                // as PDF.
-                                BetterListViewItem newItem = listView.Items.Add(fi.Name, getIconIndex(fi.Extension)); // 0 = PDF
-                                newItem.Name = fi.Name;
-                                lblNoFiles.Visible = false;
-
-                                OCR ocr = new OCR(fi);
-                                ocr.AfterOCRReadPageHandler += new OCR.OCRReadPageHandler(Ocr_AfterOCRReadPageHandler);
-                                // Text reading starts here and reports progress through
-                                // Ocr_AfterOCRReadPageHandler. That handler marshals to the UI
-                                // thread with Invoke, so the events can arrive from another
-                                // thread.
-                                ocr.Read();
-                                ListOCR.Add(ocr);
-                            }
-                            else
+                            // FileInfo does not override Equals, so Contains compares references and
+                            // never matches a new instance. Duplicates are really caught by the name
+                            // check below.
+                            if (fi.Exists && !ListFileInfo.Contains(fi))
                             {
-                                // The first duplicate ends the whole import. Files before it in
-                                // the selection stay added, and the ones after it are skipped.
-                                MessageBox.Show("O arquivo '" + fi.Name + "' já foi adicionado.", "Arquivo existente", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                                listView.EndUpdate();
-                                return;
+                                if ((from lv in listView.Items.Cast<BetterListViewItem>() where lv.Text == fi.Name select lv).Count() == 0)
+                                {
+                                    ListFileInfo.Add(fi);
+
+                                    // The fallback index 0 is the PDF icon, so unknown extensions show
+                                    // as PDF.
+                                    BetterListViewItem newItem = listView.Items.Add(fi.Name, getIconIndex(fi.Extension)); // 0 = PDF
+                                    newItem.Name = fi.Name;
+                                    lblNoFiles.Visible = false;
+
+                                    OCR ocr = new OCR(fi);
+                                    ocr.AfterOCRReadPageHandler += new OCR.OCRReadPageHandler(Ocr_AfterOCRReadPageHandler);
+                                    // Text reading starts here and reports progress through
+                                    // Ocr_AfterOCRReadPageHandler. That handler marshals to the UI
+                                    // thread with Invoke, so the events can arrive from another
+                                    // thread.
+                                    ocr.Read();
+                                    ListOCR.Add(ocr);
+                                }
+                                else
+                                {
+                                    // The first duplicate ends the import. Files before it in the
+                                    // selection stay added and are counted and saved below; the ones
+                                    // after it are skipped.
+                                    MessageBox.Show("O arquivo '" + fi.Name + "' já foi adicionado.", "Arquivo existente", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                    break;
+                                }
                             }
                         }
                     }
-
-                    listView.EndUpdate();
+                    finally
+                    {
+                        listView.EndUpdate();
+                    }
 
                     getTotalItens();
 
@@ -588,9 +595,10 @@ namespace _ixvivex.Tauro.Components
                 Boolean addFile = false;
 
                 // The recent list keeps at most topRecentDocGridFiles (5) entries per NuCnpj. When
-                // that CNPJ already has 5, its first (oldest) entry is removed, even if the file
-                // being opened is already in the list.
-                if ((from rc in recentDocGridFilesCollection where rc.NuCnpj == appConfig.NuCnpj select rc).Count() == topRecentDocGridFiles)
+                // that CNPJ already has 5 and the file being opened is not one of them, its first
+                // (oldest) entry is removed.
+                if ((from rc in recentDocGridFilesCollection where rc.NuCnpj == appConfig.NuCnpj select rc).Count() == topRecentDocGridFiles
+                    && (from rc in recentDocGridFilesCollection where rc.NuCnpj == appConfig.NuCnpj && rc.FileId == fileId select rc).Count() == 0)
                 {
                     var removeCollection = (from rc in recentDocGridFilesCollection where rc.NuCnpj == appConfig.NuCnpj select rc).First();
 

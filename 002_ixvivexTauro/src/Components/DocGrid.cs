@@ -306,10 +306,14 @@ namespace _ixvivex.Tauro.Components
                         catch (Exception ex)
                         {
                             // An "invalid_grant" inner error leads to the clock message; any other
-                            // failure is dropped and attachFile stays null.
+                            // failure is shown, and attachFile stays null.
                             if (ex.InnerException != null && ex.InnerException.Message.IndexOf("invalid_grant") >= 0)
                             {
                                 invalidGrantMessage();
+                            }
+                            else
+                            {
+                                Funcoes.TratarExcecao(ex);
                             }
                         }
                     }
@@ -420,11 +424,19 @@ namespace _ixvivex.Tauro.Components
 
                         progressBarSlim.Visible = true;
 
-                        attachFile.Certificate = Certificate;
-
                         // The upload runs on this thread. Only the database insert and the
-                        // UploadFile event run in the background task.
-                        List<StorageFile> ListStorageFile = attachFile.Upload(caminhosArquivos);
+                        // UploadFile event run in the background task. Without the storage client
+                        // nothing is sent, and the added items are removed below.
+                        List<StorageFile> ListStorageFile = null;
+                        if (attachFile != null)
+                        {
+                            attachFile.Certificate = Certificate;
+                            ListStorageFile = attachFile.Upload(caminhosArquivos);
+                        }
+                        else
+                        {
+                            MessageBox.Show(connectionServerWaiting, "Conexão Incompleta", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        }
                         if (ListStorageFile != null && ListStorageFile.Count > 0)
                         {
                             pnProgress.Visible = true;
@@ -449,6 +461,18 @@ namespace _ixvivex.Tauro.Components
                             {
                                 this.BeginInvoke(new MethodInvoker((() =>
                                 {
+                                    // When the insert or the UploadFile handler failed, the error is
+                                    // shown and the list is read again, so it holds only what was
+                                    // saved.
+                                    if (cw.IsFaulted)
+                                    {
+                                        progressBarSlim.Visible = false;
+                                        pnProgress.Visible = false;
+                                        Funcoes.TratarExcecao(cw.Exception);
+                                        RefreshDocGrid();
+                                        return;
+                                    }
+
                                     //Atualiza o ListView
                                     int contadorList = 0;
                                     while (contadorList < listView.Items.Count)
@@ -474,13 +498,6 @@ namespace _ixvivex.Tauro.Components
                                     progressBarSlim.Visible = false;
                                     pnProgress.Visible = false;
                                     ListFileInfo.Clear();
-
-                                    // In Manual mode the list is cleared once the tags are set, so
-                                    // the list shown is what the next load returns.
-                                    if (mode == DocGridMode.Manual)
-                                    {
-                                        listView.Items.Clear();
-                                    }
                                 })));
                             });
                             bg.Start();
@@ -518,6 +535,13 @@ namespace _ixvivex.Tauro.Components
                             // file is kept.
                             if (WorkTrash == false)
                             {
+                                // Without the storage client nothing is deleted; the files are
+                                // still listed when the key is loaded again.
+                                if (attachFile == null)
+                                {
+                                    MessageBox.Show(connectionServerWaiting, "Conexão Incompleta", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                    break;
+                                }
                                 attachFile.Excluir(gdArquivo);
                                 docGridBusinessRules.Excluir(xid);
                             }
@@ -827,19 +851,25 @@ namespace _ixvivex.Tauro.Components
         /// </summary>
         private void mostrarTribunal()
         {
-            // Exception is read just after StartNew, while the task is usually still running,
-            // so the message shows only if the task has already failed by then.
-            if (Task.Factory.StartNew(() => 
+            // The failure is checked when the task ends, and the message is shown on the UI
+            // thread.
+            Task.Factory.StartNew(() =>
             {
                 string sgUF = DocGridBusinessRules.getUFUnidadeGestora();
                 this.Invoke(new MethodInvoker(() => 
                 {
                     sendTribunalVisible = btnTribunal.Visible = (sgUF == "BA");
                 }));
-            }).Exception != null)
+            }).ContinueWith((t) =>
             {
-                MessageBox.Show("Não foi possível obter a UF da Unidade Gestora. Verifique sua conexão com a Internet e tente novamente.", "Falha na UF", MessageBoxButtons.OK, MessageBoxIcon.Error);
-            }
+                if (t.Exception != null)
+                {
+                    this.BeginInvoke(new MethodInvoker(() =>
+                    {
+                        MessageBox.Show("Não foi possível obter a UF da Unidade Gestora. Verifique sua conexão com a Internet e tente novamente.", "Falha na UF", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }));
+                }
+            });
         }
     }
 }

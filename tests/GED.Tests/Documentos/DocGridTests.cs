@@ -12,6 +12,7 @@ using _ixvivex.Store;
 using _ixvivex.Tauro.Components;
 using _ixvivex.Tauro.Components.ApplicationSettings;
 using ComponentOwl.BetterListView;
+using GED.Tests.Principal;
 using Xunit;
 
 namespace GED.Tests.Documentos
@@ -52,6 +53,48 @@ namespace GED.Tests.Documentos
         private static string[] Nomes(DocGrid docGrid)
         {
             return docGrid.ItemsCollection.Select(i => i.Text).OrderBy(n => n).ToArray();
+        }
+
+        /// <summary>
+        /// Escolhe os arquivos (criados numa pasta temporária) no diálogo de adicionar.
+        /// </summary>
+        private static void Adicionar(DocGrid docGrid, params string[] nomes)
+        {
+            string pasta = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pasta);
+            foreach (string nome in nomes)
+            {
+                File.WriteAllText(Path.Combine(pasta, nome), nome);
+            }
+            Tela.Campo<OpenFileDialog>(docGrid, "openFileDialog").FileName = string.Join(" ", nomes.Select(n => "\"" + Path.Combine(pasta, n) + "\""));
+            Tela.Quando<Form>(f => ((IButtonControl)f.AcceptButton).PerformClick(), () => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm"));
+            docGrid.AddFiles();
+        }
+
+        /// <summary>
+        /// Fecha a caixa de mensagem com este título quando ela abrir; o retorno diz se ela abriu.
+        /// </summary>
+        private static Func<bool> Aviso(string titulo)
+        {
+            bool abriu = false;
+            Tela.Quando<Form>(f => { abriu = true; f.DialogResult = DialogResult.OK; }, () => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Text == titulo));
+            return () => abriu;
+        }
+
+        /// <summary>
+        /// Põe o DocGrid numa janela aberta, como na tela: o envio mostra o progresso sobre ela.
+        /// </summary>
+        private static Form Mostrar(DocGrid docGrid)
+        {
+            var form = new Form { Name = formulario };
+            form.Controls.Add(docGrid);
+            form.Show();
+            return form;
+        }
+
+        private static bool Gravado(DocGrid docGrid)
+        {
+            return docGrid.ItemsCollection.All(i => i.Tag != null);
         }
 
         [Fact]
@@ -198,6 +241,75 @@ namespace GED.Tests.Documentos
                     docGrid.AddFiles();
                 }
                 Assert.True(avisou);
+            }
+        }
+
+        [Fact]
+        public void ArquivosGravadosNoModoManualContinuamNaListaEFalhaAoGravarEAvisada()
+        {
+            NovaUnidade();
+            using (DocGrid docGrid = NovoDocGrid("pasta"))
+            using (Mostrar(docGrid))
+            {
+                docGrid.Mode = DocGridMode.Manual;
+
+                Adicionar(docGrid, "Novo.xls");
+                docGrid.Keys = new object[] { "pasta" };
+                Assert.True(Tela.Esperar(() => docGrid.FilesCount == 1 && Gravado(docGrid), 15));
+
+                // Outro usuário grava o mesmo nome antes: o banco recusa e a lista volta a ser a do banco.
+                Adicionar(docGrid, "Outro.xls");
+                Gravar("pasta", null, "Outro.xls");
+                Func<bool> avisou = Aviso("Atenção");
+                docGrid.Keys = new object[] { "pasta" };
+                Assert.True(Tela.Esperar(avisou, 15));
+                Assert.True(Tela.Esperar(() => docGrid.FilesCount == 2 && Gravado(docGrid), 15));
+                Assert.Equal(new[] { "Novo.xls", "Outro.xls" }, Nomes(docGrid));
+            }
+        }
+
+        [Fact]
+        public void SelecaoComArquivoRepetidoGravaOsAnterioresNoModoAutomatico()
+        {
+            NovaUnidade();
+            Gravar("pasta", null, "Nota.xls");
+            using (DocGrid docGrid = NovoDocGrid("pasta"))
+            using (Mostrar(docGrid))
+            {
+                Func<bool> repetido = Aviso("Arquivo existente");
+                Adicionar(docGrid, "Novo.xls", "Nota.xls");
+                Assert.True(repetido());
+                Assert.True(Tela.Esperar(() => docGrid.FilesCount == 2 && Gravado(docGrid), 15));
+            }
+            using (DocGrid docGrid = NovoDocGrid("pasta"))
+            {
+                Assert.Equal(new[] { "Nota.xls", "Novo.xls" }, Nomes(docGrid));
+            }
+        }
+
+        [Fact]
+        public void ServidorDeDocumentosForaDoArAvisaAoAbrirEAoGravar()
+        {
+            NovaUnidade();
+            string endereco = Environment.GetEnvironmentVariable("GED_GOOGLEDRIVE_URL");
+            Environment.SetEnvironmentVariable("GED_GOOGLEDRIVE_URL", "http://127.0.0.1:9/");
+            try
+            {
+                Func<bool> falhou = Aviso("Atenção");
+                using (DocGrid docGrid = NovoDocGrid("pasta"))
+                {
+                    Assert.True(falhou());
+                    docGrid.Mode = DocGridMode.Manual;
+                    Adicionar(docGrid, "Novo.xls");
+                    Func<bool> incompleta = Aviso("Conexão Incompleta");
+                    docGrid.Keys = new object[] { "pasta" };
+                    Assert.True(incompleta());
+                    Assert.Empty(docGrid.ItemsCollection);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GED_GOOGLEDRIVE_URL", endereco);
             }
         }
     }
