@@ -95,9 +95,13 @@ namespace _ixvivex.Tauro.Components
 
         void DtDownload_RowChanged(object sender, DataRowChangeEventArgs e)
         {            
-            // The first row added starts the speed timer.
+            // The first row added starts the speed timer. The byte count is taken again on its
+            // first tick.
             if (e.Action == DataRowAction.Add && dtDownload.Rows.Count == 1)
+            {
+                bytesReceived = 0;
                 timerSpeed.Enabled = true;
+            }
         }
 
         #endregion //Constructors
@@ -136,6 +140,14 @@ namespace _ixvivex.Tauro.Components
 
         void NotifierItem_DownloadProgressChanged(object sender, EventArgs e)
         {
+            // Progress reported from another thread is handled on the control's thread, where the
+            // grid's table and the speed timer are used.
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new EventHandler(this.NotifierItem_DownloadProgressChanged), sender, e);
+                return;
+            }
+
             DocGridDownloadNotifierItem notifierItem = sender as DocGridDownloadNotifierItem;
 
             for (int i = 0; i < dtDownload.Rows.Count; i++)
@@ -144,8 +156,9 @@ namespace _ixvivex.Tauro.Components
                 {
 
                     // Multiplying by 100 in long before dividing keeps integer precision. For
-                    // example, 512 of 2048 bytes gives 51200 / 2048 = 25.
-                    int percent = Convert.ToInt32(notifierItem.BytesDownloaded * Convert.ToInt64(100) / notifierItem.TotalBytes);
+                    // example, 512 of 2048 bytes gives 51200 / 2048 = 25. A total of zero (unknown
+                    // size or empty file) gives 0, or 100 once the bytes equal it.
+                    int percent = notifierItem.TotalBytes > 0 ? Convert.ToInt32(notifierItem.BytesDownloaded * Convert.ToInt64(100) / notifierItem.TotalBytes) : (notifierItem.BytesDownloaded == notifierItem.TotalBytes ? 100 : 0);
 
                     dtDownload.Rows[i]["progressBar"] = percent;
                     dtDownload.Rows[i]["ds_bytes"] = Funcoes.BytesToString(notifierItem.BytesDownloaded) + " de " + Funcoes.BytesToString(notifierItem.TotalBytes);
@@ -153,8 +166,8 @@ namespace _ixvivex.Tauro.Components
                 }
             }
 
-            // Invoke creates the timer on the control's thread, so its Tick runs there even when
-            // progress is reported from elsewhere. The finished row stays for about one second.
+            // The timer is created on the control's thread, so its Tick runs there. The finished
+            // row stays for about one second.
             if (notifierItem.BytesDownloaded == notifierItem.TotalBytes)
             {
                 this.Invoke(new Action(() =>
@@ -172,16 +185,17 @@ namespace _ixvivex.Tauro.Components
         {
             // The speed is the change in the interface's total IPv4 received bytes between
             // one-second ticks, so it counts all traffic on that interface. It is written only to
-            // the first row.
+            // the first row, from the second tick after the timer starts.
             if (networkInterface != null && dtDownload.Rows.Count > 0)
             {
                 IPv4InterfaceStatistics stats = networkInterface.GetIPv4Statistics();
 
                 long bytesNew = stats.BytesReceived - bytesReceived;
-                bytesReceived = stats.BytesReceived;
 
                 if (bytesReceived > 0)
                     dtDownload.Rows[0]["ds_velocidade"] = Funcoes.BytesToString(bytesNew) + "/s";
+
+                bytesReceived = stats.BytesReceived;
             }
         }
 

@@ -5,12 +5,14 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using _ixvivex.Dados;
 using _ixvivex.PDF;
 using _ixvivex.Store;
 using _ixvivex.Tauro.Components;
 using _ixvivex.Tauro.Components.ApplicationSettings;
+using _ixvivex.Tauro.DataManager;
 using ComponentOwl.BetterListView;
 using GED.Tests.Principal;
 using Xunit;
@@ -310,6 +312,28 @@ namespace GED.Tests.Documentos
             finally
             {
                 Environment.SetEnvironmentVariable("GED_GOOGLEDRIVE_URL", endereco);
+            }
+        }
+
+        [Fact]
+        public void ProgressoDoDownloadAvisadoDeOutraThreadAtualizaAGradeNaThreadDaTela()
+        {
+            using (var notifier = new DocGridDownloadNotifier())
+            {
+                IntPtr tela = notifier.Handle;
+                var download = new DocGridDownloadNotifierItem { FileId = "arquivo", FileName = "Contrato.pdf", TotalBytes = 2048 };
+                notifier.ItemCollection.Add(download);
+                var tabela = Tela.Campo<System.Data.DataTable>(notifier, "dtDownload");
+                var threads = new List<int>();
+                tabela.ColumnChanged += (s, e) => threads.Add(System.Threading.Thread.CurrentThread.ManagedThreadId);
+
+                Task progresso = Task.Run(() => download.BytesDownloaded = 512);
+                Assert.True(Tela.Esperar(() => progresso.IsCompleted, 15));
+                progresso.GetAwaiter().GetResult();
+
+                Assert.Equal(25, tabela.Rows[0]["progressBar"]);
+                Assert.NotEmpty(threads);
+                Assert.All(threads, t => Assert.Equal(System.Threading.Thread.CurrentThread.ManagedThreadId, t));
             }
         }
     }
