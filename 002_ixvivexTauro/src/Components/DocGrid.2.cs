@@ -593,12 +593,12 @@ namespace _ixvivex.Tauro.Components
             {
                 Boolean removeFile = false;
                 Boolean addFile = false;
+                Boolean fileInList = (from rc in recentDocGridFilesCollection where rc.NuCnpj == appConfig.NuCnpj && rc.FileId == fileId select rc).Count() > 0;
 
                 // The recent list keeps at most topRecentDocGridFiles (5) entries per NuCnpj. When
                 // that CNPJ already has 5 and the file being opened is not one of them, its first
                 // (oldest) entry is removed.
-                if ((from rc in recentDocGridFilesCollection where rc.NuCnpj == appConfig.NuCnpj select rc).Count() == topRecentDocGridFiles
-                    && (from rc in recentDocGridFilesCollection where rc.NuCnpj == appConfig.NuCnpj && rc.FileId == fileId select rc).Count() == 0)
+                if ((from rc in recentDocGridFilesCollection where rc.NuCnpj == appConfig.NuCnpj select rc).Count() == topRecentDocGridFiles && !fileInList)
                 {
                     var removeCollection = (from rc in recentDocGridFilesCollection where rc.NuCnpj == appConfig.NuCnpj select rc).First();
 
@@ -607,7 +607,7 @@ namespace _ixvivex.Tauro.Components
                     removeFile = true;
                 }
 
-                if ((from rc in recentDocGridFilesCollection where rc.NuCnpj == appConfig.NuCnpj && rc.FileId == fileId select rc).Count() == 0)
+                if (!fileInList)
                 {
                     recentDocGridFilesCollection.Add(new RecentDocGridFile { NuCnpj = appConfig.NuCnpj, FileId = fileId, Extension = extension, Name = fileName });
 
