@@ -1,10 +1,6 @@
-using DevComponents.DotNetBar.Rendering;
 using DevComponents.DotNetBar;
-using Dominus;
-using GED.Util;
 using System;
 using System.Windows.Forms;
-using Tauro;
 using System.Windows;
 using _ixvivex.Dominus;
 using _ixvivex.GEDBusinessRules;

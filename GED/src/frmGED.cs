@@ -2,12 +2,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-using Tauro;
 using System.Data.SqlClient;
-using Dominus;
-using BusinessRules;
 using DevComponents.DotNetBar;
-using GED.Util;
 using _ixvivex.GEDBusinessRules;
 
 namespace GED

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using _ixvivex.Tauro.Utils;
 using _ixvivex.Funcoes;
-using _ixvivex.Tauro.Messages;
 
 namespace _ixvivex.Tauro.Components
 {

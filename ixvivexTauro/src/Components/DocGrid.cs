@@ -17,12 +17,8 @@ using System.Linq;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
 using _ixvivex.Funcoes;
-using _ixvivex.Funcoes.Base.Cryptography;
-using _ixvivex.Funcoes.Get;
 using System.ComponentModel;
 using _ixvivex.Tauro.Forms;
-using Utilidades;
-using _ixvivex.Funcoes.Base;
 
 namespace _ixvivex.Tauro.Components
 {

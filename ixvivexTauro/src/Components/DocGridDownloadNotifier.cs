@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using _ixvivex.Dados.Model;
-using _ixvivex.Tauro.Business;
 using _ixvivex.Tauro.DataManager;
 using _ixvivex.Tauro.Properties;
 using DevComponents.DotNetBar.Controls;

@@ -10,7 +10,6 @@ using DevComponents.DotNetBar;
 using AForge.Video;
 
 using _ixvivex.Tauro.Utils;
-using _ixvivex.Tauro.Global;
 using _ixvivex.Tauro.Components.WebcamView.Exceptions;
 
 namespace _ixvivex.Tauro.Components.WebcamView
