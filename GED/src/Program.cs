@@ -26,7 +26,7 @@ namespace GED
             {
                 if (Environment.GetCommandLineArgs().Length > 1)
                 {
-                    int versaoAtual = Convert.ToInt32(Environment.GetCommandLineArgs()[1].ToString());
+                    int versaoAtual = Convert.ToInt32(Environment.GetCommandLineArgs()[1]);
                     _ixvivex.Tauro.Funcoes.setVersaoAtual("GED", versaoAtual);
                 }
                 else
@@ -53,7 +53,7 @@ namespace GED
                         if (System.IO.File.Exists(Up3))
                         {
                             string StrArguments = sc.FtpServidor + " " + sc.FtpUsuario + " " + sc.FtpSenha;
-                            System.Diagnostics.Process.Start(@Up3, "GED " + sc.NrVersao + " " + StrArguments);
+                            System.Diagnostics.Process.Start(Up3, "GED " + sc.NrVersao + " " + StrArguments);
                             Application.ExitThread();
                             return;
                         }
