@@ -78,7 +78,7 @@ namespace _ixvivex.GEDBusinessRules
         /// </summary>
         private void GravarLogEvento(Evento evento)
         {
-            Log log = new Log((System.Object)this);
+            Log log = new Log(this);
             log.Gravar(evento);
         }
 
@@ -185,7 +185,7 @@ namespace _ixvivex.GEDBusinessRules
                 // One log entry per item, written only after the commit, so a failed item leaves
                 // no entries for the rows that were rolled back.
                 for (int cont = 0; cont < ListIndexacao.Count; cont++)
-                    new Log((System.Object)ListIndexacao[cont]).Gravar(Evento.Inserir);
+                    new Log(ListIndexacao[cont]).Gravar(Evento.Inserir);
             }
             catch (Exception ex)
             {
