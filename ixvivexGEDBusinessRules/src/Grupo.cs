@@ -85,8 +85,7 @@ namespace _ixvivex.GEDBusinessRules
 
         private void GravarLogEvento(Evento evento)
         {
-            Log LOG = new Log(this);
-            LOG.Gravar(evento);
+            new Log(this).Gravar(evento);
         }
 
         /// <summary>
@@ -535,9 +534,7 @@ namespace _ixvivex.GEDBusinessRules
             {
                 clsAcessoDados D = (acessoDados != null ? acessoDados : new clsAcessoDados());
                 D._ixvivexAddParametro("@nu_cnpj", SqlDbType.VarChar, nuCnpj);
-                DataTable output = D._ixvivexGetDataTable("dbo.pc_Grupo_Atributo");
-
-                return output;
+                return D._ixvivexGetDataTable("dbo.pc_Grupo_Atributo");
             }
             catch (Exception Ex)
             {

@@ -78,8 +78,7 @@ namespace _ixvivex.GEDBusinessRules
         /// </summary>
         private void GravarLogEvento(Evento evento)
         {
-            Log log = new Log(this);
-            log.Gravar(evento);
+            new Log(this).Gravar(evento);
         }
 
         /// <summary>
