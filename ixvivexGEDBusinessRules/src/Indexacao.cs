@@ -78,8 +78,7 @@ namespace _ixvivex.GEDBusinessRules
         /// </summary>
         private void GravarLogEvento(Evento evento)
         {
-            Log log = new Log((System.Object)this);
-            log.Gravar(evento);
+            new Log(this).Gravar(evento);
         }
 
         /// <summary>
@@ -185,7 +184,7 @@ namespace _ixvivex.GEDBusinessRules
                 // One log entry per item, written only after the commit, so a failed item leaves
                 // no entries for the rows that were rolled back.
                 for (int cont = 0; cont < ListIndexacao.Count; cont++)
-                    new Log((System.Object)ListIndexacao[cont]).Gravar(Evento.Inserir);
+                    new Log(ListIndexacao[cont]).Gravar(Evento.Inserir);
             }
             catch (Exception ex)
             {
