@@ -267,18 +267,18 @@ namespace _ixvivex.Tauro.Components
                             }
 
                             BetterListViewItem item = fillListViewByDataReader(datareaderRow);
-                            Hashtable lignImgIcons = new Hashtable();
-                            lignImgIcons.Add(1, 92);
-                            lignImgIcons.Add(3, 93);
-                            lignImgIcons.Add(5, 94);
-                            lignImgIcons.Add(7, 95);
-                            lignImgIcons.Add(9, 96);
-                            lignImgIcons.Add(11, 97);
+                            Hashtable iconesSomenteLeitura = new Hashtable();
+                            iconesSomenteLeitura.Add(1, 92);
+                            iconesSomenteLeitura.Add(3, 93);
+                            iconesSomenteLeitura.Add(5, 94);
+                            iconesSomenteLeitura.Add(7, 95);
+                            iconesSomenteLeitura.Add(9, 96);
+                            iconesSomenteLeitura.Add(11, 97);
                             // Items loaded here are read-only: list indices 1,3,...,11 are
                             // remapped to 92..97, and btnRemover_Click refuses to remove any
                             // selected item whose ImageIndex is in 92..97. An index not in the
                             // table comes back as null, and Convert.ToInt32(null) gives 0.
-                            item.ImageIndex = Convert.ToInt32(lignImgIcons[item.ImageIndex]);
+                            item.ImageIndex = Convert.ToInt32(iconesSomenteLeitura[item.ImageIndex]);
                         }
                         else
                         {

@@ -313,9 +313,9 @@ namespace _ixvivex.Tauro.Components
                             }
                         }
                     }
-                    // fl is true when no key was loaded before; the block below also sets it when
+                    // recarregar is true when no key was loaded before; the block below also sets it when
                     // the key changed, and only then is the list reloaded from the database.
-                    bool fl = string.IsNullOrEmpty(nuKey);
+                    bool recarregar = string.IsNullOrEmpty(nuKey);
                     // Keys are compared as one string joined with "¬", so a different key clears
                     // the list and every pending add, delete and rename before the new key is
                     // loaded.
@@ -325,7 +325,7 @@ namespace _ixvivex.Tauro.Components
                         ListFileInfo.Clear();
                         filesDeleted.Clear();
                         filesRename.Clear();
-                        fl = true;
+                        recarregar = true;
                     }
 
                     // The joined key, for example keys { 5, "A" } giving "5¬A", is what is passed
@@ -339,7 +339,7 @@ namespace _ixvivex.Tauro.Components
                     // The list is read from the database only when nothing is pending; pending
                     // adds, deletes, renames or copies mean this setter is being used to save, so
                     // the current list is kept.
-                    if (filesRename.Count == 0 && ListFileInfo.Count == 0 && filesDeleted.Count == 0 && filesIdCopy.Count == 0 && fl)
+                    if (filesRename.Count == 0 && ListFileInfo.Count == 0 && filesDeleted.Count == 0 && filesIdCopy.Count == 0 && recarregar)
                     {
                             filtered = false;
                             docGridBusinessRules.FlLixeira = sourceTrash;
@@ -525,7 +525,7 @@ namespace _ixvivex.Tauro.Components
                             // "abc.pdf" gives "abc".
                             string gdArquivo = filesDeleted[fd].ToString().Split('.')[0];//Remove a extensão do arquivo
 
-                            int xid = Convert.ToInt32(fd);
+                            int nuSequencialDocGrid = Convert.ToInt32(fd);
                             // Without trash the file is deleted from storage and from the
                             // database. With trash only the database row is moved and the stored
                             // file is kept.
@@ -539,11 +539,11 @@ namespace _ixvivex.Tauro.Components
                                     break;
                                 }
                                 attachFile.Excluir(gdArquivo);
-                                docGridBusinessRules.Excluir(xid);
+                                docGridBusinessRules.Excluir(nuSequencialDocGrid);
                             }
                             else
                             {
-                                docGridBusinessRules.MoverParaLixeira(xid);
+                                docGridBusinessRules.MoverParaLixeira(nuSequencialDocGrid);
                             }
                         }
                         filesDeleted.Clear();
