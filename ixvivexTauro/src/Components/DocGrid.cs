@@ -798,7 +798,7 @@ namespace _ixvivex.Tauro.Components
                     {
                         // Percent is worked out in long arithmetic before the division. For
                         // example 512 of 2048 bytes gives 51200 / 2048 = 25.
-                        ProgressBox.Instance.Value = Convert.ToInt32(((bytesDownloadedProgress * Convert.ToInt64(100)) / totalBytes));
+                        ProgressBox.Instance.Value = Convert.ToInt32(((bytesDownloadedProgress * 100) / totalBytes));
                         // The box closes when the byte counts are equal. A transfer that stops
                         // early leaves it open.
                         if (totalBytes == bytesDownloadedProgress)

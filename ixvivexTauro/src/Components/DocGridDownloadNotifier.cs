@@ -157,7 +157,7 @@ namespace _ixvivex.Tauro.Components
                     // Multiplying by 100 in long before dividing keeps integer precision. For
                     // example, 512 of 2048 bytes gives 51200 / 2048 = 25. A total of zero (unknown
                     // size or empty file) gives 0, or 100 once the bytes equal it.
-                    int percent = notifierItem.TotalBytes > 0 ? Convert.ToInt32(notifierItem.BytesDownloaded * Convert.ToInt64(100) / notifierItem.TotalBytes) : (notifierItem.BytesDownloaded == notifierItem.TotalBytes ? 100 : 0);
+                    int percent = notifierItem.TotalBytes > 0 ? Convert.ToInt32(notifierItem.BytesDownloaded * 100 / notifierItem.TotalBytes) : (notifierItem.BytesDownloaded == notifierItem.TotalBytes ? 100 : 0);
 
                     dtDownload.Rows[i]["progressBar"] = percent;
                     dtDownload.Rows[i]["ds_bytes"] = Funcoes.BytesToString(notifierItem.BytesDownloaded) + " de " + Funcoes.BytesToString(notifierItem.TotalBytes);
