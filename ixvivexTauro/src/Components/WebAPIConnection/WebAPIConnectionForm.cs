@@ -17,7 +17,7 @@ namespace _ixvivex.Tauro.Components.WebAPIConnection
     public class WebAPIConnectionForm : Office2007Form
     {
         #region Proriedades
-        private int attempt = new int();
+        private int attempt;
 
         public int SqSistema
         {
