@@ -416,12 +416,12 @@ namespace _ixvivex.Tauro.Components.TribunalDeContas
                 // ':'-separated piece containing "j_idt", cut at the first backslash. If none is
                 // found, the empty string is used.
                 string[] javaScriptCode = node.GetAttributeValue("onclick", "").Split(':');
-                string s = "";
+                string jIdtUpload = "";
                 for (int i = 0; i < javaScriptCode.Length; i++)
                 {
                     if (javaScriptCode[i].IndexOf("j_idt") >= 0)
                     {
-                        s = javaScriptCode[i].Split('\\')[0];
+                        jIdtUpload = javaScriptCode[i].Split('\\')[0];
                         break;
                     }
                 }
@@ -440,7 +440,7 @@ namespace _ixvivex.Tauro.Components.TribunalDeContas
                 parameters.Add("javax.faces.partial.event", "click");
                 parameters.Add("javax.faces.partial.execute", "defaultTabPanel:uploadForm:uploadModeloSubmitButton @component");
                 parameters.Add("javax.faces.partial.render", "@component");
-                parameters.Add("defaultTabPanel:uploadForm:" + s, fileName);
+                parameters.Add("defaultTabPanel:uploadForm:" + jIdtUpload, fileName);
                 parameters.Add("org.richfaces.ajax.component", "defaultTabPanel:uploadForm:uploadModeloSubmitButton");
                 parameters.Add("defaultTabPanel:uploadForm:uploadModeloSubmitButton", "defaultTabPanel:uploadForm:uploadModeloSubmitButton");
                 parameters.Add("rfExt", "null");
