@@ -105,7 +105,7 @@ namespace GED.Tests.Componentes
                 WebCamView webCam = new WebCamView();
                 janela.Controls.Add(webCam);
                 janela.Show();
-                Zolbec dispositivo = Tela.Campo<Zolbec>(webCam, "webCamDevice");
+                WebCamDevice dispositivo = Tela.Campo<WebCamDevice>(webCam, "webCamDevice");
                 PictureBox exibida = (PictureBox)webCam.Controls.Find("pictureBoxMain", true)[0];
 
                 Assert.True(webCam.Start());
@@ -153,7 +153,7 @@ namespace GED.Tests.Componentes
             WebCamView webCam = new WebCamView();
             janela.Controls.Add(webCam);
             janela.Show();
-            Zolbec dispositivo = Tela.Campo<Zolbec>(webCam, "webCamDevice");
+            WebCamDevice dispositivo = Tela.Campo<WebCamDevice>(webCam, "webCamDevice");
             try
             {
                 Assert.True(webCam.Start());

@@ -29,7 +29,7 @@ namespace _ixvivex.Tauro.Components.WebcamView
         /// <summary>
         /// Objeto que representa um dispositivo WebCam conectado na máquina.
         /// </summary>
-        private Zolbec webCamDevice;
+        private WebCamDevice webCamDevice;
 
         /// <summary>
         /// Retângulo que representa a projeção da imagem, sobreposta à imagem original, que será recortada.
@@ -86,7 +86,7 @@ namespace _ixvivex.Tauro.Components.WebcamView
         /// </summary>
         public void Initialize()
         {
-            webCamDevice = new Zolbec();
+            webCamDevice = new WebCamDevice();
 
             // Setting DataSource below raises SelectedIndexChanged, and that handler starts the
             // stream. Detaching it first stops device selection from starting a capture. The
@@ -95,7 +95,7 @@ namespace _ixvivex.Tauro.Components.WebcamView
             RemoverEventos();
 
             //adicionar evento de captura para a classe
-            webCamDevice.OnNewFrameCapture += new Zolbec.OnNewFrameEventHandler(WebCamDevice_OnCapture);
+            webCamDevice.OnNewFrameCapture += new WebCamDevice.OnNewFrameEventHandler(WebCamDevice_OnCapture);
 
             //preenche a combobox com a lista de dispositivos disponíveis.
             comboBoxConnectedDevices.DataSource = webCamDevice.GetConnectedDevices();

@@ -10,7 +10,7 @@ namespace _ixvivex.Tauro.Components.WebcamView
     /// Wraps one AForge video capture device: picks it by moniker string, starts and stops it,
     /// keeps the latest frame and forwards each frame event.
     /// </summary>
-    public class Zolbec
+    public class WebCamDevice
     {
         private enum Commands
         {
@@ -29,7 +29,7 @@ namespace _ixvivex.Tauro.Components.WebcamView
 
         public VideoCaptureDevice SourceVideo { get; set; }
 
-        public Zolbec()
+        public WebCamDevice()
         {
             // The device list is read once here; devices plugged in later are not seen.
             VideoCaptureDevices = new FilterInfoCollection(FilterCategory.VideoInputDevice);
