@@ -10,19 +10,9 @@ using DevComponents.AdvTree;
 namespace _ixvivex.Tauro
 {
     /// <summary>
-    /// Dá acesso à forma Funcoes.Funcoes.X, que alguns arquivos usam para chegar aos mesmos métodos.
-    /// </summary>
-    public abstract class FuncoesBase
-    {
-        public class Funcoes : _ixvivex.Tauro.Funcoes
-        {
-        }
-    }
-
-    /// <summary>
     /// Funções de uso geral dos componentes: exceções, caminhos, versões e conversões.
     /// </summary>
-    public class Funcoes : FuncoesBase
+    public class Funcoes
     {
         #region Exceções
 

@@ -168,7 +168,7 @@ namespace _ixvivex.Tauro.Components
         /// </summary>
         private void createFolder()
         {
-            this.pathDownload = Funcoes.Funcoes.getPathByAssembly() + "Up3Async";
+            this.pathDownload = Funcoes.getPathByAssembly() + "Up3Async";
 
             if (!Directory.Exists(pathDownload))
                 Directory.CreateDirectory(this.pathDownload);
@@ -227,7 +227,7 @@ namespace _ixvivex.Tauro.Components
             createFolder();
 
             SistemaConfiguracao builder = Sistema.getVersaoInternet(new AppConfiguracao().SqSistema, true);
-            int localVersion = Funcoes.Funcoes.getVersaoAtual(softwareName);
+            int localVersion = Funcoes.getVersaoAtual(softwareName);
             onlineVersion = builder.NrVersao;
             string targetTempPath = Path.Combine(pathDownload, softwareName + "-" + onlineVersion + ".tmp");
             string targetPath = Path.Combine(pathDownload, softwareName + "-" + onlineVersion + ".zip");

@@ -11,8 +11,8 @@ namespace _ixvivex.Tauro.Components
     {
         private System.ComponentModel.IContainer components;
 
-        private string urlDownload = Funcoes.Funcoes.Configuracao("GED_UP3_URL", @"http://updates.example/update/NewUp3.zip");
-        private string up3Path = Funcoes.Funcoes.Configuracao("GED_UP3_PASTA", @"C:\alriRia\Up3\");
+        private string urlDownload = Funcoes.Configuracao("GED_UP3_URL", @"http://updates.example/update/NewUp3.zip");
+        private string up3Path = Funcoes.Configuracao("GED_UP3_PASTA", @"C:\alriRia\Up3\");
 
         private System.Net.WebClient webClient = new System.Net.WebClient();
 
@@ -56,7 +56,7 @@ namespace _ixvivex.Tauro.Components
                 }
                 catch (Exception ex)
                 {
-                    Funcoes.Funcoes.TratarExcecao(ex);
+                    Funcoes.TratarExcecao(ex);
                 }
             }
         }

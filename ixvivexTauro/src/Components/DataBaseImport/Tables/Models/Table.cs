@@ -18,7 +18,7 @@ namespace _ixvivex.Tauro.Components.DataBaseImport.Tables.Models
             if (!string.IsNullOrEmpty(TableName) && !string.IsNullOrEmpty(TableSchemaXml))
             {
                 stringBuilder.Append("<" + TableName + ">");
-                foreach (DataColumn column in Funcoes.Funcoes.XmlToDataTable(TableSchemaXml).Columns)
+                foreach (DataColumn column in Funcoes.XmlToDataTable(TableSchemaXml).Columns)
                 {
                     stringBuilder.Append("<" + column.ColumnName + ">" + "</" + column.ColumnName + ">");
                 }
