@@ -149,8 +149,8 @@ namespace _ixvivex.Tauro.Components
             // The tab headers sit off-screen because the TabControl is placed at -22. Swallowing
             // these key combinations stops the user from switching pages with the keyboard, so
             // they have to use the buttons.
-            if ((e.KeyData == (Keys.Control | Keys.Back | Keys.LButton)) ||
-                (e.KeyData == (Keys.Space | Keys.Control | Keys.Space | Keys.RButton)))
+            if ((e.KeyData == (Keys.Control | Keys.Tab)) ||
+                (e.KeyData == (Keys.Control | Keys.PageDown)))
             {
                 e.SuppressKeyPress = true;
             }
