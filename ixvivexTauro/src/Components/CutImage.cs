@@ -218,8 +218,7 @@ namespace _ixvivex.Tauro.Components
             this.pbImage.SizeMode = PictureBoxSizeMode.StretchImage;
             // The frame is scaled to ResizedImage, not AreaCropImage, and then stretched into the
             // box.
-            Bitmap bitmap = ExtendedMethods.Resize(e.Image, this.ResizedImage);
-            imageCrop = (Image)bitmap;
+            imageCrop = ExtendedMethods.Resize(e.Image, this.ResizedImage);
             ImageChanged = true;
             UpdatePictureBox(imageCrop);
         }
