@@ -30,10 +30,10 @@ namespace _ixvivex.Tauro.Components.ReportFilter.Models
                 if (!rfm.SqFiltro.HasValue)
                 {
                     CAD._ixvivexAddParametro("@sq_filtro", SqlDbType.Int, System.Data.ParameterDirection.Output);
-                    CAD.AddPropertiesInParameters((Object)rfm, new String[] { "SqFiltro" });
+                    CAD.AddPropertiesInParameters(rfm, new String[] { "SqFiltro" });
                 }
                 else
-                    CAD.AddPropertiesInParameters((Object)rfm, null);
+                    CAD.AddPropertiesInParameters(rfm, null);
 
                 CAD._ixvivexExecProcedure("alriria_Componentes.dbo.pd_Filtro_Salvar");
                 // This applies to both paths: the number in @sq_filtro is written back into
@@ -63,7 +63,7 @@ namespace _ixvivex.Tauro.Components.ReportFilter.Models
                 CAD._ixvivexAddParametro("@nm_report", SqlDbType.VarChar, rfm.NmReport);
                 // SqFiltro is passed as it stands, so a filter without a number is sent with no
                 // value.
-                CAD._ixvivexAddParametro("@sq_filtro", SqlDbType.Int, (Object)rfm.SqFiltro);
+                CAD._ixvivexAddParametro("@sq_filtro", SqlDbType.Int, rfm.SqFiltro);
 
                 CAD._ixvivexExecProcedure("alriria_Contabilis.dbo.pd_Global_ExcluirFiltro");
 
