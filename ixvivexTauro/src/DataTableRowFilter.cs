@@ -39,20 +39,20 @@ namespace _ixvivex.Tauro
             // deletes that prefix, so the same spot is not found again.
             while (indicePrefixo != prefixoBuscaAI.Length)
             {
-                int searchHref = filtros.IndexOf(prefixoBuscaAI[indicePrefixo]);
+                int posicaoColuna = filtros.IndexOf(prefixoBuscaAI[indicePrefixo]);
                 nomeColuna.Clear();
 
-                if (searchHref != -1)
+                if (posicaoColuna != -1)
                 {
-                    while (searchHref < filtros.Length && (char.IsLetterOrDigit(filtros[searchHref]) || filtros[searchHref] == '_'))
+                    while (posicaoColuna < filtros.Length && (char.IsLetterOrDigit(filtros[posicaoColuna]) || filtros[posicaoColuna] == '_'))
                     {
-                        nomeColuna.Append(filtros[searchHref]);
-                        searchHref++;
+                        nomeColuna.Append(filtros[posicaoColuna]);
+                        posicaoColuna++;
                     }
 
                     colunasBusca.Add(nomeColuna.ToString());
-                    searchHref = filtros.IndexOf(prefixoBuscaAI[indicePrefixo]);
-                    filtros = filtros.Remove(searchHref, 3);
+                    posicaoColuna = filtros.IndexOf(prefixoBuscaAI[indicePrefixo]);
+                    filtros = filtros.Remove(posicaoColuna, 3);
                 }
                 else
                 {
