@@ -463,11 +463,11 @@ namespace _ixvivex.Tauro.Components
                         // are kept.
                         if (!WorkTrash)
                         {
-                            foreach (var fileName in filesDeleted.Keys)
+                            foreach (var idDocGrid in filesDeleted.Keys)
                             {
                                 // Only the part of the stored name before the first '.' is passed
                                 // to storage. For example, "abc.pdf" becomes "abc".
-                                string gdArquivo = filesDeleted[fileName].ToString().Split('.')[0];
+                                string gdArquivo = filesDeleted[idDocGrid].ToString().Split('.')[0];
                                 attachFile.Excluir(gdArquivo);
                             }
 
@@ -795,13 +795,13 @@ namespace _ixvivex.Tauro.Components
 
                             if (filesDeleted.Count > 0)
                             {
-                                foreach (var fileId in filesDeleted.Keys)
+                                foreach (var idDocGrid in filesDeleted.Keys)
                                 {
-                                    string gdArquivo = filesDeleted[fileId].ToString().Split('.')[0];
+                                    string gdArquivo = filesDeleted[idDocGrid].ToString().Split('.')[0];
 
                                     // The key must be a numeric record sequence, so
                                     // Convert.ToInt32 throws for any other Name.
-                                    int nuSequencialDocGrid = Convert.ToInt32(fileId);
+                                    int nuSequencialDocGrid = Convert.ToInt32(idDocGrid);
 
                                     if (!WorkTrash)
                                     {
