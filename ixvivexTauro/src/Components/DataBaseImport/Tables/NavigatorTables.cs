@@ -65,11 +65,11 @@ namespace _ixvivex.Tauro.Components.DataBaseImport.Tables
             {
                 if (this.InvokeRequired) 
                 {
-                    MethodInvoker changeText = delegate
+                    MethodInvoker invoker = delegate
                     {
                         addTableNode(asyncSqlDataReader, finishReader);
                     };
-                    Invoke(changeText);
+                    Invoke(invoker);
                     return;
                 }
                 addTableNode(asyncSqlDataReader, finishReader);
@@ -288,8 +288,8 @@ namespace _ixvivex.Tauro.Components.DataBaseImport.Tables
 
         private void bgwGrupo_DoWork(object sender, DoWorkEventArgs e)
         {
-            Models.TableGroups row = new TableGroups();
-            e.Result = row.GetGroups();
+            Models.TableGroups model = new TableGroups();
+            e.Result = model.GetGroups();
         }
 
         private void bgwGrupo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
