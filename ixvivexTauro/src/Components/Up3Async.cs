@@ -226,9 +226,9 @@ namespace _ixvivex.Tauro.Components
         {
             createFolder();
 
-            SistemaConfiguracao builder = Sistema.getVersaoInternet(new AppConfiguracao().SqSistema, true);
+            SistemaConfiguracao versaoInternet = Sistema.getVersaoInternet(new AppConfiguracao().SqSistema, true);
             int localVersion = Funcoes.getVersaoAtual(softwareName);
-            onlineVersion = builder.NrVersao;
+            onlineVersion = versaoInternet.NrVersao;
             string targetTempPath = Path.Combine(pathDownload, softwareName + "-" + onlineVersion + ".tmp");
             string targetPath = Path.Combine(pathDownload, softwareName + "-" + onlineVersion + ".zip");
 
