@@ -148,14 +148,14 @@ namespace _ixvivex.Tauro.Components
                 // images are used as they are and stretched.
                 if (image.Size.Width > areaCropImage.Width || image.Size.Height > areaCropImage.Height)
                 {
-                    using (frmCropImage imageCrop = new frmCropImage(areaCropImage, image))
+                    using (frmCropImage frmCrop = new frmCropImage(areaCropImage, image))
                     {
                         // If the crop dialog is cancelled, the previous image and ImageChanged stay
                         // as they were.
-                        if (DialogResult.OK == imageCrop.ShowDialog())
+                        if (DialogResult.OK == frmCrop.ShowDialog())
                         {
                             this.pbImage.SizeMode = PictureBoxSizeMode.StretchImage;
-                            this.imageCrop = imageCrop.RetImage;
+                            this.imageCrop = frmCrop.RetImage;
                             ImageChanged = true;
                             UpdatePictureBox(this.imageCrop);
                         }
