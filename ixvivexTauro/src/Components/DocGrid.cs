@@ -3,7 +3,7 @@ using _ixvivex.Dominus;
 using _ixvivex.Funcoes.Helps;
 using _ixvivex.Store;
 using _ixvivex.Tauro.Properties;
-using Aspose.Ocr;
+using Aspose.OCR;
 using ComponentOwl.BetterListView;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;

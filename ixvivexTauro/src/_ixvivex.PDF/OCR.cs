@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Aspose.Ocr;
+using Aspose.OCR;
 
 namespace _ixvivex.PDF
 {

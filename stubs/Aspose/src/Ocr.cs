@@ -3,7 +3,7 @@
 using System;
 using System.IO;
 
-namespace Aspose.Ocr
+namespace Aspose.OCR
 {
     public class OcrEngine
     {
